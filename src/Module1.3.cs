@@ -639,7 +639,7 @@ internal partial class Module1
 		// The menu handle is destroyed only when one was set, before the base OnDestroy runs.
 		if (menuHandle != 0u)
 		{
-			foy(menuHandle, 0);
+			DestroyMenu(menuHandle);
 		}
 		fzx((CBCGPMenuButton*)button);
 	}

@@ -31,15 +31,15 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void dno(CIniFile* self)
 	{
-		__POSITION* position = *(int*)((nint)self + 48);
+		__POSITION* position = (__POSITION*)*(int*)((nint)self + 48);
 		if (position != null)
 		{
 			do
 			{
 				__POSITION* node = position;
-				position = *(int*)position;
+				position = (__POSITION*)*(int*)position;
 				// The node payload starts 8 bytes in, after the next and previous links.
-				CIniFile.CIniSection* section = *(int*)((nint)node + 8);
+				CIniFile.CIniSection* section = (CIniFile.CIniSection*)*(int*)((nint)node + 8);
 				if (section != null)
 				{
 					dnw(section);
@@ -48,12 +48,12 @@ internal partial class Module1
 			}
 			while (position != null);
 		}
-		am.CNode* keyNode = *(int*)((nint)self + 44 + 4);
+		am.CNode* keyNode = (am.CNode*)*(int*)((nint)self + 44 + 4);
 		if (keyNode != null)
 		{
 			do
 			{
-				keyNode = *(int*)keyNode;
+				keyNode = (am.CNode*)*(int*)keyNode;
 			}
 			while (keyNode != null);
 		}
@@ -253,14 +253,14 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe ATL.COleDateTime* dpm(ag* self, __POSITION** rPosition)
 	{
-		ag.CNode* node = *(int*)rPosition;
+		ag.CNode* node = (ag.CNode*)*(int*)rPosition;
 		*(int*)rPosition = *(int*)node;
 		return (ATL.COleDateTime*)((nint)node + 8);
 	}
 
 	internal static unsafe __POSITION* dpn(ag* self)
 	{
-		return *(int*)((nint)self + 4);
+		return (__POSITION*)*(int*)((nint)self + 4);
 	}
 
 	/// <summary>
@@ -385,14 +385,14 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe ATL.aa* dqg(af* self, __POSITION** rPosition)
 	{
-		af.CNode* node = *(int*)rPosition;
+		af.CNode* node = (af.CNode*)*(int*)rPosition;
 		*(int*)rPosition = *(int*)node;
 		return (ATL.aa*)((nint)node + 8);
 	}
 
 	internal static unsafe __POSITION* dqh(af* self)
 	{
-		return *(int*)((nint)self + 4);
+		return (__POSITION*)*(int*)((nint)self + 4);
 	}
 
 	/// <summary>
@@ -401,13 +401,13 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void dqk(af* self)
 	{
-		af.CNode* node = *(int*)((nint)self + 4);
+		af.CNode* node = (af.CNode*)*(int*)((nint)self + 4);
 		if (node != null)
 		{
 			do
 			{
 				fmq((ATL.aa*)((nint)node + 8));
-				node = *(int*)node;
+				node = (af.CNode*)*(int*)node;
 			}
 			while (node != null);
 		}
@@ -519,7 +519,7 @@ internal partial class Module1
 
 	internal static unsafe __POSITION* drt(ia* self)
 	{
-		return *(int*)((nint)self + 4);
+		return (__POSITION*)*(int*)((nint)self + 4);
 	}
 
 	/// <summary>
@@ -555,11 +555,11 @@ internal partial class Module1
 		{
 			CDllIsolationWrapperBase* libraryName = (CDllIsolationWrapperBase*)((nint)self + 12);
 			HINSTANCE__* module = GetModuleHandleW(fmn((ATL.ao*)libraryName));
-			*(int*)((nint)self + 4) = module;
+			*(int*)((nint)self + 4) = (int)module;
 			if (module == null)
 			{
 				HINSTANCE__* library = LoadLibraryW(fmn((ATL.ao*)libraryName));
-				*(int*)((nint)self + 4) = library;
+				*(int*)((nint)self + 4) = (int)library;
 				int loaded;
 				if ((library != null) ? true : false)
 				{
@@ -573,7 +573,7 @@ internal partial class Module1
 				*(sbyte*)((nint)self + 8) = (sbyte)flag;
 			}
 		}
-		return *(int*)((nint)self + 4);
+		return (HINSTANCE__*)*(int*)((nint)self + 4);
 	}
 
 	internal static unsafe int dsk(CBCGPGridCtrlEx1EXT* self)
@@ -895,12 +895,12 @@ internal partial class Module1
 	/// </summary>
 	internal static unsafe void dtv(ia* self)
 	{
-		ia.CNode* node = *(int*)((nint)self + 4);
+		ia.CNode* node = (ia.CNode*)*(int*)((nint)self + 4);
 		if (node != null)
 		{
 			do
 			{
-				node = *(int*)node;
+				node = (ia.CNode*)*(int*)node;
 			}
 			while (node != null);
 		}
@@ -1185,7 +1185,7 @@ internal partial class Module1
 	{
 		if (self != null)
 		{
-			return *(int*)((nint)self + 32);
+			return (HWND__*)*(int*)((nint)self + 32);
 		}
 		return null;
 	}
@@ -1199,7 +1199,7 @@ internal partial class Module1
 	{
 		if (self != null)
 		{
-			return *(int*)((nint)self + 4);
+			return (HMENU__*)*(int*)((nint)self + 4);
 		}
 		return null;
 	}
