@@ -69,7 +69,7 @@ internal partial class Module1
 	{
 		// The tiles object is created on first call only, and later calls return the stored
 		// pointer.
-		if (*(CBCGPWinUITilesEx**)((byte*)control + 264) == null)
+		if ((CBCGPWinUITilesEx*)*(int*)((byte*)control + 264) == null)
 		{
 			CBCGPWinUITilesEx* memory = (CBCGPWinUITilesEx*)@new(8528u);
 			CBCGPWinUITilesEx* tiles = null;
@@ -91,10 +91,10 @@ internal partial class Module1
 					___CxxCallUnwindDelDtor((delegate*<void*, void>)(&dot), memory);
 				}
 			}
-			*(CBCGPWinUITilesEx**)((byte*)control + 264) = tiles;
+			*(int*)((byte*)control + 264) = (int)tiles;
 			*(sbyte*)((byte*)tiles + 8496) = 1;
 		}
-		return *(CBCGPWinUITiles**)((byte*)control + 264);
+		return (CBCGPWinUITiles*)*(int*)((byte*)control + 264);
 	}
 
 	internal static unsafe void TilesCtrlExDestruct(CBCGPWinUITilesCtrlEx* control)
@@ -166,7 +166,7 @@ internal partial class Module1
 
 	internal static unsafe CBCGPWinUITiles* TilesCtrlBottomExGetTiles(CBCGPWinUITilesCtrlBottomEx* control)
 	{
-		if (*(CBCGPWinUITilesEx**)((byte*)control + 264) == null)
+		if ((CBCGPWinUITilesEx*)*(int*)((byte*)control + 264) == null)
 		{
 			CBCGPWinUITilesEx* memory = (CBCGPWinUITilesEx*)@new(8528u);
 			CBCGPWinUITilesEx* tiles = null;
@@ -186,9 +186,9 @@ internal partial class Module1
 					___CxxCallUnwindDelDtor((delegate*<void*, void>)(&dot), memory);
 				}
 			}
-			*(CBCGPWinUITilesEx**)((byte*)control + 264) = tiles;
+			*(int*)((byte*)control + 264) = (int)tiles;
 		}
-		return *(CBCGPWinUITiles**)((byte*)control + 264);
+		return (CBCGPWinUITiles*)*(int*)((byte*)control + 264);
 	}
 
 	internal static unsafe void TilesCtrlBottomExDestruct(CBCGPWinUITilesCtrlBottomEx* control)
@@ -426,7 +426,7 @@ internal partial class Module1
 	{
 		// Handlers form a chain through the pointer at offset 340. Begin and end run over the
 		// whole chain, but AddValues touches only the handler it is given.
-		for (ST_PEEK_VALUES_HANDLER* current = handler; current != null; current = *(ST_PEEK_VALUES_HANDLER**)((byte*)current + 340))
+		for (ST_PEEK_VALUES_HANDLER* current = handler; current != null; current = (ST_PEEK_VALUES_HANDLER*)*(int*)((byte*)current + 340))
 		{
 			efk((kk*)((byte*)current + 48)).BeginTransation();
 			efk((kk*)((byte*)current + 132)).BeginTransation();
@@ -493,7 +493,7 @@ internal partial class Module1
 	{
 		// Must mirror PeekValuesHandlerBeginTransaction over the same chain and the same four
 		// series.
-		for (ST_PEEK_VALUES_HANDLER* current = handler; current != null; current = *(ST_PEEK_VALUES_HANDLER**)((byte*)current + 340))
+		for (ST_PEEK_VALUES_HANDLER* current = handler; current != null; current = (ST_PEEK_VALUES_HANDLER*)*(int*)((byte*)current + 340))
 		{
 			efk((kk*)((byte*)current + 48)).EndTransation();
 			efk((kk*)((byte*)current + 132)).EndTransation();
@@ -679,22 +679,22 @@ internal partial class Module1
 
 	internal static unsafe void NodeListFreeNode(lr* list, lr.CNode* node)
 	{
-		*(lr.CNode**)node = *(lr.CNode**)((byte*)list + 16);
-		*(lr.CNode**)((byte*)list + 16) = node;
+		*(int*)node = *(int*)((byte*)list + 16);
+		*(int*)((byte*)list + 16) = (int)node;
 		*(int*)((byte*)list + 12) = *(int*)((byte*)list + 12) - 1;
 		// When the last node goes, the list is reset to empty and the block memory held at offset
 		// 20 is released.
 		if (*(int*)((byte*)list + 12) == 0)
 		{
-			lr.CNode* current = *(lr.CNode**)((byte*)list + 4);
+			lr.CNode* current = (lr.CNode*)*(int*)((byte*)list + 4);
 			while (current != null)
 			{
-				current = *(lr.CNode**)current;
+				current = (lr.CNode*)*(int*)current;
 			}
 			*(int*)((byte*)list + 12) = 0;
-			*(lr.CNode**)((byte*)list + 16) = null;
-			*(lr.CNode**)((byte*)list + 8) = null;
-			*(lr.CNode**)((byte*)list + 4) = null;
+			*(int*)((byte*)list + 16) = 0;
+			*(int*)((byte*)list + 8) = 0;
+			*(int*)((byte*)list + 4) = 0;
 			fld(*(int*)((byte*)list + 20));
 			*(int*)((byte*)list + 20) = 0;
 		}
@@ -768,7 +768,7 @@ internal partial class Module1
 		{
 			return null;
 		}
-		return *(HDC__**)((byte*)dc + 4);
+		return (HDC__*)*(int*)((byte*)dc + 4);
 	}
 
 	internal static unsafe int WndSendMessage(CWnd* window, uint message, uint wParam, int lParam)
