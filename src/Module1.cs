@@ -172,7 +172,7 @@ internal partial class Module1
 	internal static unsafe bool dov(ATL.aa* str1, char* psz2)
 	{
 		int result;
-		if (((flm(str1, psz2) != 0) ? 1 : 0) != 0)
+		if (((flm(str1, psz2) == 0) ? 1 : 0) != 0)
 		{
 			result = 0;
 		}
