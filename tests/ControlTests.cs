@@ -1,0 +1,485 @@
+using System;
+using System.IO;
+using Xunit;
+using static Module1;
+
+/// <summary>The jobs on the dialogs and controls (JOBS.md 7 to 18).</summary>
+public unsafe class ControlTests
+{
+	private static T* Dlg<T>() where T : unmanaged
+	{
+		T* d = Heap.New<T>();
+		DialogCreate((CDialog*)d, 0, null);
+		return d;
+	}
+
+	private static CDataExchange* DX(void* d) => DataExchange((CWnd*)d, 0);
+
+	private static int H(void* p, int at = 0) => Heap.Field(p, at + 32);
+
+	/// <summary>A control (216 bytes, enough for a splitter) bound under the dialog.</summary>
+	private static CWnd* Ctl(void* dlg, int id = 1)
+	{
+		CWnd* c = Heap.New<CWnd>(216);
+		DDX_Control(DX(dlg), id, c);
+		return c;
+	}
+
+	private static void Bound(void* d, int[] ids, params int[] at)
+	{
+		for (int i = 0; i < ids.Length; i++)
+			Assert.True(H(d, at[i]) != 0 && GetDlgItem(H(d), ids[i]) == H(d, at[i]), "control " + ids[i]);
+	}
+
+	private static int[] Ints(void* p) => new[] { Heap.Field(p, 0), Heap.Field(p, 4), Heap.Field(p, 8), Heap.Field(p, 12) };
+
+	private static int[] Rect(int h)
+	{
+		int* r = Heap.New<int>(16);
+		GetWindowRect(h, (tagRECT*)r);
+		return Ints(r);
+	}
+
+	/// <summary>The lines (ID, enabled, text) that the stand-in prints for the dialog's windows.</summary>
+	private static string Tree(int h)
+	{
+		TextWriter old = Console.Out;
+		StringWriter w = new StringWriter();
+		Console.SetOut(w);
+		PrintWindowTree(h, 0);
+		Console.SetOut(old);
+		return w.ToString();
+	}
+
+	private static tagMSG* Msg(int message, int wParam)
+	{
+		int* m = Heap.New<int>(28);
+		m[1] = message;
+		m[2] = wParam;
+		return (tagMSG*)m;
+	}
+
+	private static double* Doubles(params double[] v)
+	{
+		double* p = Heap.New<double>(32);
+		for (int i = 0; i < v.Length; i++)
+			p[i] = v[i];
+		return p;
+	}
+
+	private static CDlgDomainAdd* Domain(byte flag)
+	{
+		CDlgDomainAdd* d = Dlg<CDlgDomainAdd>();
+		dpc(d, DX(d));
+		string[] texts = { "key", "user", "pass" };
+		for (int i = 0; i < 3; i++)
+			fmk((ATL.aa*)((byte*)d + 832 + i * 4), Heap.Text(texts[i]));
+		*((byte*)d + 828) = flag;
+		Assert.Equal(1, dpf(d));
+		return d;
+	}
+
+	[Fact]
+	public void DomainEditFillsSavedValuesAndLocksTheKey()
+	{
+		CDlgDomainAdd* d = Domain(1);
+		Bound(d, new[] { 1036, 1000, 1001 }, 480, 596, 712);
+		string tree = Tree(H(d));
+		Assert.Matches("id=1036 .*enabled=0 .*text=\"key\"", tree);
+		Assert.Matches("id=1000 .*enabled=1 .*text=\"user\"", tree);
+		Assert.Matches("id=1001 .*enabled=1 .*text=\"pass\"", tree);
+	}
+
+	[Fact]
+	public void DomainAddLeavesControlsUntouchedUnlessTheFlagIsOne()
+	{
+		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(Domain(0))));
+		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(Domain(2))));
+	}
+
+	[Fact]
+	public void EmailSettingsBindAndRestartTheTimer()
+	{
+		CDlgEmailSettings* d = Dlg<CDlgEmailSettings>();
+		dqw(d, DX(d));
+		Bound(d, new[] { 1008, 1000 }, 484, 600);
+		drh(d);
+		Assert.Equal(1, KillTimer(H(d), 1));
+	}
+
+	[Fact]
+	public void EmailSettingsPassMessagesToTheBase()
+	{
+		CDlgEmailSettings* d = Dlg<CDlgEmailSettings>();
+		Assert.Equal(1, dra(d, 1));
+		Assert.Equal(0, drb(d, 0, 0, Heap.New<int>(4)));
+		Assert.Equal(0, drc(d, 0, 0));
+		dqz(d, null);
+		drf(d, 1);
+		Assert.Equal(1, IsWindowVisible(H(d)));
+	}
+
+	[Fact]
+	public void FilterBindsLaysOutAndKeepsItsType()
+	{
+		CDlgFilter* d = Dlg<CDlgFilter>();
+		duv(d, DX(d));
+		Bound(d, new[] { 1008, 1009, 1006, 1007, 1005, 1012 }, 7088, 8432, 9776, 10468, 11160, 11944);
+		DDX_Control(DX(d), 2000, (CWnd*)((byte*)d + 1136));
+		DDX_Control(DX(d), 2001, (CWnd*)((byte*)d + 13936));
+		dvc(d, 0, 400, 300);
+		Assert.Equal(new[] { 10, 40, 390, 240 }, Rect(H(d, 1136)));
+		Assert.Equal(new[] { 10, 70, 390, 240 }, Rect(H(d, 13936)));
+		efc(d, 3);
+		Assert.Equal(3, Heap.Field(d, 572));
+	}
+
+	[Fact]
+	public void FilterLayoutPlacesTheSecondChildWhenTheFirstHasNoWindow()
+	{
+		CDlgFilter* d = Dlg<CDlgFilter>();
+		DDX_Control(DX(d), 2001, (CWnd*)((byte*)d + 13936));
+		dvc(d, 0, 200, 200);
+		Assert.Equal(0, H(d, 1136));
+		Assert.Equal(new[] { 10, 70, 190, 140 }, Rect(H(d, 13936)));
+	}
+
+	[Fact]
+	public void SettingsBindAndOpenTheDatabasePathPage()
+	{
+		CDlgSettingsNew* d = Dlg<CDlgSettingsNew>();
+		DlgSettingsNewDoDataExchange(d, DX(d));
+		Bound(d, new[] { 1029, 1030, 1031, 1032, 1033, 1034, 1005, 1006, 1009, 1013, 1014, 1039, 1040, 1041, 1043, 1042, 1044, 1015 },
+			18808, 20760, 22712, 24696, 26648, 28600, 32520, 34472, 36428, 36544, 36660, 36776, 36892, 37008, 37124, 37240, 37356, 30552);
+		DlgSettingsNewCommand1(d);
+		int page = GetDlgItem(H(d), 0);
+		Assert.NotEqual(0, GetDlgItem(page, 1000));
+		Assert.NotEqual(0, GetDlgItem(page, 1001));
+		Assert.Equal(1, DlgSettingsNewHandleMessage(d, 0, 0));
+	}
+
+	[Fact]
+	public void SettingsCommandsOpenTheirPagesAndOtherDialogsBind()
+	{
+		CDlgSettingsNew* d = Dlg<CDlgSettingsNew>(), s = Dlg<CDlgSettingsNew>();
+		DlgSettingsNewCommand2(d);
+		DlgSettingsNewCommand3(d);
+		DlgSettingsNewOnContextMenu(d, null, default);
+		Assert.Equal(0, GetDlgItem(H(d), 0));
+		DlgSettingsNewCommand4(d);
+		int page = GetDlgItem(H(d), 0);
+		Assert.NotEqual(0, GetDlgItem(page, 1000));
+		Assert.Equal(0, GetDlgItem(page, 1001));
+		DlgSettingsNewCommand5(s);
+		page = GetDlgItem(H(s), 0);
+		Assert.NotEqual(0, page);
+		Assert.Equal(0, GetDlgItem(page, 1000));
+		CDlgIncludeComponent* c = Dlg<CDlgIncludeComponent>();
+		dyc(c, DX(c));
+		Bound(c, new[] { 1008, 1042 }, 6600, 7944);
+		CDlgLearningStatusPopup* p = Dlg<CDlgLearningStatusPopup>();
+		dzb(p, DX(p));
+		Assert.Equal("", Tree(H(p)));
+	}
+
+	[Fact]
+	public void ShowHideSeriesBindsItsChecksAndSeesAllOff()
+	{
+		CDlgShowhideSeries* d = Dlg<CDlgShowhideSeries>();
+		DlgShowhideSeriesDoDataExchange(d, DX(d));
+		Bound(d, new[] { 1003, 1011, 1012, 1013, 1014, 1015, 1016, 1017 }, 480, 2440, 4400, 6360, 8320, 10280, 12240, 14200);
+		Assert.True(ebl(Heap.New<ST_ShowHideSeries>()));
+	}
+
+	[Fact]
+	public void ShowHideSeriesAnySingleFlagIsNotAllOff()
+	{
+		for (int i = 0; i < 8; i++)
+		{
+			ST_ShowHideSeries* s = Heap.New<ST_ShowHideSeries>();
+			((byte*)s)[i] = 1;
+			Assert.False(ebl(s), "flag " + i);
+		}
+	}
+
+	[Fact]
+	public void PleaseWaitCancelSetsTheFlag()
+	{
+		gbCancel = false;
+		DlgPleaseWaitOnCancel(Dlg<CDlgPleaseWait>());
+		Assert.True(gbCancel);
+		gbCancel = false;
+	}
+
+	[Fact]
+	public void PleaseWaitSwallowsClosingKeysAndDoubleClicks()
+	{
+		CDlgPleaseWait* d = Dlg<CDlgPleaseWait>();
+		foreach (int[] m in new[] { new[] { 256, 27 }, new[] { 256, 13 }, new[] { 163, 0 }, new[] { 515, 0 }, new[] { 260, 115 } })
+			Assert.Equal(1, DlgPleaseWaitPreTranslateMessage(d, Msg(m[0], m[1])));
+		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Msg(260, 65)));
+		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Msg(256, 115)));
+		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Msg(513, 0)));
+	}
+
+	[Fact]
+	public void MessageBoxCancelKeepsTheStyleAndEndsTheDialog()
+	{
+		CSysazoMessageBox* d = Dlg<CSysazoMessageBox>();
+		SetWindowLongW(H(d), -16, 0x10C80000);
+		fgl(d, 1, null, 0);
+		Assert.Equal(1, IsWindowVisible(H(d)));
+		ffn(d);
+		Assert.Equal(0x10C80000, GetWindowLongW(H(d), -16));
+		Assert.Equal(0, IsWindowVisible(H(d)));
+	}
+
+	[Fact]
+	public void GridShowsTheSwappedSortArrow()
+	{
+		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
+		GridSetSortColumn((CBCGPGridCtrl*)g, 2, true);
+		Assert.Equal(5, drx(g, 2, 1));
+	}
+
+	[Fact]
+	public void GridSortImagesSwapDescendingAndShiftTheRest()
+	{
+		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
+		GridSetSortColumn((CBCGPGridCtrl*)g, 2, false);
+		Assert.Equal(4, drx(g, 2, 1));
+		Assert.Equal(3, drx(g, 1, 1));
+		Assert.Equal(3, drx(g, 2, 0));
+	}
+
+	[Fact]
+	public void GridRowMetrics()
+	{
+		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
+		CBCGPGridCtrlEx1EXTExtraHight* x = Heap.New<CBCGPGridCtrlEx1EXTExtraHight>();
+		dsl(g);
+		GridCtrlExtraHightInitMetrics(x);
+		foreach (int at in new[] { 1500, 1504, 1508, 1520 })
+		{
+			Assert.Equal(20, Heap.Field(g, at));
+			Assert.Equal(50, Heap.Field(x, at));
+		}
+	}
+
+	[Fact]
+	public void GridSelectionColoursFollowTheSelectedFlag()
+	{
+		CBCGPGridItemSelection1* item = Heap.New<CBCGPGridItemSelection1>();
+		*((byte*)item + 296) = 1;
+		drl(item, null, default);
+		Assert.Equal(new[] { 0xFFFFFF, 14391348 }, new[] { Heap.Field(item, 32), Heap.Field(item, 36) });
+		*((byte*)item + 296) = 0;
+		drl(item, null, default);
+		Assert.Equal(new[] { 0, 0xFFFFFF }, new[] { Heap.Field(item, 32), Heap.Field(item, 36) });
+	}
+
+	[Fact]
+	public void GridRemovesARowAndItsDestructorFreesTheRows()
+	{
+		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
+		CBCGPGridCtrl* b = (CBCGPGridCtrl*)g;
+		GridAddRow(b);
+		CBCGPGridRow* r1 = GridAddRow(b), r2 = GridAddRow(b);
+		GridSetCurSel(b, 1);
+		GridCtrlEx1ExtRemoveRow(g, r1);
+		Assert.True(fpb(b) == r2);
+		GridCtrlExtraHightDestruct((CBCGPGridCtrlEx1EXTExtraHight*)g);
+		Assert.True(fpb(b) == null);
+	}
+
+	[Fact]
+	public void GridPopupItemKeepsItsCheck()
+	{
+		CBCGPGridPopupDlgItemEX* item = Heap.New<CBCGPGridPopupDlgItemEX>();
+		GridPopupDlgItemExSetCheck(item, true);
+		Assert.True(GridPopupDlgItemExIsChecked(item));
+		GridPopupDlgItemExSetCheck(item, false);
+		Assert.False(GridPopupDlgItemExIsChecked(item));
+	}
+
+	[Fact]
+	public void TilesAreMadeOnFirstUse()
+	{
+		CBCGPWinUITilesCtrlEx* c = Heap.New<CBCGPWinUITilesCtrlEx>();
+		CBCGPWinUITiles* t = TilesCtrlExGetTiles(c);
+		Assert.True(t != null && TilesCtrlExGetTiles(c) == t);
+		Assert.Equal(1, ((byte*)t)[8496]);
+	}
+
+	[Fact]
+	public void TilesBottomCaptionsScrollBarHitTestAndRect()
+	{
+		CBCGPWinUITilesCtrlBottomEx* c = Heap.New<CBCGPWinUITilesCtrlBottomEx>();
+		CBCGPWinUITilesEx* t = (CBCGPWinUITilesEx*)TilesCtrlBottomExGetTiles(c);
+		Assert.True(t != null && TilesCtrlBottomExGetTiles(c) == (CBCGPWinUITiles*)t);
+		Assert.Equal(0, ((byte*)t)[8496]);
+		Assert.Equal(7, Heap.Field(TilesExCreateGroupCaption(t, 7), 4));
+		CBCGPPoint* inside = (CBCGPPoint*)Doubles(5, 5), outside = (CBCGPPoint*)Doubles(20, 5);
+		Assert.False(egh(t, inside));
+		*(double*)((byte*)t + 4224) = 10; // scroll bar at +4200, its rect at +8: right, bottom
+		*(double*)((byte*)t + 4232) = 100;
+		Assert.True(egh(t, inside));
+		Assert.True(egi(t, inside) == null);
+		CBCGPWinUITileExFilter* f = Heap.New<CBCGPWinUITileExFilter>();
+		TileExFilterSetRect(f, (CBCGPRect*)Doubles(0, 0, 10, 10));
+		Assert.Equal(10.0, *(double*)((byte*)f + 24));
+		ezv((ob*)((byte*)t + 8), (ST_CDayNightNode*)f);
+		Assert.True(egi(t, inside) == (CBCGPWinUIBaseObject*)f);
+		Assert.True(egi(t, outside) == null);
+	}
+
+	[Fact]
+	public void SplitterLinksAWindowThatSharesItsParent()
+	{
+		CDialog* p = Dlg<CDialog>();
+		CSplitterControl* s = (CSplitterControl*)Ctl(p, 3000);
+		CWnd* w = Ctl(p, 3001);
+		Assert.Equal(1, eve(s, 1, w));
+		Assert.Equal(1, Heap.Field(s, 188 + 12));
+		Assert.Equal((int)w, Heap.Field((void*)Heap.Field(s, 188 + 4), 8));
+	}
+
+	[Fact]
+	public void SplitterRejectsBadLinksAndSetsItsCursorOnlyOverTheClientArea()
+	{
+		CDialog* p = Dlg<CDialog>();
+		CSplitterControl* s = (CSplitterControl*)Ctl(p, 3000);
+		CWnd* w = Ctl(p, 3001);
+		Assert.Equal(0, eve(s, 0, null));
+		Assert.Equal(0, eve(s, 2, w));
+		Assert.Equal(0, eve(s, 0, Ctl(Dlg<CDialog>(), 3001)));
+		Assert.Equal(0, Heap.Field(s, 160 + 12) + Heap.Field(s, 188 + 12));
+		*(int*)((byte*)s + 140) = 4242;
+		SetCursor(0);
+		Assert.Equal(0, euy(s, null, 2, 512));
+		Assert.Equal(0, SetCursor(0));
+		Assert.Equal(1, euy(s, null, 1, 512));
+		Assert.Equal(4242, SetCursor(0));
+	}
+
+	[Fact]
+	public void ComboBoxAddsFindsAndSelects()
+	{
+		CComboBox* c = (CComboBox*)Ctl(Dlg<CDialog>());
+		Assert.Equal(0, dta(c, Heap.Text("Apple")));
+		Assert.Equal(1, dta(c, Heap.Text("Banana")));
+		Assert.Equal(1, dsy(c, -1, Heap.Text("ban")));
+		Assert.Equal(0, dwm(c, -1, Heap.Text("app")));
+		Assert.Equal(1, dsz(c, 1));
+	}
+
+	[Fact]
+	public void ComboBoxInsertsSearchesAfterAnIndexWrapsAndMisses()
+	{
+		CComboBox* c = (CComboBox*)Ctl(Dlg<CDialog>());
+		dta(c, Heap.Text("Banana"));
+		Assert.Equal(0, dxj(c, 0, Heap.Text("Cherry")));
+		Assert.Equal(2, dxj(c, -1, Heap.Text("Blueberry")));
+		Assert.Equal(-1, dxj(c, 9, Heap.Text("Fig")));
+		Assert.Equal(2, dsy(c, 1, Heap.Text("b")));
+		Assert.Equal(1, dsy(c, 2, Heap.Text("b")));
+		Assert.Equal(-1, dsy(c, -1, Heap.Text("zz")));
+		Assert.Equal(-1, dwm(c, -1, Heap.Text("zz")));
+		Assert.Equal(-1, dsz(c, -1));
+	}
+
+	[Fact]
+	public void RectsAndWindowPlacement()
+	{
+		CRect* r = dpj(Heap.New<CRect>(), 10, 20, 110, 70);
+		Assert.Equal(new[] { 100, 50, 0 }, new[] { dsp(r), dsq(r), fgm(r) });
+		CWnd* w = Ctl(Dlg<CDialog>());
+		dso(w, dpk(r), 1);
+		Assert.Equal(new[] { 10, 20, 110, 70 }, Rect(H(w)));
+		evg(r, 5, -5);
+		Assert.Equal(new[] { 15, 15, 115, 65 }, Ints(r));
+		dsr(w, (tagRECT*)r);
+		Assert.Equal(new[] { 10, 20, 110, 70 }, Ints(r));
+		dpl(w, (tagRECT*)r);
+		Assert.Equal(new[] { 0, 0, 100, 50 }, Ints(r));
+		Assert.Equal(1, fgm(dpj(r)));
+		fgn(r, 1, 2, 3, 4);
+		Assert.Equal(new[] { 1, 2, 3, 4 }, Ints(r));
+	}
+
+	[Fact]
+	public void WindowEnableVisibleAndIconic()
+	{
+		CWnd* w = Ctl(Dlg<CDialog>());
+		dqe(w);
+		Assert.Equal(1, EnableWindow(H(w), 0));
+		dqf(w);
+		Assert.Equal(0, EnableWindow(H(w), 1));
+		Assert.Equal(1, WndIsWindowVisible(w));
+		foy(w, 0);
+		Assert.Equal(0, WndIsWindowVisible(w));
+		Assert.Equal(0, WndIsIconic(w));
+		SetWindowLongW(H(w), -16, 0x20000000);
+		Assert.Equal(1, WndIsIconic(w));
+		Assert.Equal(H(w), (int)dwi(w));
+		Assert.True(dwi(null) == null);
+	}
+
+	[Fact]
+	public void FontsAndMenus()
+	{
+		int* lf = Heap.New<int>(92), back = Heap.New<int>(92);
+		lf[0] = -12;
+		lf[4] = 700;
+		CFont* f = Heap.New<CFont>();
+		Assert.Equal(1, egj(f, (tagLOGFONTW*)lf));
+		Assert.Equal(92, dwh(f, (tagLOGFONTW*)back));
+		Assert.Equal(new[] { -12, 700 }, new[] { back[0], back[4] });
+		CWnd* w = Ctl(Dlg<CDialog>());
+		Assert.True(fgs(w) == null);
+		dwo(w, f, 1);
+		Assert.Equal(Heap.Field(f, 4), Heap.Field(fgs(w), 4));
+		dwo(w, null, 0);
+		Assert.True(fgs(w) == null);
+		CMenu* m = Heap.New<CMenu>();
+		Assert.Equal(1, dwl(m, 200));
+		Assert.True(dwk(m) != null && (int)dwk(m) == Heap.Field(m, 4));
+		Assert.True(dwj(m, 0) == null);
+		Assert.True(dwk(null) == null);
+	}
+
+	[Fact]
+	public void DcColoursNeedAnHdc()
+	{
+		CDC* dc = Heap.New<CDC>();
+		Assert.Throws<ArgumentException>(() => DcSetDCBrushColor(dc, 1));
+		Assert.Throws<ArgumentException>(() => DcSetDCPenColor(dc, 1));
+		*(int*)((byte*)dc + 4) = 7771;
+		Assert.Equal(0xFFFFFFu, DcSetDCBrushColor(dc, 0xFF));
+		Assert.Equal(0xFFu, DcSetDCBrushColor(dc, 0));
+		Assert.Equal(0u, DcSetDCPenColor(dc, 0xFF00));
+		Assert.Equal(0xFF00u, DcSetDCPenColor(dc, 0));
+	}
+
+	[Fact]
+	public void DateTimeStyleSetsFiveFlagsAndClearsFourWithinItsMask()
+	{
+		CBCGPDateTimeCtrlEx* c = Heap.New<CBCGPDateTimeCtrlEx>();
+		*(uint*)((byte*)c + 120) = 0xFFFFFFFF;
+		dwp(c);
+		Assert.Equal(0xFFFFFE73u, *(uint*)((byte*)c + 120));
+	}
+
+	[Fact]
+	public void VisualManagerColoursAndForwardedDrawing()
+	{
+		CBCGPVisualManager2013Ex* v = Heap.New<CBCGPVisualManager2013Ex>();
+		Assert.Equal(16711680u, VisualManager2013ExGetHyperlinkColor(v, null));
+		Assert.Equal(0u, VisualManager2013ExGetStatusBarTextColor(v, null));
+		Assert.Equal(1, VisualManager2013ExDrawCheckBoxState(v, null, default, 0, 1, 1, 0));
+		Assert.Equal(1, VisualManager2013ExDrawRadioButton(v, null, default, 0, 1, 1, 0));
+		byte* rc = (byte*)GetVisualManager2013ExBaseClass();
+		Assert.Equal("CSysazoVisualManager", new string((sbyte*)*(int*)rc));
+		Assert.Equal("CBCGPVisualManager2013", new string((sbyte*)*(int*)*(int*)(rc + 16)));
+	}
+}

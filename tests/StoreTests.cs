@@ -1,0 +1,191 @@
+using System;
+using System.Data;
+using System.Data.SQLite;
+using System.IO;
+using System.Runtime.InteropServices;
+using Xunit;
+
+/// <summary>Peak values on SQLite, the managed handles, and the application's data.</summary>
+public unsafe class StoreTests
+{
+    private static ATL.COleDateTime Date(double value)
+    {
+        ATL.COleDateTime dt = default;
+        Module1.dwg(&dt, value);
+        return dt;
+    }
+
+    private static ST_PEEK_VALUES_HANDLER* Handler(string db, string name)
+    {
+        ST_PEEK_VALUES_HANDLER* handler = Heap.New<ST_PEEK_VALUES_HANDLER>();
+        Module1.PeekValuesHandlerInitialize(handler, db, name);
+        return handler;
+    }
+
+    private static string Row(string db, string table)
+    {
+        using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + db))
+        {
+            connection.Open();
+            SQLiteDataReader reader = new SQLiteCommand("SELECT * FROM " + table, connection).ExecuteReader();
+            string rows = "";
+            while (reader.Read())
+            {
+                rows += string.Format("{0}:{1},{2},{3},{4};", reader[0], reader[1], reader[2], reader[3], reader[4]);
+            }
+            return rows;
+        }
+    }
+
+    [Fact]
+    public void PeakValuesAreStoredInOneTransactionAndUpdated()
+    {
+        string db = Path.GetTempFileName();
+        ST_PEEK_VALUES_HANDLER* handler = Handler(db, "P");
+        Module1.PeekValuesHandlerBeginTransaction(handler);
+        Module1.PeekValuesHandlerAddValues(handler, Date(45000.5), 10, 5, 3, 1);
+        Assert.Equal("", Row(db, "PTotal"));
+        Module1.PeekValuesHandlerEndTransaction(handler);
+        Assert.Equal("45000.5:0,10,10,10;", Row(db, "PTotal"));
+        Assert.Equal("45000.5:0,5,5,5;", Row(db, "PHigh"));
+        Assert.Equal("45000.5:0,0,3,3;", Row(db, "PMedium"));
+        Assert.Equal("45000.5:0,0,0,1;", Row(db, "PLow"));
+        Module1.PeekValuesHandlerBeginTransaction(handler);
+        Module1.PeekValuesHandlerAddValues(handler, Date(45000.5), 12, 6, 4, 2);
+        Module1.PeekValuesHandlerEndTransaction(handler);
+        Module1.eyd(handler);
+        Assert.Equal("45000.5:0,12,12,12;", Row(db, "PTotal"));
+        Assert.Equal("45000.5:0,0,0,2;", Row(db, "PLow"));
+        Module1.efn(handler);
+        Assert.Equal(0, Heap.Field(handler, 300));
+    }
+
+    [Fact]
+    public void CurrentPeakIsFoundInTheLinkedHandlerByMode()
+    {
+        string db = Path.GetTempFileName();
+        ST_PEEK_VALUES_HANDLER* first = Handler(db, "A");
+        ST_PEEK_VALUES_HANDLER* linked = Handler(db, "B");
+        *(int*)((byte*)first + 340) = (int)linked;
+        Module1.PeekValuesHandlerBeginTransaction(first);
+        Module1.PeekValuesHandlerAddValues(linked, Date(45001.25), 7, 2, 4, 6);
+        Module1.PeekValuesHandlerEndTransaction(first);
+        for (int mode = 0; mode < 4; mode++)
+        {
+            Assert.True(Module1.eyh(first, 7, 45001.25, mode));
+        }
+        Assert.False(Module1.eyh(first, 7, 45001.25, 4));
+        Assert.False(Module1.eyh(first, 7, 45002, 0));
+        Assert.True(Module1.eyh(first, 2, 45001.25, 0));
+        Assert.False(Module1.eyh(first, 2, 45001.25, 1));
+        Assert.True(Module1.eyh(first, 4, 45001.25, 1));
+        Assert.True(Module1.eyh(first, 6, 45001.25, 2));
+        Assert.False(Module1.eyh(first, 6, 45001.25, 3));
+        Assert.False(Module1.eyh(linked, 7, 45001.25, 0));
+        Module1.eyd(first);
+    }
+
+    [Fact]
+    public void AdapterHolderCountsTheRowsOfItsFirstTable()
+    {
+        CSQLiteDataAdapterindependent* holder = Heap.New<CSQLiteDataAdapterindependent>();
+        Module1.dwq((je*)holder);
+        Module1.dwr((jf*)((byte*)holder + 4));
+        Assert.False(Module1.dxb(holder));
+        Assert.Equal(0, Module1.eyc(holder));
+        DataSet data = new DataSet();
+        data.Tables.Add().Columns.Add("n");
+        data.Tables[0].Rows.Add(1);
+        data.Tables[0].Rows.Add(2);
+        Module1.dwt((jf*)((byte*)holder + 4), data);
+        SQLiteDataAdapter adapter = new SQLiteDataAdapter();
+        Module1.dws((je*)holder, adapter);
+        Assert.True(Module1.dxb(holder));
+        Assert.Equal(2, Module1.eyc(holder));
+        Assert.Same(adapter, Module1.dwu((je*)holder));
+        Assert.Same(adapter, Module1.dwy((je*)holder));
+        Module1.dww((je*)holder);
+        Module1.dwx((jf*)((byte*)holder + 4));
+        Assert.Equal(0, Heap.Field(holder, 0) | Heap.Field(holder, 4));
+    }
+
+    [Fact]
+    public void ManagedHandlesGiveTheirObjectAndAreFreedOnce()
+    {
+        int* slots = Heap.New<int>(24);
+        object[] targets = { new CSQLLiteHandlerGrid(), new CSQLLiteHandlerBackGround(), new CBackGround() };
+        for (int i = 0; i < 3; i++)
+        {
+            slots[i] = (int)(IntPtr)GCHandle.Alloc(targets[i]);
+        }
+        Assert.Same(targets[0], Module1.efv((ko*)slots));
+        Assert.Same(targets[0], Module1.ezd((ko*)slots));
+        Assert.Same(targets[1], Module1.ezb((nv*)(slots + 1)));
+        Assert.Same(targets[2], Module1.GetBackGround((lz*)(slots + 2)));
+        Assert.Same(targets[2], Module1.GetBackGroundTarget((lz*)(slots + 2)));
+        Module1.ezc((ko*)slots);
+        Module1.fez((nv*)(slots + 1));
+        Module1.FreeBackGround((lz*)(slots + 2));
+        Assert.Equal(0, slots[0] | slots[1] | slots[2]);
+    }
+
+    [Fact]
+    public void DayNightRecordIsAddedOnlyForASetDate()
+    {
+        byte* dayNight = Heap.New<byte>(sizeof(CDayNight));
+        *(int*)(dayNight + 24) = 6;
+        *(int*)(dayNight + 28) = 18;
+        Module1.eyw((CDayNight*)dayNight);
+        Assert.Equal(0, Heap.Field(dayNight, 32 + 12));
+        *(double*)dayNight = 45000;
+        Module1.eyw((CDayNight*)dayNight);
+        *(double*)(dayNight + 12) = 45000;
+        Module1.eyw((CDayNight*)dayNight);
+        Assert.Equal(2, Heap.Field(dayNight, 32 + 12));
+        int* record = (int*)Heap.Field((void*)Heap.Field(dayNight, 32 + 8), 8);
+        Assert.Equal(new[] { 6, 18 }, new[] { record[0], record[1] });
+    }
+
+    [Fact]
+    public void GraphDataParticipantsAndUbaHandlers()
+    {
+        byte* graph = Heap.New<byte>(sizeof(CGraphDatahandler));
+        graph[44] = 1;
+        Module1.exu((CGraphDatahandler*)graph);
+        Assert.Equal(1, graph[56]);
+        Assert.Equal(0, graph[44]);
+        CParticipentHelper* helper = Heap.New<CParticipentHelper>();
+        *(int*)((byte*)helper + 12) = 3;
+        Assert.Equal(3, Module1.ParticipentHelperGetCount(helper));
+        CUBAHandler* kept = Heap.New<CUBAHandler>(40);
+        Module1.UbaHandlerScalarDeletingDestructor(kept, 0);
+        Assert.NotEqual((IntPtr)kept, (IntPtr)Heap.New<byte>(40));
+        CUBAHandler* deleted = Heap.New<CUBAHandler>(40);
+        Module1.UbaHandlerScalarDeletingDestructor(deleted, 1);
+        Assert.Equal((IntPtr)deleted, (IntPtr)Heap.New<byte>(40));
+    }
+
+    [Fact]
+    public void ApplicationSeriesFlagsAndOptions()
+    {
+        CCaldeVexApp* app = Heap.New<CCaldeVexApp>();
+        byte* series = (byte*)app + 820, flags = (byte*)app + 848;
+        for (int i = 1; i <= 3; i++)
+        {
+            Module1.ezv((ob*)series, (ST_CDayNightNode*)(i * 16));
+            Module1.ezv((ob*)flags, (ST_CDayNightNode*)(i % 2));
+        }
+        Assert.Equal(0u, Module1.ebn(app, (CBCGPChartSeries*)32));
+        Assert.Equal(1u, Module1.ebn(app, (CBCGPChartSeries*)48));
+        Assert.Equal(0xFFu, Module1.ebn(app, (CBCGPChartSeries*)64));
+        Module1.ebm(app);
+        Assert.Equal(0, Heap.Field(series, 12) | Heap.Field(series, 4) | Heap.Field(flags, 12) | Heap.Field(flags, 20));
+        Assert.Equal(0xFFu, Module1.ebn(app, (CBCGPChartSeries*)48));
+        *(int*)((byte*)app + 172) = 32 | 8 | 1;
+        Assert.Equal(new[] { 32, 0, 8, 0, 0, 1 }, new[] { Module1.AppGetOptionFlag32((CWinApp*)app), Module1.AppGetOptionFlag16((CWinApp*)app), Module1.AppGetOptionFlag8((CWinApp*)app), Module1.AppGetOptionFlag4((CWinApp*)app), Module1.AppGetOptionFlag2((CWinApp*)app), Module1.AppGetOptionFlag1((CWinApp*)app) });
+        *(int*)((byte*)Module1.AfxGetModuleState() + 4) = (int)app;
+        Assert.Equal((IntPtr)app, (IntPtr)Module1.AfxGetApp());
+        Assert.Equal(1, Module1.GetEnabledUsers());
+        Assert.Equal(5000u, Module1.AppGetDefaultTimeout((CWinApp*)app));
+    }
+}
