@@ -34,7 +34,7 @@ internal unsafe partial class Module1
                 {
                     throw new OutOfMemoryException("no heap region below 2 GiB");
                 }
-                heapNext = (byte*)region + 4;
+                heapNext = (byte*)region + 8;
                 heapEnd = (byte*)region + HeapSize;
             }
             if (freeBlocks.TryGetValue(size, out Stack<IntPtr> blocks) && blocks.Count > 0)
