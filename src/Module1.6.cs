@@ -16,6 +16,9 @@ internal partial class Module1
 
     internal static unsafe ST_PEEK_VALUES_HANDLER* gpPeekValuesHandler;
 
+    /// <summary>CDlgMain's panes: the grids, the report grid and the graph.</summary>
+    private static readonly int[] mainPanes = { 832, 1096, 7176, 25416, 32960 };
+
     internal static void SetPageNumber(int nPage, bool bUpdate)
     {
         nGLastPage = nPage;
@@ -50,7 +53,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ecj(CDlgMain* b, int cx, int cy)
     {
-        foreach (int offset in new[] { 832, 1096, 7176, 25416, 32960 })
+        foreach (int offset in mainPanes)
         {
             CWnd* pane = (CWnd*)((byte*)b + offset);
             if (*(int*)((byte*)pane + 32) != 0)

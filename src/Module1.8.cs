@@ -2,8 +2,6 @@ using System;
 
 internal partial class Module1
 {
-    private static readonly int[] mainPanes = { 832, 1096, 7176, 25416, 32960 };
-
     /// <summary>
     /// Creates the application object, the peak-values store on the database file and the main
     /// window: CDlgOuter with CDlgMain at +480, CDlgMain's controls bound and its panes made, the

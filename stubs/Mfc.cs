@@ -537,13 +537,10 @@ internal unsafe partial class Module1
         return ListAddTail(self, (int)newElement);
     }
 
-    /// <summary>CList::RemoveAll: the list is emptied and its blocks freed.</summary>
+    /// <summary>CList::RemoveAll, as the program's own instantiation dtv does it.</summary>
     internal static void ftu(kn* self)
     {
-        int* l = (int*)self;
-        l[1] = l[2] = l[3] = l[4] = 0;
-        fld(l[5]);
-        l[5] = 0;
+        dtv((ia*)self);
     }
 
     /// <summary>
