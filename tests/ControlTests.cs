@@ -33,13 +33,6 @@ public unsafe class ControlTests
 
 	private static int[] Ints(void* p) => new[] { Heap.Field(p, 0), Heap.Field(p, 4), Heap.Field(p, 8), Heap.Field(p, 12) };
 
-	private static int[] Rect(int h)
-	{
-		int* r = Heap.New<int>(16);
-		GetWindowRect(h, (tagRECT*)r);
-		return Ints(r);
-	}
-
 	/// <summary>The lines (ID, enabled, text) that the stand-in prints for the dialog's windows.</summary>
 	private static string Tree(int h)
 	{
@@ -49,14 +42,6 @@ public unsafe class ControlTests
 		PrintWindowTree(h, 0);
 		Console.SetOut(old);
 		return w.ToString();
-	}
-
-	private static tagMSG* Msg(int message, int wParam)
-	{
-		int* m = Heap.New<int>(28);
-		m[1] = message;
-		m[2] = wParam;
-		return (tagMSG*)m;
 	}
 
 	private static double* Doubles(params double[] v)
@@ -128,8 +113,8 @@ public unsafe class ControlTests
 		DDX_Control(DX(d), 2000, (CWnd*)((byte*)d + 1136));
 		DDX_Control(DX(d), 2001, (CWnd*)((byte*)d + 13936));
 		dvc(d, 0, 400, 300);
-		Assert.Equal(new[] { 10, 40, 390, 240 }, Rect(H(d, 1136)));
-		Assert.Equal(new[] { 10, 70, 390, 240 }, Rect(H(d, 13936)));
+		Assert.Equal(new[] { 10, 40, 390, 240 }, Heap.Rect(H(d, 1136)));
+		Assert.Equal(new[] { 10, 70, 390, 240 }, Heap.Rect(H(d, 13936)));
 		efc(d, 3);
 		Assert.Equal(3, Heap.Field(d, 572));
 	}
@@ -141,7 +126,7 @@ public unsafe class ControlTests
 		DDX_Control(DX(d), 2001, (CWnd*)((byte*)d + 13936));
 		dvc(d, 0, 200, 200);
 		Assert.Equal(0, H(d, 1136));
-		Assert.Equal(new[] { 10, 70, 190, 140 }, Rect(H(d, 13936)));
+		Assert.Equal(new[] { 10, 70, 190, 140 }, Heap.Rect(H(d, 13936)));
 	}
 
 	[Fact]
@@ -216,10 +201,10 @@ public unsafe class ControlTests
 	{
 		CDlgPleaseWait* d = Dlg<CDlgPleaseWait>();
 		foreach (int[] m in new[] { new[] { 256, 27 }, new[] { 256, 13 }, new[] { 163, 0 }, new[] { 515, 0 }, new[] { 260, 115 } })
-			Assert.Equal(1, DlgPleaseWaitPreTranslateMessage(d, Msg(m[0], m[1])));
-		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Msg(260, 65)));
-		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Msg(256, 115)));
-		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Msg(513, 0)));
+			Assert.Equal(1, DlgPleaseWaitPreTranslateMessage(d, Heap.Msg(m[0], m[1])));
+		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Heap.Msg(260, 65)));
+		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Heap.Msg(256, 115)));
+		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Heap.Msg(513, 0)));
 	}
 
 	[Fact]
@@ -395,7 +380,7 @@ public unsafe class ControlTests
 		Assert.Equal(new[] { 100, 50, 0 }, new[] { dsp(r), dsq(r), fgm(r) });
 		CWnd* w = Ctl(Dlg<CDialog>());
 		dso(w, dpk(r), 1);
-		Assert.Equal(new[] { 10, 20, 110, 70 }, Rect(H(w)));
+		Assert.Equal(new[] { 10, 20, 110, 70 }, Heap.Rect(H(w)));
 		evg(r, 5, -5);
 		Assert.Equal(new[] { 15, 15, 115, 65 }, Ints(r));
 		dsr(w, (tagRECT*)r);

@@ -11,29 +11,14 @@ public unsafe class MainWindowTests
 
     private int Hwnd(int offset) => *(int*)(Main + offset + 32);
 
-    private static int[] Rect(int hWnd)
-    {
-        int* r = Heap.New<int>(16);
-        Module1.GetWindowRect(hWnd, (tagRECT*)r);
-        return new[] { r[0], r[1], r[2], r[3] };
-    }
-
-    private static tagMSG* Msg(int message, int wParam)
-    {
-        int* m = Heap.New<int>(28);
-        m[1] = message;
-        m[2] = wParam;
-        return (tagMSG*)m;
-    }
-
     [Fact]
     public void MainWindowLaysOutBothDialogsOnResize()
     {
         Module1.Resize(outer, 640, 480);
-        Assert.Equal(new[] { 0, 0, 640, 480 }, Rect(*(int*)(Main + 32)));
-        Assert.Equal(new[] { 0, 0, 640, 480 }, Rect(*(int*)((byte*)outer + 73880 + 32)));
-        Assert.Equal(new[] { 10, 40, 630, 470 }, Rect(Hwnd(25416)));
-        Assert.Equal(new[] { 10, 40, 630, 470 }, Rect(Hwnd(32960)));
+        Assert.Equal(new[] { 0, 0, 640, 480 }, Heap.Rect(*(int*)(Main + 32)));
+        Assert.Equal(new[] { 0, 0, 640, 480 }, Heap.Rect(*(int*)((byte*)outer + 73880 + 32)));
+        Assert.Equal(new[] { 10, 40, 630, 470 }, Heap.Rect(Hwnd(25416)));
+        Assert.Equal(new[] { 10, 40, 630, 470 }, Heap.Rect(Hwnd(32960)));
         Assert.Equal(1, Module1.DlgOuterOnEraseBkgnd(outer, null));
     }
 
@@ -51,18 +36,18 @@ public unsafe class MainWindowTests
     [Fact]
     public void EscEnterAndAltF4AreSwallowed()
     {
-        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Msg(256, 27)));
-        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Msg(256, 13)));
-        Assert.Equal(0, Module1.edo((CDlgMain*)Main, Msg(256, 65)));
-        Assert.Equal(0, Module1.edo((CDlgMain*)Main, Msg(274, 0xF060)));
+        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Heap.Msg(256, 27)));
+        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Heap.Msg(256, 13)));
+        Assert.Equal(0, Module1.edo((CDlgMain*)Main, Heap.Msg(256, 65)));
+        Assert.Equal(0, Module1.edo((CDlgMain*)Main, Heap.Msg(274, 0xF060)));
         Module1.SetKeyDown(115, true);
-        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Msg(274, 0xF060)));
+        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Heap.Msg(274, 0xF060)));
         Module1.SetKeyDown(115, false);
-        Assert.Equal(1, Module1.DlgOuterPreTranslateMessage(outer, Msg(256, 27)));
-        Assert.Equal(0, Module1.DlgOuterPreTranslateMessage(outer, Msg(256, 65)));
+        Assert.Equal(1, Module1.DlgOuterPreTranslateMessage(outer, Heap.Msg(256, 27)));
+        Assert.Equal(0, Module1.DlgOuterPreTranslateMessage(outer, Heap.Msg(256, 65)));
         CDlgNextBack* nextBack = Heap.New<CDlgNextBack>();
-        Assert.Equal(1, Module1.DlgNextBackPreTranslateMessage(nextBack, Msg(513, 13)));
-        Assert.Equal(0, Module1.DlgNextBackPreTranslateMessage(nextBack, Msg(256, 65)));
+        Assert.Equal(1, Module1.DlgNextBackPreTranslateMessage(nextBack, Heap.Msg(513, 13)));
+        Assert.Equal(0, Module1.DlgNextBackPreTranslateMessage(nextBack, Heap.Msg(256, 65)));
     }
 
     [Fact]
@@ -129,7 +114,7 @@ public unsafe class MainWindowTests
         Module1.Act(outer, "select 2");
         Assert.Equal(-1, Heap.Field(Main, 71000));
         Module1.GridSetCurSel((CBCGPGridCtrl*)(Main + 25416), 4);
-        Module1.eeg((CBCGPReportCtrlSqlLite*)(Main + 25416), Msg(256, 0));
+        Module1.eeg((CBCGPReportCtrlSqlLite*)(Main + 25416), Heap.Msg(256, 0));
         Assert.Equal(-1, Heap.Field(Main, 71000));
         Module1.Act(outer, "select 4");
         Assert.Equal(4, Heap.Field(Main, 71000));

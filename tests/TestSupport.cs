@@ -25,4 +25,21 @@ internal static unsafe class Heap
     {
         return *(int*)((byte*)obj + offset);
     }
+
+    /// <summary>The window's rect as left, top, right, bottom.</summary>
+    internal static int[] Rect(int hWnd)
+    {
+        int* r = New<int>(16);
+        Module1.GetWindowRect(hWnd, (tagRECT*)r);
+        return new[] { r[0], r[1], r[2], r[3] };
+    }
+
+    /// <summary>A MSG with its message at +4 and wParam at +8.</summary>
+    internal static tagMSG* Msg(int message, int wParam)
+    {
+        int* m = New<int>(28);
+        m[1] = message;
+        m[2] = wParam;
+        return (tagMSG*)m;
+    }
 }
