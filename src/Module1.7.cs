@@ -17,7 +17,7 @@ internal class CSQLShell
     private CSQLShell(string strPath)
     {
         m_strPath = strPath;
-        m_connection = new SQLiteConnection("Data Source=" + strPath);
+        m_connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = strPath }.ConnectionString);
         m_connection.Open();
     }
 

@@ -179,7 +179,11 @@ internal unsafe partial class Module1
             return 0;
         }
         g.Rows.RemoveAt(index);
-        if (g.Current >= g.Rows.Count)
+        if (index < g.Current)
+        {
+            g.Current--;
+        }
+        else if (g.Current >= g.Rows.Count)
         {
             g.Current = -1;
         }
@@ -268,8 +272,11 @@ internal unsafe partial class Module1
     {
     }
 
+    /// <summary>The destructor deletes the tiles object that the control holds at +264.</summary>
     internal static void fyy(CBCGPWinUITilesCtrl* self)
     {
+        delete((void*)*(int*)((byte*)self + 264));
+        *(int*)((byte*)self + 264) = 0;
     }
 
     internal static void fyv(CBCGPWinUIBaseObject* self, CBCGPRect* rect)

@@ -169,7 +169,7 @@ internal unsafe partial class Module1
             *pDate = new DateTime(f[0], f[1], f[3], f[4], f[5], f[6]).ToOADate();
             return 1;
         }
-        catch (ArgumentOutOfRangeException)
+        catch (Exception e) when (e is ArgumentOutOfRangeException || e is OverflowException)
         {
             return 0;
         }

@@ -463,7 +463,8 @@ internal unsafe partial class Module1
             return 0;
         }
         string text = new System.ComponentModel.Win32Exception((int)dwMessageId).Message + "\r\n";
-        if (text.Length >= nSize)
+        // Mono names a number that it has no text for "mono-io-layer-error (N)"; the system has none.
+        if (text.Length >= nSize || text.StartsWith("mono-io-layer-error"))
         {
             return 0;
         }
@@ -623,7 +624,15 @@ internal unsafe partial class Module1
         {
             return 6;
         }
-        string name = Str(lpSubKey) ?? "";
+        string[] path = (Str(lpSubKey) ?? "").Split(new[] { '\\' }, StringSplitOptions.RemoveEmptyEntries);
+        string name = path.Length > 0 ? path[path.Length - 1] : "";
+        for (int i = 0; i < path.Length - 1; i++)
+        {
+            if (!key.Keys.TryGetValue(path[i], out key))
+            {
+                return 2;
+            }
+        }
         if (!key.Keys.TryGetValue(name, out RegKey sub))
         {
             return 2;

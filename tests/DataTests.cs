@@ -93,6 +93,8 @@ public unsafe class DataTests
         Assert.Equal(1, eun(r, T("B\\Sub"), T("K"), T("1")));
         Assert.Equal(0, eun(r, T("B"), null, null));
         Assert.Equal(1, eun(r, T("B\\Sub"), T("K"), null));
+        Assert.Equal(1, eun(r, T("B\\Sub"), null, null));
+        Assert.Equal(1, eun(r, T("B"), null, null));
         Assert.False(File.Exists(new string((char*)Heap.Field(r, 8))));
         int* key = Heap.New<int>(8);
         int h = key[0] = (int)eui(r, T("A"));

@@ -121,6 +121,8 @@ public unsafe class ValueTests
         ushort* f = (ushort*)st;
         f[0] = 2024; f[1] = 13; f[3] = 1;
         Assert.Equal(1, At(M.dpr(D(0), st), 8));
+        f[0] = 99; f[1] = 12;
+        Assert.Equal(1, At(M.dpr(D(0), st), 8));
 
         var span = Heap.New<ATL.COleDateTimeSpan>();
         foreach (var (days, hours, status) in new[] { (3615897, 0, 0), (-3615897, 0, 0), (3615897, 1, 1), (-3615898, 0, 1) })
@@ -264,6 +266,7 @@ public unsafe class ValueTests
         var buf = Heap.New<char>(1024);
         uint len = M.FormatMessage(0x1000, null, 2, 0, buf, 512, null); // ERROR_FILE_NOT_FOUND
         Assert.Equal(new System.ComponentModel.Win32Exception(2).Message + "\r\n", new string(buf, 0, (int)len));
+        Assert.Equal(0u, M.FormatMessage(0x1000, null, 123456, 0, buf, 512, null));
 
         var file = Heap.New<CFile>();
         M.dvx(file, Heap.Text(to));
