@@ -63,29 +63,46 @@ internal partial class Module1
         }
     }
 
-    /// <summary>Shows a settings page as a child dialog of the settings dialog.</summary>
-    private static unsafe CWnd* SettingsPage(CDlgSettingsNew* b, int size)
+    /// <summary>
+    /// The settings pages are child dialogs whose ID is their command's number (1, 4, 5): a command
+    /// makes its page on first use, shows it over the settings dialog's client area and hides the
+    /// other pages.
+    /// </summary>
+    private static unsafe CWnd* SettingsPage(CDlgSettingsNew* b, int size, int nID)
     {
-        CWnd* page = (CWnd*)@new((uint)size);
-        DialogCreate((CDialog*)page, 0, (CWnd*)b);
+        int hWnd = *(int*)((byte*)b + 32);
+        foreach (int id in new[] { 1, 4, 5 })
+        {
+            ShowWindow(GetDlgItem(hWnd, id), id == nID ? 5 : 0);
+        }
+        CWnd* page = fox((CWnd*)b, nID);
+        if (page == null)
+        {
+            page = (CWnd*)@new((uint)size);
+            DialogCreate((CDialog*)page, (uint)nID, (CWnd*)b);
+        }
+        tagRECT* rect = (tagRECT*)@new(16);
+        dpl((CWnd*)b, rect);
+        dso(page, rect, 1);
+        delete(rect);
         return page;
     }
 
     internal static unsafe void eod(CDlgSettingsNew* b)
     {
-        CWnd* page = SettingsPage(b, sizeof(CDlgSettingsDatabasePath));
+        CWnd* page = SettingsPage(b, sizeof(CDlgSettingsDatabasePath), 1);
         DlgSettingsDatabasePathDoDataExchange((CDlgSettingsDatabasePath*)page, DataExchange(page, 0));
     }
 
     internal static unsafe void enz(CDlgSettingsNew* b)
     {
-        CWnd* page = SettingsPage(b, sizeof(CDlgSettingsLearningDuration));
+        CWnd* page = SettingsPage(b, sizeof(CDlgSettingsLearningDuration), 4);
         DlgSettingsLearningDurationDoDataExchange((CDlgSettingsLearningDuration*)page, DataExchange(page, 0));
     }
 
     internal static unsafe void eog(CDlgSettingsNew* b)
     {
-        CWnd* page = SettingsPage(b, sizeof(CDlgSqlSettings));
+        CWnd* page = SettingsPage(b, sizeof(CDlgSqlSettings), 5);
         DlgSqlSettingsDoDataExchange((CDlgSqlSettings*)page, DataExchange(page, 0));
     }
 

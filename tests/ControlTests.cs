@@ -15,6 +15,16 @@ public unsafe class ControlTests
 
 	private static CDataExchange* DX(void* d) => DataExchange((CWnd*)d, 0);
 
+	private CDlgOuter* outer;
+
+	/// <summary>Opens a dialog by the start's typed line, as a user does.</summary>
+	private T* Open<T>(string line) where T : unmanaged
+	{
+		outer = Start(Path.GetTempFileName(), 800, 600);
+		Assert.True(Act(outer, line));
+		return (T*)openedDialog;
+	}
+
 	private static int H(void* p, int at = 0) => Heap.Field(p, at + 32);
 
 	/// <summary>A control (216 bytes, enough for a splitter) bound under the dialog.</summary>
@@ -52,22 +62,10 @@ public unsafe class ControlTests
 		return p;
 	}
 
-	private static CDlgDomainAdd* Domain(byte flag)
-	{
-		CDlgDomainAdd* d = Dlg<CDlgDomainAdd>();
-		dpc(d, DX(d));
-		string[] texts = { "key", "user", "pass" };
-		for (int i = 0; i < 3; i++)
-			fmk((ATL.aa*)((byte*)d + 832 + i * 4), Heap.Text(texts[i]));
-		*((byte*)d + 828) = flag;
-		Assert.Equal(1, dpf(d));
-		return d;
-	}
-
 	[Fact]
 	public void DomainEditFillsSavedValuesAndLocksTheKey()
 	{
-		CDlgDomainAdd* d = Domain(1);
+		CDlgDomainAdd* d = Open<CDlgDomainAdd>("open domain key user pass");
 		Bound(d, new[] { 1036, 1000, 1001 }, 480, 596, 712);
 		string tree = Tree(H(d));
 		Assert.Matches("id=1036 .*enabled=0 .*text=\"key\"", tree);
@@ -78,24 +76,26 @@ public unsafe class ControlTests
 	[Fact]
 	public void DomainAddLeavesControlsUntouchedUnlessTheFlagIsOne()
 	{
-		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(Domain(0))));
-		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(Domain(2))));
+		CDlgDomainAdd* d = Open<CDlgDomainAdd>("open domain");
+		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(d)));
+		fmk((ATL.aa*)((byte*)d + 832), Heap.Text("key"));
+		*((byte*)d + 828) = 2;
+		Assert.Equal(1, dpf(d));
+		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(d)));
 	}
 
 	[Fact]
 	public void EmailSettingsBindAndRestartTheTimer()
 	{
-		CDlgEmailSettings* d = Dlg<CDlgEmailSettings>();
-		dqw(d, DX(d));
+		CDlgEmailSettings* d = Open<CDlgEmailSettings>("open email");
 		Bound(d, new[] { 1008, 1000 }, 484, 600);
-		drh(d);
 		Assert.Equal(1, KillTimer(H(d), 1));
 	}
 
 	[Fact]
 	public void EmailSettingsPassMessagesToTheBase()
 	{
-		CDlgEmailSettings* d = Dlg<CDlgEmailSettings>();
+		CDlgEmailSettings* d = Open<CDlgEmailSettings>("open email");
 		Assert.Equal(1, dra(d, 1));
 		Assert.Equal(0, drb(d, 0, 0, Heap.New<int>(4)));
 		Assert.Equal(0, drc(d, 0, 0));
@@ -107,15 +107,10 @@ public unsafe class ControlTests
 	[Fact]
 	public void FilterBindsLaysOutAndKeepsItsType()
 	{
-		CDlgFilter* d = Dlg<CDlgFilter>();
-		duv(d, DX(d));
+		CDlgFilter* d = Open<CDlgFilter>("open filter 3");
 		Bound(d, new[] { 1008, 1009, 1006, 1007, 1005, 1012 }, 7088, 8432, 9776, 10468, 11160, 11944);
-		DDX_Control(DX(d), 2000, (CWnd*)((byte*)d + 1136));
-		DDX_Control(DX(d), 2001, (CWnd*)((byte*)d + 13936));
-		dvc(d, 0, 400, 300);
-		Assert.Equal(new[] { 10, 40, 390, 240 }, Heap.Rect(H(d, 1136)));
-		Assert.Equal(new[] { 10, 70, 390, 240 }, Heap.Rect(H(d, 13936)));
-		efc(d, 3);
+		Assert.Equal(new[] { 10, 40, 790, 540 }, Heap.Rect(H(d, 1136)));
+		Assert.Equal(new[] { 10, 70, 790, 540 }, Heap.Rect(H(d, 13936)));
 		Assert.Equal(3, Heap.Field(d, 572));
 	}
 
@@ -132,33 +127,37 @@ public unsafe class ControlTests
 	[Fact]
 	public void SettingsBindAndOpenTheDatabasePathPage()
 	{
-		CDlgSettingsNew* d = Dlg<CDlgSettingsNew>();
-		DlgSettingsNewDoDataExchange(d, DX(d));
+		CDlgSettingsNew* d = Open<CDlgSettingsNew>("open settings");
 		Bound(d, new[] { 1029, 1030, 1031, 1032, 1033, 1034, 1005, 1006, 1009, 1013, 1014, 1039, 1040, 1041, 1043, 1042, 1044, 1015 },
 			18808, 20760, 22712, 24696, 26648, 28600, 32520, 34472, 36428, 36544, 36660, 36776, 36892, 37008, 37124, 37240, 37356, 30552);
-		DlgSettingsNewCommand1(d);
-		int page = GetDlgItem(H(d), 0);
+		Assert.True(Act(outer, "command 1"));
+		int page = GetDlgItem(H(d), 1);
 		Assert.NotEqual(0, GetDlgItem(page, 1000));
 		Assert.NotEqual(0, GetDlgItem(page, 1001));
+		Assert.Equal(new[] { 0, 0, 800, 600 }, Heap.Rect(page));
 		Assert.Equal(1, DlgSettingsNewHandleMessage(d, 0, 0));
 	}
 
 	[Fact]
-	public void SettingsCommandsOpenTheirPagesAndOtherDialogsBind()
+	public void SettingsCommandsShowOnePageEachAndOtherDialogsBind()
 	{
-		CDlgSettingsNew* d = Dlg<CDlgSettingsNew>(), s = Dlg<CDlgSettingsNew>();
-		DlgSettingsNewCommand2(d);
-		DlgSettingsNewCommand3(d);
+		CDlgSettingsNew* d = Open<CDlgSettingsNew>("open settings");
+		Assert.True(Act(outer, "command 2"));
+		Assert.True(Act(outer, "command 3"));
 		DlgSettingsNewOnContextMenu(d, null, default);
-		Assert.Equal(0, GetDlgItem(H(d), 0));
-		DlgSettingsNewCommand4(d);
-		int page = GetDlgItem(H(d), 0);
+		Assert.Equal(0, GetDlgItem(H(d), 1) | GetDlgItem(H(d), 4) | GetDlgItem(H(d), 5));
+		Assert.True(Act(outer, "command 4"));
+		int page = GetDlgItem(H(d), 4);
 		Assert.NotEqual(0, GetDlgItem(page, 1000));
 		Assert.Equal(0, GetDlgItem(page, 1001));
-		DlgSettingsNewCommand5(s);
-		page = GetDlgItem(H(s), 0);
-		Assert.NotEqual(0, page);
-		Assert.Equal(0, GetDlgItem(page, 1000));
+		foreach (string command in new[] { "command 5", "command 1", "command 1" })
+			Assert.True(Act(outer, command));
+		Assert.Equal(0, GetDlgItem(GetDlgItem(H(d), 5), 1000));
+		string tree = Tree(H(d));
+		Assert.Single(System.Text.RegularExpressions.Regex.Matches(tree, "id=1 "));
+		Assert.Matches("id=1 visible=1", tree);
+		Assert.Matches("id=4 visible=0", tree);
+		Assert.Matches("id=5 visible=0", tree);
 		CDlgIncludeComponent* c = Dlg<CDlgIncludeComponent>();
 		dyc(c, DX(c));
 		Bound(c, new[] { 1008, 1042 }, 6600, 7944);
@@ -170,8 +169,7 @@ public unsafe class ControlTests
 	[Fact]
 	public void ShowHideSeriesBindsItsChecksAndSeesAllOff()
 	{
-		CDlgShowhideSeries* d = Dlg<CDlgShowhideSeries>();
-		DlgShowhideSeriesDoDataExchange(d, DX(d));
+		CDlgShowhideSeries* d = Open<CDlgShowhideSeries>("open series");
 		Bound(d, new[] { 1003, 1011, 1012, 1013, 1014, 1015, 1016, 1017 }, 480, 2440, 4400, 6360, 8320, 10280, 12240, 14200);
 		Assert.True(ebl(Heap.New<ST_ShowHideSeries>()));
 	}
@@ -191,7 +189,8 @@ public unsafe class ControlTests
 	public void PleaseWaitCancelSetsTheFlag()
 	{
 		gbCancel = false;
-		DlgPleaseWaitOnCancel(Dlg<CDlgPleaseWait>());
+		Open<CDlgPleaseWait>("open wait");
+		Assert.True(Act(outer, "cancel"));
 		Assert.True(gbCancel);
 		gbCancel = false;
 	}
@@ -199,7 +198,7 @@ public unsafe class ControlTests
 	[Fact]
 	public void PleaseWaitSwallowsClosingKeysAndDoubleClicks()
 	{
-		CDlgPleaseWait* d = Dlg<CDlgPleaseWait>();
+		CDlgPleaseWait* d = Open<CDlgPleaseWait>("open wait");
 		foreach (int[] m in new[] { new[] { 256, 27 }, new[] { 256, 13 }, new[] { 163, 0 }, new[] { 515, 0 }, new[] { 260, 115 } })
 			Assert.Equal(1, DlgPleaseWaitPreTranslateMessage(d, Heap.Msg(m[0], m[1])));
 		Assert.Equal(0, DlgPleaseWaitPreTranslateMessage(d, Heap.Msg(260, 65)));
@@ -210,11 +209,11 @@ public unsafe class ControlTests
 	[Fact]
 	public void MessageBoxCancelKeepsTheStyleAndEndsTheDialog()
 	{
-		CSysazoMessageBox* d = Dlg<CSysazoMessageBox>();
+		CSysazoMessageBox* d = Open<CSysazoMessageBox>("open msgbox");
 		SetWindowLongW(H(d), -16, 0x10C80000);
 		fgl(d, 1, null, 0);
 		Assert.Equal(1, IsWindowVisible(H(d)));
-		ffn(d);
+		Assert.True(Act(outer, "cancel"));
 		Assert.Equal(0x10C80000, GetWindowLongW(H(d), -16));
 		Assert.Equal(0, IsWindowVisible(H(d)));
 	}
@@ -268,11 +267,13 @@ public unsafe class ControlTests
 	{
 		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
 		CBCGPGridCtrl* b = (CBCGPGridCtrl*)g;
-		GridAddRow(b);
-		CBCGPGridRow* r1 = GridAddRow(b), r2 = GridAddRow(b);
+		CBCGPGridRow* r0 = GridAddRow(b), r1 = GridAddRow(b), r2 = GridAddRow(b), r3 = GridAddRow(b);
 		GridSetCurSel(b, 1);
 		GridCtrlEx1ExtRemoveRow(g, r1);
 		Assert.True(fpb(b) == r2);
+		GridSetCurSel(b, 2);
+		GridCtrlEx1ExtRemoveRow(g, r0);
+		Assert.True(fpb(b) == r3);
 		GridCtrlExtraHightDestruct((CBCGPGridCtrlEx1EXTExtraHight*)g);
 		Assert.True(fpb(b) == null);
 	}
@@ -294,6 +295,8 @@ public unsafe class ControlTests
 		CBCGPWinUITiles* t = TilesCtrlExGetTiles(c);
 		Assert.True(t != null && TilesCtrlExGetTiles(c) == t);
 		Assert.Equal(1, ((byte*)t)[8496]);
+		TilesCtrlExDestruct(c);
+		Assert.True(@new(8528) == t);
 	}
 
 	[Fact]

@@ -90,13 +90,9 @@ public unsafe class MainWindowTests
     [InlineData(0, 1, false, false)]
     public void PagingButtonsFollowThePage(int page, int pages, bool back, bool next)
     {
-        CDlgNextBack* dialog = Heap.New<CDlgNextBack>();
-        Module1.DialogCreate((CDialog*)dialog, 0, null);
-        Module1.DlgNextBackDoDataExchange(dialog, Module1.DataExchange((CWnd*)dialog, 0));
-        Module1.CreateWindowStub(Heap.Field(dialog, 32), 1000);
-        *(int*)((byte*)dialog + 484) = pages;
-        Module1.SetPageNumber(page, false);
-        Module1.DlgNextBackUpdateButtons(dialog);
+        CDlgNextBack* dialog = Module1.nextBack;
+        Assert.True(Module1.Act(outer, "pages " + pages));
+        Assert.True(Module1.Act(outer, "page " + page));
         Assert.Equal(back, Enabled(dialog, 496));
         Assert.Equal(back, Enabled(dialog, 2448));
         Assert.Equal(next, Enabled(dialog, 4400));
@@ -155,19 +151,18 @@ public unsafe class MainWindowTests
     [Fact]
     public void MessageTextIsShown()
     {
-        Module1.fmk((ATL.aa*)(Main + 70608), Heap.Text("disk full"));
         StringWriter output = new StringWriter();
         TextWriter console = Console.Out;
         Console.SetOut(output);
         try
         {
-            Assert.Equal(1, Module1.ecs((CDlgMain*)Main, 0, 0));
+            Assert.True(Module1.Act(outer, "message disk  full"));
         }
         finally
         {
             Console.SetOut(console);
         }
-        Assert.Contains("disk full", output.ToString());
+        Assert.Contains("[message] disk full", output.ToString());
     }
 
     [Fact]
@@ -182,15 +177,16 @@ public unsafe class MainWindowTests
         };
         using (Process process = Process.Start(info))
         {
-            process.StandardInput.Write("size 640 480\ntoggle\npage 3\nselect 2\nkey 27\nnonsense\nexit\n");
+            process.StandardInput.Write("size 640 480\ntoggle\npage 3\nselect 2\nkey 27\nopen wait\ncancel\nvalues 2026-12-14T10:30 10 5 3 1\npeak 5 2026-12-14T10:30 0\ncommand 1\nnonsense\nexit\n");
             process.StandardInput.Close();
             string output = process.StandardOutput.ReadToEnd();
             Assert.True(process.WaitForExit(60000));
             Assert.Equal(0, process.ExitCode);
             Assert.Contains("rect=(10,40,630,470)", output);
-            Assert.Contains("page=3 dataindex=-1 selection=2", output);
+            Assert.Contains("page=3 dataindex=-1 selection=2 cancel=1", output);
+            Assert.Contains("peak=1", output);
             Assert.Contains("swallowed", output);
-            Assert.Contains("lines: size W H", output);
+            Assert.Equal(2, output.Split(new[] { "lines: size W H" }, StringSplitOptions.None).Length - 1);
         }
     }
 }

@@ -15,16 +15,9 @@ public unsafe class StoreTests
         return dt;
     }
 
-    private static ST_PEEK_VALUES_HANDLER* Handler(string db, string name)
-    {
-        ST_PEEK_VALUES_HANDLER* handler = Heap.New<ST_PEEK_VALUES_HANDLER>();
-        Module1.PeekValuesHandlerInitialize(handler, db, name);
-        return handler;
-    }
-
     private static string Row(string db, string table)
     {
-        using (SQLiteConnection connection = new SQLiteConnection("Data Source=" + db))
+        using (SQLiteConnection connection = new SQLiteConnection(new SQLiteConnectionStringBuilder { DataSource = db }.ConnectionString))
         {
             connection.Open();
             SQLiteDataReader reader = new SQLiteCommand("SELECT * FROM " + table, connection).ExecuteReader();
@@ -40,22 +33,21 @@ public unsafe class StoreTests
     [Fact]
     public void PeakValuesAreStoredInOneTransactionAndUpdated()
     {
-        string db = Path.GetTempFileName();
-        ST_PEEK_VALUES_HANDLER* handler = Handler(db, "P");
-        Module1.PeekValuesHandlerBeginTransaction(handler);
-        Module1.PeekValuesHandlerAddValues(handler, Date(45000.5), 10, 5, 3, 1);
-        Assert.Equal("", Row(db, "PTotal"));
-        Module1.PeekValuesHandlerEndTransaction(handler);
-        Assert.Equal("45000.5:0,10,10,10;", Row(db, "PTotal"));
-        Assert.Equal("45000.5:0,5,5,5;", Row(db, "PHigh"));
-        Assert.Equal("45000.5:0,0,3,3;", Row(db, "PMedium"));
-        Assert.Equal("45000.5:0,0,0,1;", Row(db, "PLow"));
+        string db = Path.GetTempFileName() + ";x.db";
+        CDlgOuter* outer = Module1.Start(db, 800, 600);
+        ST_PEEK_VALUES_HANDLER* handler = Module1.gpPeekValuesHandler;
+        Assert.True(Module1.Act(outer, "values 2023-03-15T12:00 10 5 3 1"));
+        Assert.Equal("45000.5:0,10,10,10;", Row(db, "PeekValuesTotal"));
+        Assert.Equal("45000.5:0,5,5,5;", Row(db, "PeekValuesHigh"));
+        Assert.Equal("45000.5:0,0,3,3;", Row(db, "PeekValuesMedium"));
+        Assert.Equal("45000.5:0,0,0,1;", Row(db, "PeekValuesLow"));
         Module1.PeekValuesHandlerBeginTransaction(handler);
         Module1.PeekValuesHandlerAddValues(handler, Date(45000.5), 12, 6, 4, 2);
+        Assert.Equal("45000.5:0,10,10,10;", Row(db, "PeekValuesTotal"));
         Module1.PeekValuesHandlerEndTransaction(handler);
         Module1.eyd(handler);
-        Assert.Equal("45000.5:0,12,12,12;", Row(db, "PTotal"));
-        Assert.Equal("45000.5:0,0,0,2;", Row(db, "PLow"));
+        Assert.Equal("45000.5:0,12,12,12;", Row(db, "PeekValuesTotal"));
+        Assert.Equal("45000.5:0,0,0,2;", Row(db, "PeekValuesLow"));
         Module1.efn(handler);
         Assert.Equal(0, Heap.Field(handler, 300));
     }
@@ -63,13 +55,10 @@ public unsafe class StoreTests
     [Fact]
     public void CurrentPeakIsFoundInTheLinkedHandlerByMode()
     {
-        string db = Path.GetTempFileName();
-        ST_PEEK_VALUES_HANDLER* first = Handler(db, "A");
-        ST_PEEK_VALUES_HANDLER* linked = Handler(db, "B");
+        Module1.Act(Module1.Start(Path.GetTempFileName(), 800, 600), "values 2023-03-16T06:00 7 2 4 6");
+        ST_PEEK_VALUES_HANDLER* linked = Module1.gpPeekValuesHandler;
+        ST_PEEK_VALUES_HANDLER* first = Heap.New<ST_PEEK_VALUES_HANDLER>();
         *(int*)((byte*)first + 340) = (int)linked;
-        Module1.PeekValuesHandlerBeginTransaction(first);
-        Module1.PeekValuesHandlerAddValues(linked, Date(45001.25), 7, 2, 4, 6);
-        Module1.PeekValuesHandlerEndTransaction(first);
         for (int mode = 0; mode < 4; mode++)
         {
             Assert.True(Module1.eyh(first, 7, 45001.25, mode));
@@ -82,7 +71,7 @@ public unsafe class StoreTests
         Assert.True(Module1.eyh(first, 6, 45001.25, 2));
         Assert.False(Module1.eyh(first, 6, 45001.25, 3));
         Assert.False(Module1.eyh(linked, 7, 45001.25, 0));
-        Module1.eyd(first);
+        Module1.eyd(linked);
     }
 
     [Fact]
