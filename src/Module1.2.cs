@@ -768,14 +768,15 @@ internal unsafe partial class Module1
     {
     }
     /// <summary>
-    /// Returning 1 swallows the message. Esc and Enter are matched on wParam so that they cannot
-    /// close the dialog. WM_SYSCOMMAND (274) is also swallowed while F4 is held, which blocks
+    /// Returning 1 swallows the message. Esc and Enter key-downs are matched on wParam so that they
+    /// cannot close the dialog. WM_SYSCOMMAND (274) is also swallowed while F4 is held, which blocks
     /// Alt+F4.
     /// </summary>
     internal static unsafe int edo(CDlgMain* b, tagMSG* pMsg)
     {
         uint messageFlags = (uint)(*(int*)((int)pMsg + 8));
-        switch (messageFlags)
+        // Only a WM_KEYDOWN's wParam is a key.
+        switch ((*(int*)((int)pMsg + 4) == 256) ? messageFlags : 0u)
         {
             case 27:
             case 13:

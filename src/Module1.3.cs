@@ -216,11 +216,11 @@ internal partial class Module1
 
 	internal static unsafe int DlgNextBackPreTranslateMessage(CDlgNextBack* dialog, tagMSG* pMsg)
 	{
-		// The key is read from wParam whatever the message is. Any message whose wParam is 27 or
-		// 13 is swallowed here, so Esc and Enter never reach the base handler that would close the
-		// dialog.
+		// The key is read from wParam. A WM_KEYDOWN of 27 or 13 is swallowed here, so Esc and
+		// Enter never reach the base handler that would close the dialog.
 		uint key = (uint)(*(int*)((byte*)pMsg + 8));
-		switch (key)
+		// Only a WM_KEYDOWN's wParam is a key.
+		switch ((*(int*)((byte*)pMsg + 4) == 256) ? key : 0u)
 		{
 			// escape and return
 			case 27:
@@ -296,7 +296,8 @@ internal partial class Module1
 	internal static unsafe int DlgOuterPreTranslateMessage(CDlgOuter* dialog, tagMSG* pMsg)
 	{
 		uint key = (uint)(*(int*)((byte*)pMsg + 8));
-		switch (key)
+		// Only a WM_KEYDOWN's wParam is a key.
+		switch ((*(int*)((byte*)pMsg + 4) == 256) ? key : 0u)
 		{
 			// escape and return
 			case 27:
@@ -329,7 +330,8 @@ internal partial class Module1
 	internal static unsafe int DlgPleaseWaitPreTranslateMessage(CDlgPleaseWait* dialog, tagMSG* pMsg)
 	{
 		uint key = (uint)(*(int*)((byte*)pMsg + 8));
-		switch (key)
+		// Only a WM_KEYDOWN's wParam is a key.
+		switch ((*(int*)((byte*)pMsg + 4) == 256) ? key : 0u)
 		{
 			// escape and return
 			case 27:

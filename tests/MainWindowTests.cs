@@ -46,7 +46,7 @@ public unsafe class MainWindowTests
         Assert.Equal(1, Module1.DlgOuterPreTranslateMessage(outer, Heap.Msg(256, 27)));
         Assert.Equal(0, Module1.DlgOuterPreTranslateMessage(outer, Heap.Msg(256, 65)));
         CDlgNextBack* nextBack = Heap.New<CDlgNextBack>();
-        Assert.Equal(1, Module1.DlgNextBackPreTranslateMessage(nextBack, Heap.Msg(513, 13)));
+        Assert.Equal(1, Module1.DlgNextBackPreTranslateMessage(nextBack, Heap.Msg(256, 13)));
         Assert.Equal(0, Module1.DlgNextBackPreTranslateMessage(nextBack, Heap.Msg(256, 65)));
     }
 
