@@ -3,7 +3,7 @@ using System.IO;
 using Xunit;
 using static Module1;
 
-/// <summary>The jobs on the dialogs and controls (JOBS.md 7 to 18).</summary>
+/// <summary>The dialogs and the controls.</summary>
 public unsafe class ControlTests
 {
 	private static T* Dlg<T>() where T : unmanaged

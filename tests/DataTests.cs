@@ -4,7 +4,7 @@ using System.Linq;
 using Xunit;
 using static Module1;
 
-/// <summary>Settings store, INI file, archives, lists and maps (jobs 19, 20, 21, 24).</summary>
+/// <summary>Settings store, INI file, archives, lists and maps.</summary>
 public unsafe class DataTests
 {
     delegate void Ser(CArchive* ar, void* p, int n);

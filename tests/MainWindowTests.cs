@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using Xunit;
 
-/// <summary>The jobs on the main window, through the start's creation code.</summary>
+/// <summary>The main window, through the start's creation code.</summary>
 public unsafe class MainWindowTests
 {
     private readonly CDlgOuter* outer = Module1.Start(Path.GetTempFileName(), 800, 600);

@@ -33,7 +33,7 @@ public unsafe class ValueTests
     }
 
     [Fact]
-    public void Job22_OleDatesMakeCompareSubtractSpanVariant()
+    public void OleDatesMakeCompareSubtractSpanVariant()
     {
         var st = Heap.New<_SYSTEMTIME>();
         ushort* f = (ushort*)st;
@@ -138,7 +138,7 @@ public unsafe class ValueTests
     }
 
     [Fact]
-    public void Job23_StringsBstrCComBstrCStringVariant()
+    public void StringsBstrCComBstrCStringVariant()
     {
         var a = Heap.New<_bstr_t>();
         var b = Heap.New<_bstr_t>();
@@ -252,7 +252,7 @@ public unsafe class ValueTests
     }
 
     [Fact]
-    public void Job29_CopyFileMessageTextPathModuleRound()
+    public void CopyFileMessageTextPathModuleRound()
     {
         string from = Path.GetTempFileName(), to = from + ".b";
         File.WriteAllText(from, "one");
