@@ -10,12 +10,12 @@ internal unsafe partial class Module1
     /// when this is called.
     /// </summary>
     [SecuritySafeCritical]
-    internal static unsafe System.Data.SQLite.SQLiteDataAdapter dwy(je* b)
+    internal static unsafe System.Data.SQLite.SQLiteDataAdapter GetSQLiteDataAdapterTarget(je* b)
     {
         return (System.Data.SQLite.SQLiteDataAdapter)((GCHandle)new System.IntPtr(*(int*)b)).Target;
     }
     [SecuritySafeCritical]
-    internal static unsafe System.Data.DataSet dxa(jf* b)
+    internal static unsafe System.Data.DataSet GetDataSet(jf* b)
     {
         return (System.Data.DataSet)((GCHandle)new System.IntPtr(*(int*)b)).Target;
     }
@@ -23,17 +23,17 @@ internal unsafe partial class Module1
     /// True when the DataSet handle at offset +4 refers to an object.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool dxb(CSQLiteDataAdapterindependent* b)
+    internal static unsafe bool SQLiteDataAdapterindependentHasDataSet(CSQLiteDataAdapterindependent* b)
     {
-        return dxa((jf*)((int)b + 4)) != null;
+        return GetDataSet((jf*)((int)b + 4)) != null;
     }
     [SecuritySafeCritical]
-    internal static unsafe System.Data.DataSet dxc(jf* b)
+    internal static unsafe System.Data.DataSet GetDataSetTarget(jf* b)
     {
         return (System.Data.DataSet)((GCHandle)new System.IntPtr(*(int*)b)).Target;
     }
     [SecuritySafeCritical]
-    internal static unsafe CSQLShell dxe(jg* b)
+    internal static unsafe CSQLShell GetSQLShell(jg* b)
     {
         return (CSQLShell)((GCHandle)new System.IntPtr(*(int*)b)).Target;
     }
@@ -43,21 +43,21 @@ internal unsafe partial class Module1
     /// </summary>
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void dxg(jg* b)
+    internal static unsafe void FreeSQLShell(jg* b)
     {
         GCHandle handle = (GCHandle)new System.IntPtr(*(int*)b);
         handle.Free();
         *(int*)b = 0;
     }
     [SecuritySafeCritical]
-    internal static unsafe CSQLShell dxh(jg* b)
+    internal static unsafe CSQLShell GetSQLShellTarget(jg* b)
     {
         return (CSQLShell)((GCHandle)new System.IntPtr(*(int*)b)).Target;
     }
     /// <summary>
     /// 330 is CB_INSERTSTRING, sent to the combo's window handle at offset 32.
     /// </summary>
-    internal static unsafe int dxj(CComboBox* b, int nIndex, char* lpszString)
+    internal static unsafe int ComboBoxInsertString(CComboBox* b, int nIndex, char* lpszString)
     {
         return SendMessageW(*(int*)((int)b + 32), 330, (uint)nIndex, lpszString);
     }
@@ -65,7 +65,7 @@ internal unsafe partial class Module1
     {
         return CopyFileW(lpExistingFileName, lpNewFileName, bFailIfExists);
     }
-    internal static unsafe _bstr_t* dxm(_bstr_t* b, sbyte* s)
+    internal static unsafe _bstr_t* BstrTConstruct(_bstr_t* b, sbyte* s)
     {
         // The data block is 12 bytes: the wide string at +0, a narrow buffer at +4 that is filled
         // lazily, and a reference count at +8 starting at 1.
@@ -78,7 +78,7 @@ internal unsafe partial class Module1
             {
                 *(int*)((int)pData + 4) = 0;
                 *(int*)((int)pData + 8) = 1;
-                *(int*)pData = (int)fsh(s);
+                *(int*)pData = (int)ConvertStringToBSTR(s);
                 result = pData;
                 bAlloc = true;
             }
@@ -104,7 +104,7 @@ internal unsafe partial class Module1
         }
         return b;
     }
-    internal static unsafe _bstr_t* dxm(_bstr_t* b, char* s)
+    internal static unsafe _bstr_t* BstrTConstruct(_bstr_t* b, char* s)
     {
         _bstr_t.Data_t* pData = (_bstr_t.Data_t*)@new(12);
         bool bAlloc = false;
@@ -150,7 +150,7 @@ internal unsafe partial class Module1
     /// The new data block is built before the old one is released. If allocation fails, the error
     /// is raised while b still holds its previous value.
     /// </summary>
-    internal static unsafe _bstr_t* dxo(_bstr_t* b, _bstr_t* s)
+    internal static unsafe _bstr_t* BstrTAddAssign(_bstr_t* b, _bstr_t* s)
     {
         _bstr_t.Data_t* pNewData;
         _bstr_t.Data_t* pData = (_bstr_t.Data_t*)@new(12);
@@ -159,7 +159,7 @@ internal unsafe partial class Module1
         {
             if (pData != null)
             {
-                pNewData = dxn(pData, b, s);
+                pNewData = BstrTDataConstruct(pData, b, s);
                 bAlloc = true;
             }
             else
@@ -182,7 +182,7 @@ internal unsafe partial class Module1
         uint oldData = (uint)*(int*)b;
         if (oldData != 0)
         {
-            dxp((_bstr_t.Data_t*)oldData);
+            BstrTDataRelease((_bstr_t.Data_t*)oldData);
             *(int*)b = 0;
         }
         *(int*)b = (int)pNewData;
@@ -192,7 +192,7 @@ internal unsafe partial class Module1
     /// Drops one reference. At zero it frees the wide string, the narrow copy and the block itself.
     /// It returns the remaining count.
     /// </summary>
-    internal static unsafe uint dxp(_bstr_t.Data_t* b)
+    internal static unsafe uint BstrTDataRelease(_bstr_t.Data_t* b)
     {
         uint refCount = (uint)InterlockedDecrement((int*)((int)b + 8));
         if ((refCount == 0) && (b != null))
@@ -214,62 +214,62 @@ internal unsafe partial class Module1
     /// <summary>
     /// Releases this object's reference and clears the slot, so calling it twice is harmless.
     /// </summary>
-    internal static unsafe void dxq(_bstr_t* b)
+    internal static unsafe void BstrTDestruct(_bstr_t* b)
     {
         uint byteRef = (uint)*(int*)b;
         if (byteRef != 0)
         {
-            dxp((_bstr_t.Data_t*)byteRef);
+            BstrTDataRelease((_bstr_t.Data_t*)byteRef);
             *(int*)b = 0;
         }
     }
-    internal static unsafe int dxt(af* b)
+    internal static unsafe int ListGetCount(af* b)
     {
         return *(int*)((int)b + 12);
     }
-    internal static unsafe CRuntimeClass* dxv()
+    internal static unsafe CRuntimeClass* GetDlgIncludeComponentBaseClass()
     {
         return fnv();
     }
-    internal static unsafe void dxz(CBCGPGridCtrlEx1EXTCheckBoxFilter* b)
+    internal static unsafe void GridCtrlCheckBoxFilterDestruct(CBCGPGridCtrlEx1EXTCheckBoxFilter* b)
     {
-        dqt((CBCGPGridCtrlEx1EXT*)b);
+        GridCtrlEx1ExtDestruct((CBCGPGridCtrlEx1EXT*)b);
     }
-    internal static unsafe void dyc(CDlgIncludeComponent* b, CDataExchange* pDX)
+    internal static unsafe void DlgIncludeComponentDoDataExchange(CDlgIncludeComponent* b, CDataExchange* pDX)
     {
         DDX_Control(pDX, 1008, (CWnd*)((int)b + 6600));
         DDX_Control(pDX, 1042, (CWnd*)((int)b + 7944));
     }
-    internal static unsafe AFX_MSGMAP* dyd(CDlgIncludeComponent* b)
+    internal static unsafe AFX_MSGMAP* DlgIncludeComponentGetMessageMap(CDlgIncludeComponent* b)
     {
-        return dye();
+        return DlgIncludeComponentMessageMap();
     }
-    internal static unsafe CSize* dyp(CSize* b, int initCX, int initCY)
+    internal static unsafe CSize* SizeConstruct(CSize* b, int initCX, int initCY)
     {
         *(int*)b = initCX;
         *(int*)((int)b + 4) = initCY;
         return b;
     }
-    internal static unsafe CRuntimeClass* dyu()
+    internal static unsafe CRuntimeClass* GetDlgLearningStatusPopupBaseClass()
     {
         return fnv();
     }
-    internal static unsafe void dyy(CBCGPGridCtrlEx1EXTEX111* b)
+    internal static unsafe void GridCtrlEx111Destruct(CBCGPGridCtrlEx1EXTEX111* b)
     {
-        dqt((CBCGPGridCtrlEx1EXT*)b);
+        GridCtrlEx1ExtDestruct((CBCGPGridCtrlEx1EXT*)b);
     }
-    internal static unsafe void dzb(CDlgLearningStatusPopup* b, CDataExchange* pDX)
+    internal static unsafe void DlgLearningStatusPopupDoDataExchange(CDlgLearningStatusPopup* b, CDataExchange* pDX)
     {
     }
-    internal static unsafe AFX_MSGMAP* dzc(CDlgLearningStatusPopup* b)
+    internal static unsafe AFX_MSGMAP* DlgLearningStatusPopupGetMessageMap(CDlgLearningStatusPopup* b)
     {
-        return dzd();
+        return DlgLearningStatusPopupMessageMap();
     }
-    internal static unsafe void dzi(CBCGPGridItemINT* b)
+    internal static unsafe void GridItemIntDestruct(CBCGPGridItemINT* b)
     {
-        foz((CBCGPGridItem*)b);
+        GridItemDestruct((CBCGPGridItem*)b);
     }
-    internal static unsafe void dzx(CArchive* ar, ST_LEARNING** pElements, int nCount)
+    internal static unsafe void SerializeLearnings(CArchive* ar, ST_LEARNING** pElements, int nCount)
     {
         // A null buffer is allowed only when nCount is 0. A zero count writes and reads nothing.
         if ((nCount != 0) && (pElements == null))
@@ -338,9 +338,9 @@ internal unsafe partial class Module1
         }
     }
     /// <summary>
-    /// Same chunked store and load as dzx, for 4-byte unsigned values.
+    /// Same chunked store and load as SerializeLearnings, for 4-byte unsigned values.
     /// </summary>
-    internal static unsafe void eaf(CArchive* ar, uint* pElements, int nCount)
+    internal static unsafe void SerializeUInts(CArchive* ar, uint* pElements, int nCount)
     {
         if ((nCount != 0) && (pElements == null))
         {
@@ -401,7 +401,7 @@ internal unsafe partial class Module1
         }
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool eat(ATL.COleDateTime* b, ATL.COleDateTime* date)
+    internal static unsafe bool OleDateTimeEquals(ATL.COleDateTime* b, ATL.COleDateTime* date)
     {
         // The status words must match first. Status 0 is a valid date, compared with the
         // half-second tolerance. Status 2 is a null date, and two nulls are equal. Any other
@@ -424,9 +424,9 @@ internal unsafe partial class Module1
         return false;
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool eau(ATL.COleDateTime* b, ATL.COleDateTime* date)
+    internal static unsafe bool OleDateTimeNotEquals(ATL.COleDateTime* b, ATL.COleDateTime* date)
     {
-        // This is the negation of eat. Matching valid dates within half a second, or two null
+        // This is the negation of OleDateTimeEquals. Matching valid dates within half a second, or two null
         // dates, give false. Everything else gives true, including two invalid dates.
         int status = *(int*)((int)b + 8);
         if (status == *(int*)((int)date + 8))
@@ -445,15 +445,15 @@ internal unsafe partial class Module1
         }
         return true;
     }
-    internal static unsafe void eaz(jr.CAssoc* b)
+    internal static unsafe void MapAssocDestruct(jr.CAssoc* b)
     {
         fmq((ATL.aa*)b);
     }
-    internal static unsafe void ebb(ju.CAssoc* b)
+    internal static unsafe void MapAssocDestruct(ju.CAssoc* b)
     {
         fmq((ATL.aa*)b);
     }
-    internal static unsafe void ebd(jw.CAssoc* b)
+    internal static unsafe void MapAssocDestruct(jw.CAssoc* b)
     {
         fmq((ATL.aa*)b);
     }
@@ -461,13 +461,13 @@ internal unsafe partial class Module1
     /// Returns the element of the current node and advances rPosition to the next node. rPosition
     /// must not be null on entry.
     /// </summary>
-    internal static unsafe int* ebj(ab* b, __POSITION** rPosition)
+    internal static unsafe int* ListGetNext(ab* b, __POSITION** rPosition)
     {
         ab.CNode* node = (ab.CNode*)*(int*)rPosition;
         *(int*)rPosition = *(int*)node;
         return (int*)((int)node + 8);
     }
-    internal static unsafe __POSITION* ebk(ab* b)
+    internal static unsafe __POSITION* ListGetHeadPosition(ab* b)
     {
         return (__POSITION*)*(int*)((int)b + 4);
     }
@@ -475,7 +475,7 @@ internal unsafe partial class Module1
     /// True only when all eight show/hide flags are zero.
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool ebl(ST_ShowHideSeries* b)
+    internal static unsafe bool ShowHideSeriesIsAllOff(ST_ShowHideSeries* b)
     {
         if (*(byte*)b != 0)
         {
@@ -511,7 +511,7 @@ internal unsafe partial class Module1
     /// Empties both the series list and the flag list. It resets head, tail, count and free list,
     /// then releases the node block chain at offset +20. The stored pointers are not deleted here.
     /// </summary>
-    internal static unsafe void ebm(CCaldeVexApp* b)
+    internal static unsafe void AppRemoveAllSeries(CCaldeVexApp* b)
     {
         hb.CNode* pShowNode;
         hc.CNode* pNode = (hc.CNode*)*(int*)((int)b + 820 + 4);
@@ -550,7 +550,7 @@ internal unsafe partial class Module1
     /// flag stored at the same position as pSeries. Both lists must be at least equally long and in
     /// matching order. If the series is not found it returns 0xFF.
     /// </summary>
-    internal static unsafe uint ebn(CCaldeVexApp* b, CBCGPChartSeries* pSeries)
+    internal static unsafe uint AppGetSeriesShowFlag(CCaldeVexApp* b, CBCGPChartSeries* pSeries)
     {
         __POSITION* p = (__POSITION*)*(int*)((int)b + 824);
         __POSITION* pShow = (__POSITION*)*(int*)((int)b + 852);
@@ -569,19 +569,19 @@ internal unsafe partial class Module1
         }
         return 0xFF;
     }
-    internal static unsafe CRuntimeClass* ebp()
+    internal static unsafe CRuntimeClass* GetDlgMainBaseClass()
     {
         return fnv();
     }
-    internal static unsafe void ebt(CBCGPChartCtrlEx* b)
+    internal static unsafe void ChartCtrlExDestruct(CBCGPChartCtrlEx* b)
     {
-        fxq((CBCGPChartCtrl*)b);
+        ChartDestruct((CBCGPChartCtrl*)b);
     }
-    internal static unsafe void ebu(CBCGPReportCtrlSqlLite* b)
+    internal static unsafe void ReportCtrlSqlLiteDestruct(CBCGPReportCtrlSqlLite* b)
     {
-        dqt((CBCGPGridCtrlEx1EXT*)b);
+        GridCtrlEx1ExtDestruct((CBCGPGridCtrlEx1EXT*)b);
     }
-    internal static unsafe void ebz(CDlgMain* b, CDataExchange* pDX)
+    internal static unsafe void DlgMainDoDataExchange(CDlgMain* b, CDataExchange* pDX)
     {
         DDX_Control(pDX, 1006, (CWnd*)((int)b + 480));
         DDX_Control(pDX, 1007, (CWnd*)((int)b + 596));
@@ -607,15 +607,15 @@ internal unsafe partial class Module1
         DDX_Control(pDX, 1027, (CWnd*)((int)b + 70884));
         DDX_Control(pDX, 1041, (CWnd*)((int)b + 71008));
     }
-    internal static unsafe AFX_MSGMAP* eca(CDlgMain* b)
+    internal static unsafe AFX_MSGMAP* DlgMainGetMessageMap(CDlgMain* b)
     {
-        return ecb();
+        return DlgMainMessageMap();
     }
     /// <summary>
     /// Item kinds 0, 2 and 3 use the local virtual-item factory. All others fall back to the base
     /// grid.
     /// </summary>
-    internal static unsafe CBCGPGridItem* ecd(CBCGPReportCtrlSqlLite* b, BCGPGRID_DISPINFO* pdi)
+    internal static unsafe CBCGPGridItem* ReportCtrlSqlLiteOnCreateVirtualItem(CBCGPReportCtrlSqlLite* b, BCGPGRID_DISPINFO* pdi)
     {
         int unionVal = *(int*)((int)pdi + 20);
         switch (unionVal)
@@ -625,49 +625,49 @@ internal unsafe partial class Module1
             case 3:
                 return OnCreateVirtualItemStdAfx(pdi);
         }
-        return fxa((CBCGPGridCtrl*)b, pdi);
+        return GridOnCreateVirtualItem((CBCGPGridCtrl*)b, pdi);
     }
-    internal static unsafe int ece(BCGPGRID_DISPINFO* pdi, int lp)
+    internal static unsafe int DlgMainGridCallback(BCGPGRID_DISPINFO* pdi, int lp)
     {
         return 1;
     }
     /// <summary>
     /// Hides an in-place tooltip only when the tip window exists and its grid is visible.
     /// </summary>
-    internal static unsafe void ecg(CDlgMain* b)
+    internal static unsafe void DlgMainUpdateToolTips(CDlgMain* b)
     {
         CBCGPGridCtrlEx1EXT* pGrid = (CBCGPGridCtrlEx1EXT*)((int)b + 1096);
         CBCGPReportCtrlSqlLite* tipCtrl = (CBCGPReportCtrlSqlLite*)((int)pGrid + 312);
         if ((((tipCtrl != null) && (*(int*)((int)tipCtrl + 32) != 0)) && (IsWindowVisible(*(int*)((int)pGrid + 344)) != 0)))
         {
-            fwv((CBCGPInplaceToolTipCtrl*)tipCtrl);
+            InplaceToolTipHide((CBCGPInplaceToolTipCtrl*)tipCtrl);
         }
         CBCGPGridCtrlEx1EXT* pGrid2 = (CBCGPGridCtrlEx1EXT*)((int)b + 7176);
         CBCGPGridCtrlEx1EXT* tipCtrl2 = (CBCGPGridCtrlEx1EXT*)((int)pGrid2 + 312);
         if ((((tipCtrl2 != null) && (*(int*)((int)tipCtrl2 + 32) != 0)) && (IsWindowVisible(*(int*)((int)pGrid2 + 344)) != 0)))
         {
-            fwv((CBCGPInplaceToolTipCtrl*)tipCtrl2);
+            InplaceToolTipHide((CBCGPInplaceToolTipCtrl*)tipCtrl2);
         }
     }
     /// <summary>
     /// The base dialog resizes first, then the child layout is redone for the new client size.
     /// </summary>
-    internal static unsafe void eck(CDlgMain* b, uint nType, int cx, int cy)
+    internal static unsafe void DlgMainOnSize(CDlgMain* b, uint nType, int cx, int cy)
     {
-        frj((CBCGPDialog*)b, nType, cx, cy);
-        ecj(b, cx, cy);
+        BCGPDialogOnSize((CBCGPDialog*)b, nType, cx, cy);
+        DlgMainResizePanes(b, cx, cy);
     }
     internal static unsafe void ecl(CDlgMain* b)
     {
     }
-    internal static unsafe void ecr(CBCGPGridItemCLickUser* b)
+    internal static unsafe void GridItemClickUserDestruct(CBCGPGridItemCLickUser* b)
     {
-        foz((CBCGPGridItem*)b);
+        GridItemDestruct((CBCGPGridItem*)b);
     }
     /// <summary>
     /// Shows the message text stored at offset 70608 and reports the message as handled.
     /// </summary>
-    internal static unsafe int ecs(CDlgMain* b, uint wp, int lp)
+    internal static unsafe int DlgMainOnShowMessage(CDlgMain* b, uint wp, int lp)
     {
         AfxMessageBox(fmf((ATL.ao*)((int)b + 70608)), 0, 0);
         return 1;
@@ -676,11 +676,11 @@ internal unsafe partial class Module1
     /// Resets the range at offsets 31456/31464 to -1/0 and the selection index to -1 before the
     /// object at offset 31400 is refreshed.
     /// </summary>
-    internal static unsafe int ecy(CDlgMain* b, uint c, int h)
+    internal static unsafe int DlgMainOnResetSelection(CDlgMain* b, uint c, int h)
     {
         *(double*)((int)b + 31456) = -1;
         *(double*)((int)b + 31464) = 0;
-        ftu((kn*)((int)b + 31400));
+        ListRemoveAll((kn*)((int)b + 31400));
         *(int*)((int)b + 71000) = -1;
         return 0;
     }
@@ -688,7 +688,7 @@ internal unsafe partial class Module1
     /// Ends the current process with exit code 0. The sleep loop and DestroyWindow are reached only
     /// if termination has not completed.
     /// </summary>
-    internal static unsafe void eda(CDlgMain* b)
+    internal static unsafe void DlgMainOnClose(CDlgMain* b)
     {
         uint countDown = 101;
         do
@@ -704,7 +704,7 @@ internal unsafe partial class Module1
     /// Hides every pane first. It then flips the flag at offset 38944: when it is set, the grid
     /// panes are shown; when it is clear, only the window at offset 32960 is shown.
     /// </summary>
-    internal static unsafe void edb(CDlgMain* b)
+    internal static unsafe void DlgMainToggleGraph(CDlgMain* b)
     {
         if (((((int)b + 832) != 0) && (*(int*)((int)b + 832 + 32) != 0)))
         {
@@ -772,7 +772,7 @@ internal unsafe partial class Module1
     /// cannot close the dialog. WM_SYSCOMMAND (274) is also swallowed while F4 is held, which blocks
     /// Alt+F4.
     /// </summary>
-    internal static unsafe int edo(CDlgMain* b, tagMSG* pMsg)
+    internal static unsafe int DlgMainPreTranslateMessage(CDlgMain* b, tagMSG* pMsg)
     {
         uint messageFlags = (uint)(*(int*)((int)pMsg + 8));
         // Only a WM_KEYDOWN's wParam is a key.
@@ -788,13 +788,13 @@ internal unsafe partial class Module1
         {
             return 1;
         }
-        return fri((CBCGPDialog*)b, pMsg);
+        return BCGPDialogPreTranslateMessage((CBCGPDialog*)b, pMsg);
     }
     /// <summary>
     /// The data index is reset so the next page load starts from the page the spin control now
     /// reports.
     /// </summary>
-    internal static unsafe void edt(CDlgMain* b, tagNMHDR* pNMHDR, int* pResult)
+    internal static unsafe void DlgMainOnTrackbarNotify(CDlgMain* b, tagNMHDR* pNMHDR, int* pResult)
     {
         gm_nDataindex = -1;
         SetPageNumber(SendMessageW(*(int*)((int)b + 42700), 1024, 0, 0), false);
@@ -804,20 +804,20 @@ internal unsafe partial class Module1
     /// On key-up (257) the current selection is reported once per change. gplastSelRow suppresses
     /// repeats for the same row.
     /// </summary>
-    internal static unsafe int eeg(CBCGPReportCtrlSqlLite* b, tagMSG* pMsg)
+    internal static unsafe int ReportCtrlSqlLitePreTranslateMessage(CBCGPReportCtrlSqlLite* b, tagMSG* pMsg)
     {
         if (*(int*)((int)pMsg + 4) == 257)
         {
-            CBCGPGridRow* sel = fpb((CBCGPGridCtrl*)b);
+            CBCGPGridRow* sel = GridGetCurSel((CBCGPGridCtrl*)b);
             if ((sel != null) && ((int)sel != (int)gplastSelRow))
             {
                 gplastSelRow = sel;
                 ProcessGridSelChange(sel);
             }
         }
-        return fsw((CBCGPGridCtrl*)b, pMsg);
+        return GridPreTranslateMessage((CBCGPGridCtrl*)b, pMsg);
     }
-    internal static unsafe CBCGPWinUITileExFilter** eem(jz* b, __POSITION* position)
+    internal static unsafe CBCGPWinUITileExFilter** ListGetAt(jz* b, __POSITION* position)
     {
         return (CBCGPWinUITileExFilter**)((int)position + 8);
     }
@@ -825,7 +825,7 @@ internal unsafe partial class Module1
     /// Returns the node at a zero-based index, or null when the index is negative or not below the
     /// count at offset 12.
     /// </summary>
-    internal static unsafe __POSITION* een(jz* b, int nIndex)
+    internal static unsafe __POSITION* ListFindIndex(jz* b, int nIndex)
     {
         if (((nIndex < *(int*)((int)b + 12)) && (nIndex >= 0)))
         {
@@ -839,7 +839,7 @@ internal unsafe partial class Module1
         }
         return null;
     }
-    internal static unsafe __POSITION* eep(ka* b)
+    internal static unsafe __POSITION* ListGetHeadPosition(ka* b)
     {
         return (__POSITION*)*(int*)((int)b + 4);
     }
@@ -847,16 +847,16 @@ internal unsafe partial class Module1
     /// Returns the element of the current node and advances rPosition. rPosition must not be null
     /// on entry.
     /// </summary>
-    internal static unsafe ST_COMPONENT_SQL_DETAILS** eeq(ka* b, __POSITION** rPosition)
+    internal static unsafe ST_COMPONENT_SQL_DETAILS** ListGetNext(ka* b, __POSITION** rPosition)
     {
         ka.CNode* node = (ka.CNode*)*(int*)rPosition;
         *(int*)rPosition = *(int*)node;
         return (ST_COMPONENT_SQL_DETAILS**)((int)node + 8);
     }
     /// <summary>
-    /// Same chunked store and load as dzx, for tile pointers.
+    /// Same chunked store and load as SerializeLearnings, for tile pointers.
     /// </summary>
-    internal static unsafe void eev(CArchive* ar, CBCGPWinUITiles** pElements, int nCount)
+    internal static unsafe void SerializeTiles(CArchive* ar, CBCGPWinUITiles** pElements, int nCount)
     {
         if ((nCount != 0) && (pElements == null))
         {
@@ -916,16 +916,16 @@ internal unsafe partial class Module1
             }
         }
     }
-    internal static unsafe void efc(CDlgFilter* b, int nType)
+    internal static unsafe void DlgFilterSetType(CDlgFilter* b, int nType)
     {
         *(int*)((int)b + 572) = nType;
     }
     /// <summary>
-    /// Frees the handle and zeroes the slot. The same single-free rule as dxg applies.
+    /// Frees the handle and zeroes the slot. The same single-free rule as FreeSQLShell applies.
     /// </summary>
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void efh(kk* b)
+    internal static unsafe void FreeSQLLiteHandler(kk* b)
     {
         GCHandle handle = (GCHandle)new System.IntPtr(*(int*)b);
         handle.Free();
@@ -943,9 +943,9 @@ internal unsafe partial class Module1
     }
     /// <summary>
     /// Deletes each handler the list owns before the nodes are dropped. The list is then reset to
-    /// empty the same way as in ebm.
+    /// empty the same way as in AppRemoveAllSeries.
     /// </summary>
-    internal static unsafe void efo(ST_PEEK_VALUES_HANDLER_LIST_HANDLER* b)
+    internal static unsafe void PeekValuesHandlerListHandlerRemoveAll(ST_PEEK_VALUES_HANDLER_LIST_HANDLER* b)
     {
         kj.CNode* pNode;
         __POSITION* pos = (__POSITION*)*(int*)((int)b + 4);
@@ -958,7 +958,7 @@ internal unsafe partial class Module1
                 ST_PEEK_VALUES_HANDLER* ptr = (ST_PEEK_VALUES_HANDLER*)*(int*)((int)posAux + 8);
                 if (ptr != null)
                 {
-                    efn(ptr);
+                    PeekValuesHandlerDestruct(ptr);
                     delete(ptr);
                 }
             }
@@ -981,9 +981,9 @@ internal unsafe partial class Module1
         *(int*)((int)b + 20) = 0;
     }
     /// <summary>
-    /// Same chunked store and load as dzx, for grid item pointers.
+    /// Same chunked store and load as SerializeLearnings, for grid item pointers.
     /// </summary>
-    internal static unsafe void efq(CArchive* ar, CBCGPGridItem** pElements, int nCount)
+    internal static unsafe void SerializeGridItems(CArchive* ar, CBCGPGridItem** pElements, int nCount)
     {
         if ((nCount != 0) && (pElements == null))
         {
@@ -1064,7 +1064,7 @@ internal unsafe partial class Module1
         return (int)rounded;
     }
     [SecuritySafeCritical]
-    internal static unsafe CSQLLiteHandlerGrid efv(ko* b)
+    internal static unsafe CSQLLiteHandlerGrid GetSQLLiteHandlerGrid(ko* b)
     {
         return (CSQLLiteHandlerGrid)((GCHandle)new System.IntPtr(*(int*)b)).Target;
     }
@@ -1072,7 +1072,7 @@ internal unsafe partial class Module1
     /// Searches from the head, or from the node after startAfter, for the first element equal to
     /// searchValue. It returns null when there is no match.
     /// </summary>
-    internal static unsafe __POSITION* efw(ab* b, int searchValue, __POSITION* startAfter)
+    internal static unsafe __POSITION* ListFind(ab* b, int searchValue, __POSITION* startAfter)
     {
         ab.CNode* pn;
         if (startAfter == null)
@@ -1102,16 +1102,16 @@ internal unsafe partial class Module1
     /// <summary>
     /// Status 0 marks the date as valid.
     /// </summary>
-    internal static unsafe ATL.COleDateTime* dpr(ATL.COleDateTime* b, double dtSrc)
+    internal static unsafe ATL.COleDateTime* OleDateTimeConstruct(ATL.COleDateTime* b, double dtSrc)
     {
         *(double*)b = dtSrc;
         *(int*)((int)b + 8) = 0;
         return b;
     }
     /// <summary>
-    /// Same chunked store and load as dzx, for component detail pointers.
+    /// Same chunked store and load as SerializeLearnings, for component detail pointers.
     /// </summary>
-    internal static unsafe void efz(CArchive* ar, ST_COMPONENT_SQL_DETAILS** pElements, int nCount)
+    internal static unsafe void SerializeComponentSqlDetails(CArchive* ar, ST_COMPONENT_SQL_DETAILS** pElements, int nCount)
     {
         if ((nCount != 0) && (pElements == null))
         {
@@ -1172,20 +1172,20 @@ internal unsafe partial class Module1
         }
     }
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool egh(CBCGPWinUITilesEx* b, CBCGPPoint* point)
+    internal static unsafe bool TilesExIsScrollBarVisible(CBCGPWinUITilesEx* b, CBCGPPoint* point)
     {
-        return fur((CBCGPVisualScrollBar*)((int)b + 4200)) != 0;
+        return VisualScrollBarIsVisible((CBCGPVisualScrollBar*)((int)b + 4200)) != 0;
     }
-    internal static unsafe CBCGPWinUIBaseObject* egi(CBCGPWinUITilesEx* b, CBCGPPoint* point)
+    internal static unsafe CBCGPWinUIBaseObject* TilesExHitTest(CBCGPWinUITilesEx* b, CBCGPPoint* point)
     {
-        return fus((CBCGPWinUITiles*)b, point);
+        return TilesHitTest((CBCGPWinUITiles*)b, point);
     }
-    internal static unsafe int egj(CFont* b, tagLOGFONTW* lpLogFont)
+    internal static unsafe int FontCreateFontIndirect(CFont* b, tagLOGFONTW* lpLogFont)
     {
-        return fol((CGdiObject*)b, (void*)CreateFontIndirectW(lpLogFont));
+        return GdiObjectAttach((CGdiObject*)b, (void*)CreateFontIndirectW(lpLogFont));
     }
-    internal static unsafe void egk(CBCGPChartVisualObjectEx* b)
+    internal static unsafe void ChartVisualObjectExDestruct(CBCGPChartVisualObjectEx* b)
     {
-        fvl((CBCGPChartVisualObject*)b);
+        ChartVisualObjectDestruct((CBCGPChartVisualObject*)b);
     }
 }

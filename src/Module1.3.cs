@@ -15,7 +15,7 @@ internal partial class Module1
 		// The tooltip is refreshed only if it has a window handle and the grid window is visible.
 		if (toolTip != null && *(int*)((byte*)toolTip + 32) != 0 && IsWindowVisible(*(int*)((byte*)grid + 344)) != 0)
 		{
-			fwv(toolTip);
+			InplaceToolTipHide(toolTip);
 		}
 	}
 
@@ -26,7 +26,7 @@ internal partial class Module1
 
 	internal static unsafe void TileExFilterSetRect(CBCGPWinUITileExFilter* filter, CBCGPRect* rectOld)
 	{
-		fyv((CBCGPWinUIBaseObject*)filter, rectOld);
+		BaseObjectSetRect((CBCGPWinUIBaseObject*)filter, rectOld);
 	}
 
 	internal static unsafe void SerializeTileExFilters(CArchive* ar, CBCGPWinUITileExFilter** pElements, int nCount)
@@ -78,7 +78,7 @@ internal partial class Module1
 			{
 				if (memory != null)
 				{
-					tiles = eij(memory);
+					tiles = TilesExConstruct(memory);
 				}
 				constructed = true;
 			}
@@ -88,7 +88,7 @@ internal partial class Module1
 				// is released through the unwind helper before the exception moves on.
 				if (!constructed)
 				{
-					___CxxCallUnwindDelDtor((delegate*<void*, void>)(&dot), memory);
+					___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
 				}
 			}
 			*(int*)((byte*)control + 264) = (int)tiles;
@@ -99,7 +99,7 @@ internal partial class Module1
 
 	internal static unsafe void TilesCtrlExDestruct(CBCGPWinUITilesCtrlEx* control)
 	{
-		fyy((CBCGPWinUITilesCtrl*)control);
+		TilesCtrlDestruct((CBCGPWinUITilesCtrl*)control);
 	}
 
 	internal static unsafe void TilesExDrawCaption(CBCGPWinUITilesEx* tiles, CBCGPGraphicsManager* pGM, CBCGPRect* rectCaption)
@@ -120,7 +120,7 @@ internal partial class Module1
 		{
 			if (memory != null)
 			{
-				caption = eib(memory, nGroupID);
+				caption = TilesGroupCaptionExConstruct(memory, nGroupID);
 			}
 			constructed = true;
 		}
@@ -130,7 +130,7 @@ internal partial class Module1
 			// returned caption.
 			if (!constructed)
 			{
-				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&dot), memory);
+				___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
 			}
 		}
 		return caption;
@@ -175,7 +175,7 @@ internal partial class Module1
 			{
 				if (memory != null)
 				{
-					tiles = eij(memory);
+					tiles = TilesExConstruct(memory);
 				}
 				constructed = true;
 			}
@@ -183,7 +183,7 @@ internal partial class Module1
 			{
 				if (!constructed)
 				{
-					___CxxCallUnwindDelDtor((delegate*<void*, void>)(&dot), memory);
+					___CxxCallUnwindDelDtor((delegate*<void*, void>)(&ObjectDelete), memory);
 				}
 			}
 			*(int*)((byte*)control + 264) = (int)tiles;
@@ -193,7 +193,7 @@ internal partial class Module1
 
 	internal static unsafe void TilesCtrlBottomExDestruct(CBCGPWinUITilesCtrlBottomEx* control)
 	{
-		fyy((CBCGPWinUITilesCtrl*)control);
+		TilesCtrlDestruct((CBCGPWinUITilesCtrl*)control);
 	}
 
 	internal static unsafe CRuntimeClass* GetDlgNextBackBaseClass()
@@ -211,7 +211,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgNextBackGetMessageMap(CDlgNextBack* dialog)
 	{
-		return eiw();
+		return DlgNextBackMessageMap();
 	}
 
 	internal static unsafe int DlgNextBackPreTranslateMessage(CDlgNextBack* dialog, tagMSG* pMsg)
@@ -228,7 +228,7 @@ internal partial class Module1
 				// Returning 1 marks the message as handled and stops dispatch.
 				return 1;
 		}
-		return fri((CBCGPDialog*)dialog, pMsg);
+		return BCGPDialogPreTranslateMessage((CBCGPDialog*)dialog, pMsg);
 	}
 
 	internal static unsafe void DlgNextBackUpdateButtons(CDlgNextBack* dialog)
@@ -273,23 +273,23 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgOuterGetMessageMap(CDlgOuter* dialog)
 	{
-		return ejn();
+		return DlgOuterMessageMap();
 	}
 
 	internal static unsafe void DlgOuterOnSize(CDlgOuter* dialog, uint nType, int cx, int cy)
 	{
-		frj((CBCGPDialog*)dialog, nType, cx, cy);
+		BCGPDialogOnSize((CBCGPDialog*)dialog, nType, cx, cy);
 		CWnd* firstChild = (CWnd*)((byte*)dialog + 480);
 		// A child is resized only after its window handle exists. OnSize can arrive before the
 		// children are created.
 		if (firstChild != null && *(int*)((byte*)firstChild + 32) != 0)
 		{
-			dso(firstChild, 0, 0, cx, cy, 1);
+			WndMoveWindow(firstChild, 0, 0, cx, cy, 1);
 		}
 		CWnd* secondChild = (CWnd*)((byte*)dialog + 73880);
 		if (secondChild != null && *(int*)((byte*)secondChild + 32) != 0)
 		{
-			dso(secondChild, 0, 0, cx, cy, 1);
+			WndMoveWindow(secondChild, 0, 0, cx, cy, 1);
 		}
 	}
 
@@ -304,7 +304,7 @@ internal partial class Module1
 			case 13:
 				return 1;
 		}
-		return fri((CBCGPDialog*)dialog, pMsg);
+		return BCGPDialogPreTranslateMessage((CBCGPDialog*)dialog, pMsg);
 	}
 
 	internal static unsafe int DlgOuterOnEraseBkgnd(CDlgOuter* dialog, CDC* pDC)
@@ -324,7 +324,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgPleaseWaitGetMessageMap(CDlgPleaseWait* dialog)
 	{
-		return ejz();
+		return DlgPleaseWaitMessageMap();
 	}
 
 	internal static unsafe int DlgPleaseWaitPreTranslateMessage(CDlgPleaseWait* dialog, tagMSG* pMsg)
@@ -357,7 +357,7 @@ internal partial class Module1
 		{
 			return 1;
 		}
-		return fzn((CDialog*)dialog, pMsg);
+		return DialogPreTranslateMessage((CDialog*)dialog, pMsg);
 	}
 
 	internal static unsafe void DlgPleaseWaitOnCancel(CDlgPleaseWait* dialog)
@@ -367,7 +367,7 @@ internal partial class Module1
 
 	internal static unsafe int DialogCreate(CDialog* dialog, uint nIDTemplate, CWnd* pParentWnd)
 	{
-		return ekg(dialog, (ushort)nIDTemplate, pParentWnd);
+		return DialogCreateFromTemplateName(dialog, (ushort)nIDTemplate, pParentWnd);
 	}
 
 	internal static unsafe uint DcSetDCBrushColor(CDC* dc, uint crColor)
@@ -485,10 +485,10 @@ internal partial class Module1
 	internal static unsafe void PeekValuesHandlerAddValues(ST_PEEK_VALUES_HANDLER* handler, ATL.COleDateTime dt, int nCountTotal, int nCountHign, int nCountMedium, int nCountLow)
 	{
 		// The four series are total, high, medium and low, laid out 84 bytes apart.
-		ell((ST_PEEK_VALUES*)handler, dt, nCountTotal);
-		ell((ST_PEEK_VALUES*)((byte*)handler + 84), dt, nCountHign);
-		ell((ST_PEEK_VALUES*)((byte*)handler + 168), dt, nCountMedium);
-		ell((ST_PEEK_VALUES*)((byte*)handler + 252), dt, nCountLow);
+		PeekValuesAddValue((ST_PEEK_VALUES*)handler, dt, nCountTotal);
+		PeekValuesAddValue((ST_PEEK_VALUES*)((byte*)handler + 84), dt, nCountHign);
+		PeekValuesAddValue((ST_PEEK_VALUES*)((byte*)handler + 168), dt, nCountMedium);
+		PeekValuesAddValue((ST_PEEK_VALUES*)((byte*)handler + 252), dt, nCountLow);
 	}
 
 	internal static unsafe void PeekValuesHandlerEndTransaction(ST_PEEK_VALUES_HANDLER* handler)
@@ -511,7 +511,7 @@ internal partial class Module1
 
 	internal static unsafe void EditExDestruct(CBCGPEditEx* edit)
 	{
-		fzu((CBCGPEdit*)edit);
+		EditDestruct((CBCGPEdit*)edit);
 	}
 
 	internal static unsafe void DlgSettingsDatabasePathDoDataExchange(CDlgSettingsDatabasePath* dialog, CDataExchange* pDX)
@@ -522,7 +522,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgSettingsDatabasePathGetMessageMap(CDlgSettingsDatabasePath* dialog)
 	{
-		return elx();
+		return DlgSettingsDatabasePathMessageMap();
 	}
 
 	internal static unsafe CRuntimeClass* GetDlgSettingsLearningDurationBaseClass()
@@ -537,7 +537,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgSettingsLearningDurationGetMessageMap(CDlgSettingsLearningDuration* dialog)
 	{
-		return emk();
+		return DlgSettingsLearningDurationMessageMap();
 	}
 
 	internal static unsafe CRuntimeClass* GetDlgSettingsNewBaseClass()
@@ -547,17 +547,17 @@ internal partial class Module1
 
 	internal static unsafe void GridCtrlCustFilterDestruct(CBCGPGridCtrlEx1EXTCustFilter* grid)
 	{
-		dqt((CBCGPGridCtrlEx1EXT*)grid);
+		GridCtrlEx1ExtDestruct((CBCGPGridCtrlEx1EXT*)grid);
 	}
 
 	internal static unsafe void GridCtrlExtraHightDestruct(CBCGPGridCtrlEx1EXTExtraHight* grid)
 	{
-		dqt((CBCGPGridCtrlEx1EXT*)grid);
+		GridCtrlEx1ExtDestruct((CBCGPGridCtrlEx1EXT*)grid);
 	}
 
 	internal static unsafe void MenuButtonExDestruct(CBCGPMenuButtonEX* button)
 	{
-		frx((CBCGPMenuButton*)button);
+		MenuButtonDestruct((CBCGPMenuButton*)button);
 	}
 
 	internal static unsafe void DlgSettingsNewDoDataExchange(CDlgSettingsNew* dialog, CDataExchange* pDX)
@@ -584,7 +584,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgSettingsNewGetMessageMap(CDlgSettingsNew* dialog)
 	{
-		return ena();
+		return DlgSettingsNewMessageMap();
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -600,7 +600,7 @@ internal partial class Module1
 
 	internal static unsafe void GridItemExtraHightToolTipDestruct(CBCGPGridItemExtraHightToolTip* item)
 	{
-		foz((CBCGPGridItem*)item);
+		GridItemDestruct((CBCGPGridItem*)item);
 	}
 
 	internal static unsafe int DlgSettingsNewHandleMessage(CDlgSettingsNew* dialog, uint message, int value)
@@ -614,7 +614,7 @@ internal partial class Module1
 
 	internal static unsafe void DlgSettingsNewCommand1(CDlgSettingsNew* dialog)
 	{
-		eod(dialog);
+		DlgSettingsNewShowDatabasePath(dialog);
 	}
 
 	internal static unsafe void DlgSettingsNewCommand2(CDlgSettingsNew* dialog)
@@ -627,12 +627,12 @@ internal partial class Module1
 
 	internal static unsafe void DlgSettingsNewCommand4(CDlgSettingsNew* dialog)
 	{
-		enz(dialog);
+		DlgSettingsNewShowLearningDuration(dialog);
 	}
 
 	internal static unsafe void DlgSettingsNewCommand5(CDlgSettingsNew* dialog)
 	{
-		eog(dialog);
+		DlgSettingsNewShowSqlSettings(dialog);
 	}
 
 	internal static unsafe void MenuButtonExOnDestroy(CBCGPMenuButtonEX* button)
@@ -643,12 +643,12 @@ internal partial class Module1
 		{
 			DestroyMenu(menuHandle);
 		}
-		fzx((CBCGPMenuButton*)button);
+		MenuButtonOnDestroy((CBCGPMenuButton*)button);
 	}
 
 	internal static unsafe void GridCtrlEx1ExtRemoveRow(CBCGPGridCtrlEx1EXT* grid, CBCGPGridRow* pItemDel)
 	{
-		gac((CBCGPGridCtrl*)grid, pItemDel, 0);
+		GridRemoveRow((CBCGPGridCtrl*)grid, pItemDel, 0);
 	}
 
 	internal static unsafe void SerializeUbaHandlers(CArchive* ar, CUBAHandler** pElements, int nCount)
@@ -704,7 +704,7 @@ internal partial class Module1
 
 	internal static unsafe void* UbaHandlerScalarDeletingDestructor(CUBAHandler* handler, uint flags)
 	{
-		ebg(handler);
+		UbaHandlerDestruct(handler);
 		// Bit 1 of flags asks for the memory to be freed after destruction. Without it, only the
 		// destructor runs.
 		if ((flags & 1u) != 0u)
@@ -729,7 +729,7 @@ internal partial class Module1
 
 	internal static unsafe void ButtonCheckDestruct(CBCGPButtonCheck* button)
 	{
-		fxu((CBCGPButton*)button);
+		ButtonDestruct((CBCGPButton*)button);
 	}
 
 	internal static unsafe void DlgShowhideSeriesDoDataExchange(CDlgShowhideSeries* dialog, CDataExchange* pDX)
@@ -746,7 +746,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgShowhideSeriesGetMessageMap(CDlgShowhideSeries* dialog)
 	{
-		return eql();
+		return DlgShowhideSeriesMessageMap();
 	}
 
 	internal static unsafe CRuntimeClass* GetDlgSqlSettingsBaseClass()
@@ -760,7 +760,7 @@ internal partial class Module1
 
 	internal static unsafe AFX_MSGMAP* DlgSqlSettingsGetMessageMap(CDlgSqlSettings* dialog)
 	{
-		return eqx();
+		return DlgSqlSettingsMessageMap();
 	}
 
 	internal static unsafe HDC__* DcGetSafeHdc(CDC* dc)
@@ -790,7 +790,7 @@ internal partial class Module1
 
 	internal static unsafe void VisualManager2013ExOnDrawTabContent(CBCGPVisualManager2013Ex* manager, CDC* pDC, CRect rectTab, int iTab, int bIsActive, CBCGPBaseTabWnd* pTabWnd, uint clrText)
 	{
-		gbu((CBCGPVisualManager2013*)manager, pDC, rectTab, iTab, bIsActive, pTabWnd, clrText);
+		VisualManager2013OnDrawTabContent((CBCGPVisualManager2013*)manager, pDC, rectTab, iTab, bIsActive, pTabWnd, clrText);
 	}
 
 	internal static unsafe uint VisualManager2013ExGetHyperlinkColor(CBCGPVisualManager2013Ex* manager, CBCGPRibbonHyperlink* pHyperLink)
@@ -806,33 +806,33 @@ internal partial class Module1
 
 	internal static unsafe int VisualManager2013ExDrawCheckBoxState(CBCGPVisualManager2013Ex* manager, CDC* pDC, CRect rect, int bHighlighted, int nState, int bEnabled, int bPressed)
 	{
-		return fhj((CSysazoVisualManager*)manager, pDC, rect, bHighlighted, nState, bEnabled, bPressed);
+		return VisualManagerDrawCheckBoxState((CSysazoVisualManager*)manager, pDC, rect, bHighlighted, nState, bEnabled, bPressed);
 	}
 
 	internal static unsafe int VisualManager2013ExDrawRadioButton(CBCGPVisualManager2013Ex* manager, CDC* pDC, CRect rect, int bHighlighted, int bChecked, int bEnabled, int bPressed)
 	{
-		return fhp((CSysazoVisualManager*)manager, pDC, rect, bHighlighted, bChecked, bEnabled, bPressed);
+		return VisualManagerDrawRadioButton((CSysazoVisualManager*)manager, pDC, rect, bHighlighted, bChecked, bEnabled, bPressed);
 	}
 
 	internal static unsafe uint VisualManager2013ExFillStatusBarPane(CBCGPVisualManager2013Ex* manager, CDC* pDC, CBCGPRibbonStatusBar* pBar, CBCGPRibbonStatusBarPane* pPane)
 	{
-		gbq((CBCGPVisualManagerVS2012*)manager, pDC, pBar, pPane);
+		VisualManagerVS2012FillStatusBarPane((CBCGPVisualManagerVS2012*)manager, pDC, pBar, pPane);
 		return 0u;
 	}
 
 	internal static unsafe void VisualManager2013ExDrawCheckBox(CBCGPVisualManager2013Ex* manager, CDC* pDC, CRect rect, int bHighlighted, int bChecked, int bEnabled)
 	{
-		gbn((CBCGPVisualManager*)manager, pDC, rect, bHighlighted, bChecked, bEnabled);
+		BCGPVisualManagerDrawCheckBox((CBCGPVisualManager*)manager, pDC, rect, bHighlighted, bChecked, bEnabled);
 	}
 
 	internal static unsafe void VisualManager2013ExDestruct(CBCGPVisualManager2013Ex* manager)
 	{
-		fhe((CSysazoVisualManager*)manager);
+		VisualManagerDestruct((CSysazoVisualManager*)manager);
 	}
 
 	internal static unsafe CRuntimeClass* GetVisualManager2013ExBaseClass()
 	{
-		return fgw();
+		return VisualManagerRuntimeClass();
 	}
 
 	internal static unsafe void DLLDocNotify(uint wParam, int lParam, int* pResult)

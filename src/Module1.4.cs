@@ -4,8 +4,8 @@ using System.Security;
 
 internal partial class Module1
 {
-    // eua : void __cdecl _Serialize<struct ST_PEEK_VALUES_HANDLER *>(class CArchive *, struct ST_PEEK_VALUES_HANDLER * *, int)
-    internal static unsafe void eua(CArchive* ar, ST_PEEK_VALUES_HANDLER** pElements, int nCount)
+    // void __cdecl _Serialize<struct ST_PEEK_VALUES_HANDLER *>(class CArchive *, struct ST_PEEK_VALUES_HANDLER * *, int)
+    internal static unsafe void SerializePeekValuesHandlers(CArchive* ar, ST_PEEK_VALUES_HANDLER** pElements, int nCount)
     {
         // A null array is accepted only when the count is zero. Any other count with a null
         // pointer throws before the archive is touched.
@@ -76,8 +76,8 @@ internal partial class Module1
         }
     }
 
-    // euf : public: __cdecl CRegistryHandling::CRegistryHandling(void)
-    internal static unsafe CRegistryHandling* euf(CRegistryHandling* thisArg)
+    // public: __cdecl CRegistryHandling::CRegistryHandling(void)
+    internal static unsafe CRegistryHandling* RegistryHandlingConstruct(CRegistryHandling* thisArg)
     {
         *(int*)thisArg = 0;
         *(int*)((nint)thisArg + 8) = 0;
@@ -85,13 +85,13 @@ internal partial class Module1
         return thisArg;
     }
 
-    // eug : public: virtual __cdecl CRegistryHandling::~CRegistryHandling(void)
-    internal static unsafe void eug(CRegistryHandling* thisArg)
+    // public: virtual __cdecl CRegistryHandling::~CRegistryHandling(void)
+    internal static unsafe void RegistryHandlingDestruct(CRegistryHandling* thisArg)
     {
     }
 
-    // eun : public: int __cdecl CRegistryHandling::realWriteProfileString(const wchar_t *, const wchar_t *, const wchar_t *)
-    internal static unsafe int eun(CRegistryHandling* thisArg, char* lpszSection, char* lpszEntry, char* lpszValue)
+    // public: int __cdecl CRegistryHandling::realWriteProfileString(const wchar_t *, const wchar_t *, const wchar_t *)
+    internal static unsafe int RegistryHandlingRealWriteProfileString(CRegistryHandling* thisArg, char* lpszSection, char* lpszEntry, char* lpszValue)
     {
         // A nonzero value here selects the registry. Zero falls through to the INI file named by
         // the member at offset 8.
@@ -102,7 +102,7 @@ internal partial class Module1
             // null value deletes that one entry, and anything else writes the value.
             if (lpszEntry == null)
             {
-                HKEY__* hKey = euh(thisArg);
+                HKEY__* hKey = RegistryHandlingGetAppRegistryKey(thisArg);
                 if (hKey == null)
                 {
                     return 0;
@@ -114,7 +114,7 @@ internal partial class Module1
             }
             else if (lpszValue == null)
             {
-                HKEY__* hSubKey = eui(thisArg, lpszSection);
+                HKEY__* hSubKey = RegistryHandlingGetSectionKey(thisArg, lpszSection);
                 if (hSubKey == null)
                 {
                     return 0;
@@ -124,7 +124,7 @@ internal partial class Module1
             }
             else
             {
-                HKEY__* hSubKey2 = eui(thisArg, lpszSection);
+                HKEY__* hSubKey2 = RegistryHandlingGetSectionKey(thisArg, lpszSection);
                 if (hSubKey2 == null)
                 {
                     return 0;
@@ -141,8 +141,8 @@ internal partial class Module1
         return WritePrivateProfileStringW(lpszSection, lpszEntry, lpszValue, *(int*)((nint)thisArg + 8));
     }
 
-    // eup : public: void __cdecl ATL::CRegKey::Close(void)
-    internal static unsafe void eup(ATL.CRegKey* thisArg)
+    // public: void __cdecl ATL::CRegKey::Close(void)
+    internal static unsafe void RegKeyClose(ATL.CRegKey* thisArg)
     {
         // The handle is cleared only after it is closed, so calling Close a second time does
         // nothing.
@@ -155,14 +155,14 @@ internal partial class Module1
         *(int*)((nint)thisArg + 4) = 0;
     }
 
-    // euu : DLLEXPORT protected: struct AFX_MSGMAP const * __thiscall CSplitterControl::GetMessageMap(void)const
-    internal static unsafe AFX_MSGMAP* euu(CSplitterControl* thisArg)
+    // DLLEXPORT protected: struct AFX_MSGMAP const * __thiscall CSplitterControl::GetMessageMap(void)const
+    internal static unsafe AFX_MSGMAP* SplitterControlGetMessageMap(CSplitterControl* thisArg)
     {
-        return euv();
+        return SplitterControlMessageMap();
     }
 
-    // euy : protected: int __thiscall CSplitterControl::OnSetCursor(class CWnd *, unsigned int, unsigned int)
-    internal static unsafe int euy(CSplitterControl* thisArg, CWnd* pWnd, uint nHitTest, uint message)
+    // protected: int __thiscall CSplitterControl::OnSetCursor(class CWnd *, unsigned int, unsigned int)
+    internal static unsafe int SplitterControlOnSetCursor(CSplitterControl* thisArg, CWnd* pWnd, uint nHitTest, uint message)
     {
         // Only the client area gets the splitter's own cursor. Other hit-test codes keep the
         // default cursor from the base handler.
@@ -174,8 +174,8 @@ internal partial class Module1
         return fqf((CWnd*)thisArg);
     }
 
-    // eve : DLLEXPORT public: bool __thiscall CSplitterControl::AddLinkedWindow(unsigned int, class CWnd *)
-    internal static unsafe int eve(CSplitterControl* thisArg, uint dwLinkedSide, CWnd* pWnd)
+    // DLLEXPORT public: bool __thiscall CSplitterControl::AddLinkedWindow(unsigned int, class CWnd *)
+    internal static unsafe int SplitterControlAddLinkedWindow(CSplitterControl* thisArg, uint dwLinkedSide, CWnd* pWnd)
     {
         // Only sides 0 and 1 are accepted. The side picks one of two lists, 28 bytes apart, that
         // start at offset 160.
@@ -196,18 +196,18 @@ internal partial class Module1
             return 0;
         }
         // Returns 1 only when the add call hands back a non-null result.
-        int result = ((0 == (nint)evm((mh*)((nint)thisArg + ((int)(dwLinkedSide * 28u) + 160)), pWnd)) ? 0 : 1);
+        int result = ((0 == (nint)ListAddTail((mh*)((nint)thisArg + ((int)(dwLinkedSide * 28u) + 160)), pWnd)) ? 0 : 1);
         return result;
     }
 
-    // evg : public: void __thiscall CRect::OffsetRect(int, int)
-    internal static unsafe void evg(CRect* thisArg, int x, int y)
+    // public: void __thiscall CRect::OffsetRect(int, int)
+    internal static unsafe void RectOffsetRect(CRect* thisArg, int x, int y)
     {
         OffsetRect((tagRECT*)thisArg, x, y);
     }
 
-    // evk : void __cdecl _Serialize<class CWnd *>(class CArchive *, class CWnd * *, int)
-    internal static unsafe void evk(CArchive* ar, CWnd** pElements, int nCount)
+    // void __cdecl _Serialize<class CWnd *>(class CArchive *, class CWnd * *, int)
+    internal static unsafe void SerializeWnds(CArchive* ar, CWnd** pElements, int nCount)
     {
         // Same contract as the other pointer serializers. A zero count with a null array is a
         // no-op, and any other count with a null array throws.
@@ -267,8 +267,8 @@ internal partial class Module1
         }
     }
 
-    // evp : void __cdecl AfxMemCopy(void *, const void *, unsigned int)
-    internal static unsafe void evp(void* _S1, uint _S1max, void* _S2, uint _N)
+    // void __cdecl AfxMemCopy(void *, const void *, unsigned int)
+    internal static unsafe void AfxMemCopy(void* _S1, uint _S1max, void* _S2, uint _N)
     {
         // Return codes from memcpy_s: 0 and STRUNCATE (80) are treated as success. ENOMEM (12)
         // throws a memory exception. EINVAL, ERANGE and anything unknown throw invalid-argument.
@@ -298,8 +298,8 @@ internal partial class Module1
         }
     }
 
-    // evq : public: __cdecl ATL::CComBSTR::CComBSTR(wchar_t const *)
-    internal static unsafe ATL.CComBSTR* evq(ATL.CComBSTR* thisArg, char* pSrc)
+    // public: __cdecl ATL::CComBSTR::CComBSTR(wchar_t const *)
+    internal static unsafe ATL.CComBSTR* ComBstrConstruct(ATL.CComBSTR* thisArg, char* pSrc)
     {
         // A null source yields a null BSTR, which BSTR rules treat as an empty string. No
         // allocation happens.
@@ -315,14 +315,14 @@ internal partial class Module1
             // happens.
             if (bstr == null)
             {
-                dql(-2147024882); // AtlThrow(E_OUTOFMEMORY)
+                AtlThrow(-2147024882); // AtlThrow(E_OUTOFMEMORY)
             }
         }
         return thisArg;
     }
 
-    // evr : public: long __thiscall ATL::CComBSTR::Append(wchar_t const *, int)
-    internal static unsafe int evr(ATL.CComBSTR* thisArg, char* lpsz, int nLen)
+    // public: long __thiscall ATL::CComBSTR::Append(wchar_t const *, int)
+    internal static unsafe int ComBstrAppend(ATL.CComBSTR* thisArg, char* lpsz, int nLen)
     {
         if (lpsz != null)
         {
@@ -380,12 +380,12 @@ internal partial class Module1
                 // SysStringLen returns 0 for null.
                 if (SysStringLen(*(int*)thisArg) > 0)
                 {
-                    evp(bstr, cbDest, (void*)*(int*)thisArg, cbOld);
+                    AfxMemCopy(bstr, cbDest, (void*)*(int*)thisArg, cbOld);
                 }
                 uint cbAppend = (uint)(nLen * 2);
                 // The appended text goes right after the old characters, at byte offset oldLen *
                 // 2, followed by an explicit terminator.
-                evp((void*)((nint)bstr + (int)(oldLen * 2u)), cbAppend, lpsz, cbAppend);
+                AfxMemCopy((void*)((nint)bstr + (int)(oldLen * 2u)), cbAppend, lpsz, cbAppend);
                 *(short*)((nint)bstr + (int)(newLen * 2u)) = 0;
                 // The old BSTR is freed only after the copy succeeds, then the member is replaced.
                 SysFreeString(*(int*)thisArg);
@@ -396,22 +396,22 @@ internal partial class Module1
         return 0; // S_OK
     }
 
-    // evs : public: class ATL::CComBSTR & __thiscall ATL::CComBSTR::Append(wchar_t const *)
-    internal static unsafe ATL.CComBSTR* evs(ATL.CComBSTR* thisArg, char* pszSrc)
+    // public: class ATL::CComBSTR & __thiscall ATL::CComBSTR::Append(wchar_t const *)
+    internal static unsafe ATL.CComBSTR* ComBstrAppend(ATL.CComBSTR* thisArg, char* pszSrc)
     {
         // The length comes from lstrlenW, so the source must be null-terminated. Any failure
         // HRESULT is turned into an exception.
         int len = lstrlenW(pszSrc);
-        int hr = evr(thisArg, pszSrc, len);
+        int hr = ComBstrAppend(thisArg, pszSrc, len);
         if (hr < 0)
         {
-            dql(hr);
+            AtlThrow(hr);
         }
         return thisArg;
     }
 
-    // evq : public: __cdecl ATL::CComBSTR::CComBSTR(char const *)
-    internal static unsafe ATL.CComBSTR* evq(ATL.CComBSTR* thisArg, sbyte* pSrc)
+    // public: __cdecl ATL::CComBSTR::CComBSTR(char const *)
+    internal static unsafe ATL.CComBSTR* ComBstrConstruct(ATL.CComBSTR* thisArg, sbyte* pSrc)
     {
         if (pSrc != null)
         {
@@ -420,7 +420,7 @@ internal partial class Module1
             *(int*)thisArg = (int)(nint)bstr;
             if (bstr == null)
             {
-                dql(-2147024882); // AtlThrow(E_OUTOFMEMORY)
+                AtlThrow(-2147024882); // AtlThrow(E_OUTOFMEMORY)
             }
             return thisArg;
         }
@@ -428,10 +428,10 @@ internal partial class Module1
         return thisArg;
     }
 
-    // exb : void __cdecl MyRegisterCrtAtExit(void)
-    internal static unsafe void exb()
+    // void __cdecl MyRegisterCrtAtExit(void)
+    internal static unsafe void RegisterAppAtExit()
     {
-        _atexit_m(&exc);
+        _atexit_m(&DestroyApp);
     }
 
     // AfxGetApp : class CWinApp * __cdecl AfxGetApp(void)
@@ -440,8 +440,8 @@ internal partial class Module1
         return (CWinApp*)*(int*)((nint)AfxGetModuleState() + 4); // m_pCurrentWinApp
     }
 
-    // exe : public: __thiscall COleDateTimeSpan::COleDateTimeSpan(long, int, int, int)
-    internal static unsafe ATL.COleDateTimeSpan* exe(ATL.COleDateTimeSpan* thisArg, int lDays, int nHours, int nMins, int nSecs)
+    // public: __thiscall COleDateTimeSpan::COleDateTimeSpan(long, int, int, int)
+    internal static unsafe ATL.COleDateTimeSpan* OleDateTimeSpanConstruct(ATL.COleDateTimeSpan* thisArg, int lDays, int nHours, int nMins, int nSecs)
     {
         // Every part is converted to days. For example, 1 day, 12 hours, 0 minutes, 0 seconds
         // gives 1 + 12 / 24 = 1.5.
@@ -456,9 +456,9 @@ internal partial class Module1
         return thisArg;
     }
 
-    // exi : public: bool __thiscall COleDateTime::operator>(const COleDateTime &)const
+    // public: bool __thiscall COleDateTime::operator>(const COleDateTime &)const
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool exi(ATL.COleDateTime* thisArg, ATL.COleDateTime* date)
+    internal static unsafe bool OleDateTimeGreaterThan(ATL.COleDateTime* thisArg, ATL.COleDateTime* date)
     {
         // Comparing with an invalid or null date always gives false. Neither date is ordered above
         // the other.
@@ -495,16 +495,16 @@ internal partial class Module1
         return false;
     }
 
-    // dss : stores a COleDateTime in a COleVariant as VT_DATE
-    internal static unsafe COleVariant* dss(COleVariant* thisArg, ATL.COleDateTime* timeSrc)
+    // stores a COleDateTime in a COleVariant as VT_DATE
+    internal static unsafe COleVariant* OleVariantConstruct(COleVariant* thisArg, ATL.COleDateTime* timeSrc)
     {
         *(short*)thisArg = 7; // VT_DATE
         *(double*)((nint)thisArg + 8) = *(double*)timeSrc; // m_dt
         return thisArg;
     }
 
-    // exm : unsigned short __thiscall _com_error::WCode(void)const
-    internal static unsafe ushort exm(_com_error* ex)
+    // unsigned short __thiscall _com_error::WCode(void)const
+    internal static unsafe ushort ComErrorWCode(_com_error* ex)
     {
         // WCode maps only HRESULTs from 0x80040200 through 0x8004FFFF to a 16-bit code by
         // subtracting 0x80040200. For example, 0x80040205 gives 5. Every other HRESULT gives 0.
@@ -521,8 +521,8 @@ internal partial class Module1
         return (ushort)hResult;
     }
 
-    // exu : public: __thiscall CGraphDatahandler::CGraphDatahandler(void)
-    internal static unsafe CGraphDatahandler* exu(CGraphDatahandler* thisArg)
+    // public: __thiscall CGraphDatahandler::CGraphDatahandler(void)
+    internal static unsafe CGraphDatahandler* GraphDatahandlerConstruct(CGraphDatahandler* thisArg)
     {
         *(int*)((nint)thisArg + 8) = 0;
         *(sbyte*)((nint)thisArg + 56) = 1;
@@ -547,22 +547,22 @@ internal partial class Module1
         return thisArg;
     }
 
-    // eyc : returns the number of rows in the first table of the adapter's data
-    internal static unsafe int eyc(CSQLiteDataAdapterindependent* adapter)
+    // returns the number of rows in the first table of the adapter's data
+    internal static unsafe int SQLiteDataAdapterindependentGetRowCount(CSQLiteDataAdapterindependent* adapter)
     {
         // Returns 0 when no data set is attached. When one is attached, only the first table is
         // counted, and a data set with no tables would fail on the index.
         int totalCount = 0;
         CSQLiteDataAdapterindependent* adapterMember = (CSQLiteDataAdapterindependent*)((nint)adapter + 4);
-        if (dxa((jf*)adapterMember) != null)
+        if (GetDataSet((jf*)adapterMember) != null)
         {
-            totalCount = dxc((jf*)adapterMember).Tables[0].Rows.Count;
+            totalCount = GetDataSetTarget((jf*)adapterMember).Tables[0].Rows.Count;
         }
         return totalCount;
     }
 
-    // eyd : public: void __cdecl ST_PEEK_VALUES_HANDLER::UnInitalize(void)
-    internal static unsafe void eyd(ST_PEEK_VALUES_HANDLER* thisArg)
+    // public: void __cdecl ST_PEEK_VALUES_HANDLER::UnInitalize(void)
+    internal static unsafe void PeekValuesHandlerUninitialize(ST_PEEK_VALUES_HANDLER* thisArg)
     {
         efk((kk*)((nint)thisArg + 48)).UnInitlizeClass();
         efk((kk*)((nint)thisArg + 132)).UnInitlizeClass();
@@ -586,9 +586,9 @@ internal partial class Module1
         }
     }
 
-    // eyh : public: bool __cdecl ST_PEEK_VALUES_HANDLER::GetCurrentPeekValuenextPrevious(double, double, int)
+    // public: bool __cdecl ST_PEEK_VALUES_HANDLER::GetCurrentPeekValuenextPrevious(double, double, int)
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static unsafe bool eyh(ST_PEEK_VALUES_HANDLER* thisArg, double nValY, double nValX, int nHighMedLow)
+    internal static unsafe bool PeekValuesHandlerGetCurrentPeekValueNextPrevious(ST_PEEK_VALUES_HANDLER* thisArg, double nValY, double nValX, int nHighMedLow)
     {
         // With no node linked at offset 340 there is nothing to search, so the result is false for
         // every mode.
@@ -652,34 +652,34 @@ internal partial class Module1
         return false;
     }
 
-    // eyw : void __thiscall CDayNight::FillRecords(void)
-    internal static unsafe void eyw(CDayNight* thisArg)
+    // void __thiscall CDayNight::FillRecords(void)
+    internal static unsafe void DayNightFillRecords(CDayNight* thisArg)
     {
         // A zero date here counts as unset, and no record is added.
         if (*(double*)thisArg != 0.0)
         {
             // Both branches add the same record built from the fields at offsets 24 and 28. The
             // comparison result does not change what is stored.
-            if (eat((ATL.COleDateTime*)thisArg, (ATL.COleDateTime*)((nint)thisArg + 12)))
+            if (OleDateTimeEquals((ATL.COleDateTime*)thisArg, (ATL.COleDateTime*)((nint)thisArg + 12)))
             {
                 ST_CDayNightNode* itemBefore = (ST_CDayNightNode*)@new(8u);
                 *(int*)((nint)itemBefore + 4) = *(int*)((nint)thisArg + 28);
                 *(int*)itemBefore = *(int*)((nint)thisArg + 24);
-                ezv((ob*)((nint)thisArg + 32), itemBefore);
+                ListAddTail((ob*)((nint)thisArg + 32), itemBefore);
             }
             else
             {
                 ST_CDayNightNode* itemNext = (ST_CDayNightNode*)@new(8u);
                 *(int*)((nint)itemNext + 4) = *(int*)((nint)thisArg + 28);
                 *(int*)itemNext = *(int*)((nint)thisArg + 24);
-                ezv((ob*)((nint)thisArg + 32), itemNext);
+                ListAddTail((ob*)((nint)thisArg + 32), itemNext);
             }
         }
     }
 
-    // ezb : returns the CSQLLiteHandlerBackGround held by a GC handle
+    // returns the CSQLLiteHandlerBackGround held by a GC handle
     [SecuritySafeCritical]
-    internal static unsafe CSQLLiteHandlerBackGround ezb(nv* target)
+    internal static unsafe CSQLLiteHandlerBackGround GetSQLLiteHandlerBackGround(nv* target)
     {
         // The int stored at the target is a GCHandle. The cast back to the managed type throws if
         // the handle holds some other object.
@@ -687,10 +687,10 @@ internal partial class Module1
         return (CSQLLiteHandlerBackGround)h.Target;
     }
 
-    // ezc : frees the GC handle of a CSQLLiteHandlerGrid reference
+    // frees the GC handle of a CSQLLiteHandlerGrid reference
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void ezc(ko* ptr)
+    internal static unsafe void FreeSQLLiteHandlerGrid(ko* ptr)
     {
         // The slot is zeroed after Free, so a stale handle is not reused through it. Freeing the
         // same handle twice is not guarded against here.
@@ -699,28 +699,28 @@ internal partial class Module1
         *(int*)ptr = 0;
     }
 
-    // ezd : returns the CSQLLiteHandlerGrid held by a GC handle
+    // returns the CSQLLiteHandlerGrid held by a GC handle
     [SecuritySafeCritical]
-    internal static unsafe CSQLLiteHandlerGrid ezd(ko* target)
+    internal static unsafe CSQLLiteHandlerGrid GetSQLLiteHandlerGridTarget(ko* target)
     {
         System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)(nint)(*(int*)target); // target
         return (CSQLLiteHandlerGrid)h.Target;
     }
 
-    // eze : returns the element count
-    internal static unsafe int eze(ab* thisArg)
+    // returns the element count
+    internal static unsafe int ListGetCount(ab* thisArg)
     {
         return *(int*)((nint)thisArg + 12);
     }
 
-    // ezg : CMap<wchar_t *, wchar_t *, int, int &>::SetAt
-    internal static unsafe void ezg(CMapStringToInt* map, char* key, int newValue)
+    // CMap<wchar_t *, wchar_t *, int, int &>::SetAt
+    internal static unsafe void MapSetAt(CMapStringToInt* map, char* key, int newValue)
     {
-        *eaq((jw*)map, key) = newValue;
+        *MapOperatorIndex((jw*)map, key) = newValue;
     }
 
-    // ezj : public: double & __thiscall CArray<double,double &>::ElementAt(int)
-    internal static unsafe double* ezj(CArray* thisArg, int nIndex)
+    // public: double & __thiscall CArray<double,double &>::ElementAt(int)
+    internal static unsafe double* ArrayElementAt(CArray* thisArg, int nIndex)
     {
         // The index must lie in [0, count). Anything else throws instead of returning an
         // out-of-range reference.
@@ -732,8 +732,8 @@ internal partial class Module1
         return null;
     }
 
-    // ezl : CArray<double,double &>::Serialize(class CArchive &)
-    internal static unsafe void ezl(CArray* thisArg, CArchive* ar)
+    // CArray<double,double &>::Serialize(class CArchive &)
+    internal static unsafe void ArraySerialize(CArray* thisArg, CArchive* ar)
     {
         // When storing, the count goes first so that the load side can resize before reading. The
         // element data is always handled by the shared serializer after the branch.
@@ -746,13 +746,13 @@ internal partial class Module1
             // The array is resized to the stored count before the element read, so that the buffer
             // at offset 4 is large enough.
             uint newUpperBound = flb(ar);
-            ezi(thisArg, (int)newUpperBound, -1);
+            ArraySetSize(thisArg, (int)newUpperBound, -1);
         }
-        faf(ar, (double*)*(int*)((nint)thisArg + 4), *(int*)((nint)thisArg + 8));
+        SerializeDoubles(ar, (double*)*(int*)((nint)thisArg + 4), *(int*)((nint)thisArg + 8));
     }
 
-    // ezm : CList::FindIndex(int)
-    internal static unsafe __POSITION* ezm(CList* thisArg, int nIndex)
+    // CList::FindIndex(int)
+    internal static unsafe __POSITION* ListFindIndex(CList* thisArg, int nIndex)
     {
         // Indexes outside [0, count) return a null position. A valid index walks the list from the
         // head, so the cost grows with the index.
@@ -773,26 +773,26 @@ internal partial class Module1
         return null;
     }
 
-    // ezn : public: int __thiscall CObList::GetCount(void)const
-    internal static unsafe int ezn(CObList* thisArg)
+    // public: int __thiscall CObList::GetCount(void)const
+    internal static unsafe int ObListGetCount(CObList* thisArg)
     {
         return *(int*)((nint)thisArg + 12);
     }
 
-    // ezy : public: void __thiscall CMap<int,int,bool,bool &>::SetAt(int, bool)
-    internal static unsafe void ezy(CMapWordToBool* thisArg, int key, [MarshalAs(UnmanagedType.U1)] bool newValue)
+    // public: void __thiscall CMap<int,int,bool,bool &>::SetAt(int, bool)
+    internal static unsafe void MapSetAt(CMapWordToBool* thisArg, int key, [MarshalAs(UnmanagedType.U1)] bool newValue)
     {
-        *etl((ae*)thisArg, key) = newValue;
+        *MapOperatorIndex((ae*)thisArg, key) = newValue;
     }
 
-    // fae : public: void __thiscall CMap<int,int,int,int &>::SetAt(int, int)
-    internal static unsafe void fae(CMapWordToInt* map, int key, int newValue)
+    // public: void __thiscall CMap<int,int,int,int &>::SetAt(int, int)
+    internal static unsafe void MapSetAt(CMapWordToInt* map, int key, int newValue)
     {
-        *ett((ki*)map, key) = newValue;
+        *MapOperatorIndex((ki*)map, key) = newValue;
     }
 
-    // faf : void __cdecl _Serialize<double>(class CArchive *, double *, int)
-    internal static unsafe void faf(CArchive* ar, double* pElements, int nCount)
+    // void __cdecl _Serialize<double>(class CArchive *, double *, int)
+    internal static unsafe void SerializeDoubles(CArchive* ar, double* pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -852,8 +852,8 @@ internal partial class Module1
         }
     }
 
-    // fag : void __cdecl _Serialize<struct CDatNode *>(class CArchive *, struct CDatNode * *, int)
-    internal static unsafe void fag(CArchive* ar, CDatNode** pElements, int nCount)
+    // void __cdecl _Serialize<struct CDatNode *>(class CArchive *, struct CDatNode * *, int)
+    internal static unsafe void SerializeDatNodes(CArchive* ar, CDatNode** pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -911,8 +911,8 @@ internal partial class Module1
         }
     }
 
-    // fai : void __cdecl _Serialize<struct CSequenceNode *>(class CArchive *, struct CSequenceNode * *, int)
-    internal static unsafe void fai(CArchive* ar, CSequenceNode** pElements, int nCount)
+    // void __cdecl _Serialize<struct CSequenceNode *>(class CArchive *, struct CSequenceNode * *, int)
+    internal static unsafe void SerializeSequenceNodes(CArchive* ar, CSequenceNode** pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -970,8 +970,8 @@ internal partial class Module1
         }
     }
 
-    // fak : void __cdecl _Serialize<class CSequence *>(class CArchive *, class CSequence * *, int)
-    internal static unsafe void fak(CArchive* ar, CSequence** pElements, int nCount)
+    // void __cdecl _Serialize<class CSequence *>(class CArchive *, class CSequence * *, int)
+    internal static unsafe void SerializeSequences(CArchive* ar, CSequence** pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -1029,8 +1029,8 @@ internal partial class Module1
         }
     }
 
-    // fam : void __cdecl _Serialize<struct ST_CDayNightNode *>(class CArchive *, struct ST_CDayNightNode * *, int)
-    internal static unsafe void fam(CArchive* ar, ST_CDayNightNode** pElements, int nCount)
+    // void __cdecl _Serialize<struct ST_CDayNightNode *>(class CArchive *, struct ST_CDayNightNode * *, int)
+    internal static unsafe void SerializeDayNightNodes(CArchive* ar, ST_CDayNightNode** pElements, int nCount)
     {
         if (nCount != 0 && pElements == null)
         {
@@ -1088,37 +1088,37 @@ internal partial class Module1
         }
     }
 
-    // fbe : void __cdecl MyRegisterCrtAtExit(void)
-    internal static unsafe void fbe()
+    // void __cdecl MyRegisterCrtAtExit(void)
+    internal static unsafe void RegisterPeekValuesHandlerAtExit()
     {
-        _atexit_m(&fbf);
+        _atexit_m(&DestroyPeekValuesHandler);
     }
 
-    // fbr : public: virtual __thiscall CBCGPGridDurationItem::~CBCGPGridDurationItem(void)
-    internal static unsafe void fbr(CBCGPGridDurationItem* thisArg)
+    // public: virtual __thiscall CBCGPGridDurationItem::~CBCGPGridDurationItem(void)
+    internal static unsafe void GridDurationItemDestruct(CBCGPGridDurationItem* thisArg)
     {
-        foz((CBCGPGridItem*)thisArg);
+        GridItemDestruct((CBCGPGridItem*)thisArg);
     }
 
-    internal static unsafe void fce(ST_PEEK_VALUES_LIST* pList, ATL.COleDateTime dt, int nCountTotal)
+    internal static unsafe void PeekValuesListAddHigh(ST_PEEK_VALUES_LIST* pList, ATL.COleDateTime dt, int nCountTotal)
     {
         // The three helpers differ only in which of the level counts receive the total. This one
-        // sets all three, fcf sets the last two, and fcg sets only the last.
+        // sets all three, PeekValuesListAddMedium sets the last two, and PeekValuesListAddLow sets only the last.
         efk((kk*)((nint)pList + 4)).AddAndUpdate(dt, 0, nCountTotal, nCountTotal, nCountTotal);
     }
-    internal static unsafe void fcf(ST_PEEK_VALUES_LIST* pList, ATL.COleDateTime dt, int nCountTotal)
+    internal static unsafe void PeekValuesListAddMedium(ST_PEEK_VALUES_LIST* pList, ATL.COleDateTime dt, int nCountTotal)
     {
         efk((kk*)((nint)pList + 4)).AddAndUpdate(dt, 0, 0, nCountTotal, nCountTotal);
     }
-    internal static unsafe void fcg(ST_PEEK_VALUES_LIST* pList, ATL.COleDateTime dt, int nCountTotal)
+    internal static unsafe void PeekValuesListAddLow(ST_PEEK_VALUES_LIST* pList, ATL.COleDateTime dt, int nCountTotal)
     {
         efk((kk*)((nint)pList + 4)).AddAndUpdate(dt, 0, 0, 0, nCountTotal);
     }
 
-    // fcq : public: virtual __thiscall CBCGPGridBoldItem::~CBCGPGridBoldItem(void)
-    internal static unsafe void fcq(CBCGPGridBoldItem* thisArg)
+    // public: virtual __thiscall CBCGPGridBoldItem::~CBCGPGridBoldItem(void)
+    internal static unsafe void GridBoldItemDestruct(CBCGPGridBoldItem* thisArg)
     {
-        foz((CBCGPGridItem*)thisArg);
+        GridItemDestruct((CBCGPGridItem*)thisArg);
     }
 
     internal static unsafe ATL.oc* fdx(ATL.oc* thisArg)
@@ -1127,27 +1127,27 @@ internal partial class Module1
         return thisArg;
     }
 
-    internal static unsafe void fdy(msclr.interop.details.od* thisArg)
+    internal static unsafe void CharBufferDestruct(msclr.interop.details.od* thisArg)
     {
         fmp(*(int*)thisArg);
     }
 
-    // feb : CList<CUBAHandler *,CUBAHandler *>::GetHeadPosition
-    internal static unsafe __POSITION* feb(CUBAHandlerPointerList* thisArg)
+    // CList<CUBAHandler *,CUBAHandler *>::GetHeadPosition
+    internal static unsafe __POSITION* ListGetHeadPosition(CUBAHandlerPointerList* thisArg)
     {
         return (__POSITION*)*(int*)((nint)thisArg + 4); // m_pNodeHead
     }
 
-    // fec : CList<CUBAHandler *,CUBAHandler *>::GetNext
-    internal static unsafe CUBAHandler** fec(CUBAHandlerPointerList* thisArg, __POSITION** rPosition)
+    // CList<CUBAHandler *,CUBAHandler *>::GetNext
+    internal static unsafe CUBAHandler** ListGetNext(CUBAHandlerPointerList* thisArg, __POSITION** rPosition)
     {
         CUBAHandlerPointerList.CNode* pNode = (CUBAHandlerPointerList.CNode*)*(int*)rPosition;
         *(int*)rPosition = *(int*)pNode; // rPosition = pNode->pNext
         return (CUBAHandler**)((nint)pNode + 8); // &pNode->data
     }
 
-    // fei : CList::FreeNode
-    internal static unsafe void fei(CNotifyQueue* thisArg, CNotifyQueue.CNode* pNode)
+    // CList::FreeNode
+    internal static unsafe void ListFreeNode(CNotifyQueue* thisArg, CNotifyQueue.CNode* pNode)
     {
         *(int*)pNode = *(int*)((nint)thisArg + 16); // pNext = m_pNodeFree
         *(int*)((nint)thisArg + 16) = (int)(nint)pNode; // m_pNodeFree = pNode
@@ -1174,63 +1174,63 @@ internal partial class Module1
         }
     }
 
-    // fen : public: __thiscall ATL::CSimpleMap<int,int>::CSimpleMap<int,int>::CAssoc::~CAssoc(void)
-    internal static unsafe void fen(CSimpleMapIntInt.CAssoc* thisArg)
+    // public: __thiscall ATL::CSimpleMap<int,int>::CSimpleMap<int,int>::CAssoc::~CAssoc(void)
+    internal static unsafe void SimpleMapAssocDestruct(CSimpleMapIntInt.CAssoc* thisArg)
     {
         fmq((ATL.aa*)((nint)thisArg + 4));
     }
 
-    // fez : frees the GC handle of a CSQLLiteHandlerBackGround reference
+    // frees the GC handle of a CSQLLiteHandlerBackGround reference
     [System.Diagnostics.DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void fez(nv* ptr)
+    internal static unsafe void FreeSQLLiteHandlerBackGround(nv* ptr)
     {
         System.Runtime.InteropServices.GCHandle h = (System.Runtime.InteropServices.GCHandle)(nint)(*(int*)ptr); // target
         h.Free();
         *(int*)ptr = 0;
     }
 
-    // ffe : public: struct CRuntimeClass const * __thiscall CSQLLiteHandlerBackGround::GetRuntimeClass(void)const
-    internal static unsafe CRuntimeClass* ffe()
+    // CSysazoMessageBox::_GetBaseClass
+    internal static unsafe CRuntimeClass* GetSysazoMessageBoxBaseClass()
     {
         return fnv();
     }
 
-    // ffl : CSysazoMessageBox::GetMessageMap
-    internal static unsafe AFX_MSGMAP* ffl(CSysazoMessageBox* thisArg)
+    // CSysazoMessageBox::GetMessageMap
+    internal static unsafe AFX_MSGMAP* SysazoMessageBoxGetMessageMap(CSysazoMessageBox* thisArg)
     {
-        return ffm();
+        return SysazoMessageBoxMessageMap();
     }
 
-    // ffn : public: virtual void __thiscall CSysazoMessageBox::OnCancel(void)
-    internal static unsafe void ffn(CSysazoMessageBox* thisArg)
+    // public: virtual void __thiscall CSysazoMessageBox::OnCancel(void)
+    internal static unsafe void SysazoMessageBoxOnCancel(CSysazoMessageBox* thisArg)
     {
         // The style is read and written back unchanged before the dialog is closed.
         int style = GetWindowLongW(*(int*)((nint)thisArg + 32), -16); // GetStyle
         SetWindowLongW(*(int*)((nint)thisArg + 32), -16, style);
-        gep((CWnd*)thisArg);
+        DialogOnCancel((CWnd*)thisArg);
     }
 
-    // fgl : public: void __thiscall CSysazoMessageBox::OnActivateApp(int, class CWnd *, unsigned long)
-    internal static unsafe void fgl(CSysazoMessageBox* thisArg, uint nState, CWnd* pWndOther, int bMinimized)
+    // public: void __thiscall CSysazoMessageBox::OnActivateApp(int, class CWnd *, unsigned long)
+    internal static unsafe void SysazoMessageBoxOnActivateApp(CSysazoMessageBox* thisArg, uint nState, CWnd* pWndOther, int bMinimized)
     {
-        fqc((CBCGPDialog*)thisArg, nState, pWndOther, bMinimized);
+        BCGPDialogOnActivate((CBCGPDialog*)thisArg, nState, pWndOther, bMinimized);
     }
 
-    // fgm : public: int __thiscall CRect::IsRectEmpty(void)const
-    internal static unsafe int fgm(CRect* thisArg)
+    // public: int __thiscall CRect::IsRectEmpty(void)const
+    internal static unsafe int RectIsRectEmpty(CRect* thisArg)
     {
         return IsRectEmpty((tagRECT*)thisArg);
     }
 
-    // fgn : public: void __thiscall CRect::SetRect(int, int, int, int)
-    internal static unsafe void fgn(CRect* thisArg, int x1, int y1, int x2, int y2)
+    // public: void __thiscall CRect::SetRect(int, int, int, int)
+    internal static unsafe void RectSetRect(CRect* thisArg, int x1, int y1, int x2, int y2)
     {
         SetRect((tagRECT*)thisArg, x1, y1, x2, y2);
     }
 
-    // fgq : CArray<CWnd *,CWnd *>::Serialize(class CArchive &)
-    internal static unsafe void fgq(CSortedStringArray* thisArg, CArchive* ar)
+    // CArray<CWnd *,CWnd *>::Serialize(class CArchive &)
+    internal static unsafe void ArraySerialize(CSortedStringArray* thisArg, CArchive* ar)
     {
         if ((*(int*)((nint)ar + 24) & 1) == 0)
         {
@@ -1239,16 +1239,16 @@ internal partial class Module1
         else
         {
             uint newUpperBound = flb(ar);
-            fgp(thisArg, (int)newUpperBound, -1);
+            ArraySetSize(thisArg, (int)newUpperBound, -1);
         }
-        evk(ar, (CWnd**)*(int*)((nint)thisArg + 4), *(int*)((nint)thisArg + 8));
+        SerializeWnds(ar, (CWnd**)*(int*)((nint)thisArg + 4), *(int*)((nint)thisArg + 8));
     }
 
-    // fgs : public: class CFont * __thiscall CWnd::GetFont(void)const
-    internal static unsafe CFont* fgs(CWnd* thisArg)
+    // public: class CFont * __thiscall CWnd::GetFont(void)const
+    internal static unsafe CFont* WndGetFont(CWnd* thisArg)
     {
         // WM_GETFONT returns the window's font handle, which is wrapped as a CFont. The handle is
         // 0 when the window uses the system font.
-        return (CFont*)gaa((int)SendMessageW(*(int*)((nint)thisArg + 32), 49u, 0u, 0)); // WM_GETFONT
+        return (CFont*)GdiObjectFromHandle((int)SendMessageW(*(int*)((nint)thisArg + 32), 49u, 0u, 0)); // WM_GETFONT
     }
 }

@@ -35,8 +35,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Empty, VT_I2 and VT_I4 values, the kinds that ecd routes here, become an integer item whose
-    /// value is a VT_I4 (an empty value gives 0).
+    /// Empty, VT_I2 and VT_I4 values, the kinds that ReportCtrlSqlLiteOnCreateVirtualItem routes
+    /// here, become an integer item whose value is a VT_I4 (an empty value gives 0).
     /// </summary>
     internal static unsafe CBCGPGridItem* OnCreateVirtualItemStdAfx(BCGPGRID_DISPINFO* pdi)
     {
@@ -51,14 +51,14 @@ internal partial class Module1
     /// Each pane whose window exists fills the client area below a 40-pixel band, with a 10-pixel
     /// margin.
     /// </summary>
-    internal static unsafe void ecj(CDlgMain* b, int cx, int cy)
+    internal static unsafe void DlgMainResizePanes(CDlgMain* b, int cx, int cy)
     {
         foreach (int offset in mainPanes)
         {
             CWnd* pane = (CWnd*)((byte*)b + offset);
             if (*(int*)((byte*)pane + 32) != 0)
             {
-                dso(pane, 10, 40, cx - 20, cy - 50, 1);
+                WndMoveWindow(pane, 10, 40, cx - 20, cy - 50, 1);
             }
         }
     }
@@ -82,25 +82,25 @@ internal partial class Module1
             DialogCreate((CDialog*)page, (uint)nID, (CWnd*)b);
         }
         tagRECT* rect = (tagRECT*)@new(16);
-        dpl((CWnd*)b, rect);
-        dso(page, rect, 1);
+        WndGetClientRect((CWnd*)b, rect);
+        WndMoveWindow(page, rect, 1);
         delete(rect);
         return page;
     }
 
-    internal static unsafe void eod(CDlgSettingsNew* b)
+    internal static unsafe void DlgSettingsNewShowDatabasePath(CDlgSettingsNew* b)
     {
         CWnd* page = SettingsPage(b, sizeof(CDlgSettingsDatabasePath), 1);
         DlgSettingsDatabasePathDoDataExchange((CDlgSettingsDatabasePath*)page, DataExchange(page, 0));
     }
 
-    internal static unsafe void enz(CDlgSettingsNew* b)
+    internal static unsafe void DlgSettingsNewShowLearningDuration(CDlgSettingsNew* b)
     {
         CWnd* page = SettingsPage(b, sizeof(CDlgSettingsLearningDuration), 4);
         DlgSettingsLearningDurationDoDataExchange((CDlgSettingsLearningDuration*)page, DataExchange(page, 0));
     }
 
-    internal static unsafe void eog(CDlgSettingsNew* b)
+    internal static unsafe void DlgSettingsNewShowSqlSettings(CDlgSettingsNew* b)
     {
         CWnd* page = SettingsPage(b, sizeof(CDlgSqlSettings), 5);
         DlgSqlSettingsDoDataExchange((CDlgSqlSettings*)page, DataExchange(page, 0));
@@ -110,7 +110,7 @@ internal partial class Module1
     /// A section holds its name (CString at +0) and a list of keys at +4, each key a name and a
     /// value CString. Each key is freed, then the list and the name.
     /// </summary>
-    internal static unsafe void dnw(CIniFile.CIniSection* b)
+    internal static unsafe void IniSectionDestruct(CIniFile.CIniSection* b)
     {
         for (int* node = (int*)*(int*)((byte*)b + 8); node != null; node = (int*)node[0])
         {
@@ -119,51 +119,51 @@ internal partial class Module1
             fmq(key + 1);
             delete(key);
         }
-        ftu((kn*)((byte*)b + 4));
+        ListRemoveAll((kn*)((byte*)b + 4));
         fmq((ATL.aa*)b);
     }
 
-    internal static unsafe CBCGPWinUITilesEx* eij(CBCGPWinUITilesEx* b)
+    internal static unsafe CBCGPWinUITilesEx* TilesExConstruct(CBCGPWinUITilesEx* b)
     {
         return b;
     }
 
-    internal static unsafe CBCGPWinUITilesGroupCaptionEx* eib(CBCGPWinUITilesGroupCaptionEx* b, int nGroupID)
+    internal static unsafe CBCGPWinUITilesGroupCaptionEx* TilesGroupCaptionExConstruct(CBCGPWinUITilesGroupCaptionEx* b, int nGroupID)
     {
         *(int*)((byte*)b + 4) = nGroupID;
         return b;
     }
 
-    internal static unsafe void dqt(CBCGPGridCtrlEx1EXT* b)
+    internal static unsafe void GridCtrlEx1ExtDestruct(CBCGPGridCtrlEx1EXT* b)
     {
-        fqi((CBCGPGridCtrl*)b);
+        GridDestruct((CBCGPGridCtrl*)b);
     }
 
-    internal static unsafe void ebg(CUBAHandler* b)
+    internal static unsafe void UbaHandlerDestruct(CUBAHandler* b)
     {
     }
 
     /// <summary>Frees the handle of each series' CSQLLiteHandler that is still held.</summary>
-    internal static unsafe void efn(ST_PEEK_VALUES_HANDLER* b)
+    internal static unsafe void PeekValuesHandlerDestruct(ST_PEEK_VALUES_HANDLER* b)
     {
         for (int offset = 48; offset < 336; offset += 84)
         {
             if (*(int*)((byte*)b + offset) != 0)
             {
-                efh((kk*)((byte*)b + offset));
+                FreeSQLLiteHandler((kk*)((byte*)b + offset));
             }
         }
     }
 
     [SecuritySafeCritical]
-    internal static unsafe kk* efg(kk* b)
+    internal static unsafe kk* GcrootConstruct(kk* b)
     {
         *(int*)b = (int)(nint)GCHandle.Alloc(null);
         return b;
     }
 
     [SecurityCritical]
-    internal static unsafe kk* efj(kk* b, CSQLLiteHandler t)
+    internal static unsafe kk* GcrootAssign(kk* b, CSQLLiteHandler t)
     {
         GCHandle handle = (GCHandle)new IntPtr(*(int*)b);
         handle.Target = t;
@@ -171,8 +171,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Counterpart of eyd: the four series (total, high, medium, low) get a CSQLLiteHandler each,
-    /// on tables named after the handler in one database file, and their level at +0 (see ell).
+    /// Counterpart of PeekValuesHandlerUninitialize: the four series (total, high, medium, low) get
+    /// a CSQLLiteHandler each, on tables named after the handler in one database file, and their
+    /// level at +0 (see PeekValuesAddValue).
     /// </summary>
     internal static unsafe void PeekValuesHandlerInitialize(ST_PEEK_VALUES_HANDLER* b, string strDatabase, string strName)
     {
@@ -182,27 +183,27 @@ internal partial class Module1
         {
             byte* values = (byte*)b + i * 84;
             *(int*)values = levels[i];
-            efj(efg((kk*)(values + 48)), new CSQLLiteHandler(CSQLShell.Open(strDatabase), strName + series[i]));
+            GcrootAssign(GcrootConstruct((kk*)(values + 48)), new CSQLLiteHandler(CSQLShell.Open(strDatabase), strName + series[i]));
         }
     }
 
     /// <summary>
-    /// Level 0 counts the value as high, medium and low (fce), level 1 as medium and low (fcf),
-    /// level 2 as low only (fcg).
+    /// Level 0 counts the value as high, medium and low (PeekValuesListAddHigh), level 1 as medium
+    /// and low (PeekValuesListAddMedium), level 2 as low only (PeekValuesListAddLow).
     /// </summary>
-    internal static unsafe void ell(ST_PEEK_VALUES* b, ATL.COleDateTime dt, int nCount)
+    internal static unsafe void PeekValuesAddValue(ST_PEEK_VALUES* b, ATL.COleDateTime dt, int nCount)
     {
         ST_PEEK_VALUES_LIST* list = (ST_PEEK_VALUES_LIST*)((byte*)b + 44);
         switch (*(int*)b)
         {
             case 0:
-                fce(list, dt, nCount);
+                PeekValuesListAddHigh(list, dt, nCount);
                 break;
             case 1:
-                fcf(list, dt, nCount);
+                PeekValuesListAddMedium(list, dt, nCount);
                 break;
             case 2:
-                fcg(list, dt, nCount);
+                PeekValuesListAddLow(list, dt, nCount);
                 break;
         }
     }
@@ -214,7 +215,7 @@ internal partial class Module1
     }
 
     /// <summary>The application's key, HKEY_CURRENT_USER\Software\(name at +4), created when missing.</summary>
-    internal static unsafe HKEY__* euh(CRegistryHandling* b)
+    internal static unsafe HKEY__* RegistryHandlingGetAppRegistryKey(CRegistryHandling* b)
     {
         HKEY__* hAppKey;
         fixed (char* path = "Software\\" + new string((char*)*(int*)((byte*)b + 4)))
@@ -223,9 +224,9 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe HKEY__* eui(CRegistryHandling* b, char* lpszSection)
+    internal static unsafe HKEY__* RegistryHandlingGetSectionKey(CRegistryHandling* b, char* lpszSection)
     {
-        HKEY__* hAppKey = euh(b);
+        HKEY__* hAppKey = RegistryHandlingGetAppRegistryKey(b);
         HKEY__* hSectionKey = null;
         if (hAppKey != null)
         {
@@ -238,59 +239,59 @@ internal partial class Module1
         return hSectionKey;
     }
 
-    internal static unsafe CRuntimeClass* fgw()
+    internal static unsafe CRuntimeClass* VisualManagerRuntimeClass()
     {
         return RuntimeClass("CSysazoVisualManager", RuntimeClass("CBCGPVisualManager2013", null));
     }
 
-    internal static unsafe void fhe(CSysazoVisualManager* b)
+    internal static unsafe void VisualManagerDestruct(CSysazoVisualManager* b)
     {
     }
 
     /// <summary>Nothing is drawn here; 1 reports the check box as drawn.</summary>
-    internal static unsafe int fhj(CSysazoVisualManager* b, CDC* pDC, CRect rect, int bHighlighted, int nState, int bEnabled, int bPressed)
+    internal static unsafe int VisualManagerDrawCheckBoxState(CSysazoVisualManager* b, CDC* pDC, CRect rect, int bHighlighted, int nState, int bEnabled, int bPressed)
     {
         return 1;
     }
 
-    internal static unsafe int fhp(CSysazoVisualManager* b, CDC* pDC, CRect rect, int bHighlighted, int bChecked, int bEnabled, int bPressed)
+    internal static unsafe int VisualManagerDrawRadioButton(CSysazoVisualManager* b, CDC* pDC, CRect rect, int bHighlighted, int bChecked, int bEnabled, int bPressed)
     {
         return 1;
     }
 
-    /// <summary>Registered by exb: the application object's lists are destroyed at exit.</summary>
-    internal static unsafe void exc()
+    /// <summary>Registered by RegisterAppAtExit: the application object's lists are destroyed at exit.</summary>
+    internal static unsafe void DestroyApp()
     {
         if (theApp != null)
         {
-            ebm(theApp);
+            AppRemoveAllSeries(theApp);
         }
     }
 
-    /// <summary>Registered by fbe: the peak-values handler is destroyed at exit.</summary>
-    internal static unsafe void fbf()
+    /// <summary>Registered by RegisterPeekValuesHandlerAtExit: the peak-values handler is destroyed at exit.</summary>
+    internal static unsafe void DestroyPeekValuesHandler()
     {
         if (gpPeekValuesHandler != null)
         {
-            efn(gpPeekValuesHandler);
+            PeekValuesHandlerDestruct(gpPeekValuesHandler);
             gpPeekValuesHandler = null;
         }
     }
 
-    internal static unsafe AFX_MSGMAP* dpe() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* dqy() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* dux() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* dye() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* dzd() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* ecb() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* eiw() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* ejn() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* ejz() => MessageMap(DialogMessageMap());
-    internal static unsafe AFX_MSGMAP* elx() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* emk() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* ena() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* eql() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* eqx() => MessageMap(BCGPDialogMessageMap());
-    internal static unsafe AFX_MSGMAP* euv() => MessageMap(WndMessageMap());
-    internal static unsafe AFX_MSGMAP* ffm() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgDomainAddMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgEmailSettingsMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgFilterMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgIncludeComponentMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgLearningStatusPopupMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgMainMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgNextBackMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgOuterMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgPleaseWaitMessageMap() => MessageMap(DialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgSettingsDatabasePathMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgSettingsLearningDurationMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgSettingsNewMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgShowhideSeriesMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* DlgSqlSettingsMessageMap() => MessageMap(BCGPDialogMessageMap());
+    internal static unsafe AFX_MSGMAP* SplitterControlMessageMap() => MessageMap(WndMessageMap());
+    internal static unsafe AFX_MSGMAP* SysazoMessageBoxMessageMap() => MessageMap(BCGPDialogMessageMap());
 }

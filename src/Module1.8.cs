@@ -23,14 +23,14 @@ internal partial class Module1
         *(int*)((byte*)AfxGetModuleState() + 4) = (int)theApp;
         gpPeekValuesHandler = (ST_PEEK_VALUES_HANDLER*)@new((uint)sizeof(ST_PEEK_VALUES_HANDLER));
         PeekValuesHandlerInitialize(gpPeekValuesHandler, strDatabase, "PeekValues");
-        exb();
-        fbe();
+        RegisterAppAtExit();
+        RegisterPeekValuesHandlerAtExit();
         CDlgOuter* outer = (CDlgOuter*)@new((uint)sizeof(CDlgOuter));
         byte* main = (byte*)outer + 480;
         DialogCreate((CDialog*)outer, 0, null);
         *(int*)((byte*)theApp + 28) = (int)outer;
         DialogCreate((CDialog*)main, 0, (CWnd*)outer);
-        ebz((CDlgMain*)main, DataExchange((CWnd*)main, 0));
+        DlgMainDoDataExchange((CDlgMain*)main, DataExchange((CWnd*)main, 0));
         foreach (int offset in mainPanes)
         {
             WndCreate((CWnd*)(main + offset), (CWnd*)main, 0);
@@ -57,17 +57,17 @@ internal partial class Module1
     internal static unsafe void Resize(CDlgOuter* outer, int cx, int cy)
     {
         CWnd* main = (CWnd*)((byte*)outer + 480);
-        dso((CWnd*)outer, 0, 0, cx, cy, 1);
+        WndMoveWindow((CWnd*)outer, 0, 0, cx, cy, 1);
         DlgOuterOnSize(outer, 0, cx, cy);
         CRect* rect = (CRect*)@new(16);
-        dpl(main, (tagRECT*)rect);
-        eck((CDlgMain*)main, 0, dsp(rect), dsq(rect));
+        WndGetClientRect(main, (tagRECT*)rect);
+        DlgMainOnSize((CDlgMain*)main, 0, RectWidth(rect), RectHeight(rect));
         delete(rect);
     }
 
     /// <summary>
     /// Opens a dialog under the main window, at its client size, as the program's menus do: the
-    /// dialog is made and its controls bound (the stand-in base OnInitDialog, fno, cannot call a
+    /// dialog is made and its controls bound (the stand-in base OnInitDialog, BCGPDialogOnInitDialog, cannot call a
     /// derived DoDataExchange, so that runs first), then initialised. False for an unknown name.
     /// </summary>
     private static unsafe bool Open(CDlgOuter* outer, string[] words)
@@ -92,12 +92,12 @@ internal partial class Module1
         DialogCreate((CDialog*)dialog, 0, (CWnd*)outer);
         CDataExchange* pDX = DataExchange((CWnd*)dialog, 0);
         tagRECT* rect = (tagRECT*)@new(16);
-        dpl((CWnd*)outer, rect);
-        dso((CWnd*)dialog, rect, 1);
+        WndGetClientRect((CWnd*)outer, rect);
+        WndMoveWindow((CWnd*)dialog, rect, 1);
         switch (words[1])
         {
             case "domain":
-                dpc((CDlgDomainAdd*)dialog, pDX);
+                DlgDomainAddDoDataExchange((CDlgDomainAdd*)dialog, pDX);
                 if (words.Length == 5)
                 {
                     *(dialog + 828) = 1;
@@ -109,18 +109,18 @@ internal partial class Module1
                         }
                     }
                 }
-                dpf((CDlgDomainAdd*)dialog);
+                DlgDomainAddOnInitDialog((CDlgDomainAdd*)dialog);
                 break;
             case "email":
-                dqw((CDlgEmailSettings*)dialog, pDX);
-                drh((CDlgEmailSettings*)dialog);
+                DlgEmailSettingsDoDataExchange((CDlgEmailSettings*)dialog, pDX);
+                DlgEmailSettingsRestartTimer((CDlgEmailSettings*)dialog);
                 break;
             case "filter":
-                duv((CDlgFilter*)dialog, pDX);
+                DlgFilterDoDataExchange((CDlgFilter*)dialog, pDX);
                 WndCreate((CWnd*)(dialog + 1136), (CWnd*)dialog, 0);
                 WndCreate((CWnd*)(dialog + 13936), (CWnd*)dialog, 0);
-                efc((CDlgFilter*)dialog, nType);
-                dvc((CDlgFilter*)dialog, 0, dsp((CRect*)rect), dsq((CRect*)rect));
+                DlgFilterSetType((CDlgFilter*)dialog, nType);
+                DlgFilterOnSize((CDlgFilter*)dialog, 0, RectWidth((CRect*)rect), RectHeight((CRect*)rect));
                 break;
             case "settings":
                 DlgSettingsNewDoDataExchange((CDlgSettingsNew*)dialog, pDX);
@@ -145,7 +145,7 @@ internal partial class Module1
         {
             return false;
         }
-        dwg(dt, date.ToOADate());
+        OleDateTimeAssign(dt, date.ToOADate());
         return true;
     }
 
@@ -180,12 +180,12 @@ internal partial class Module1
                 SetKeyDown(115, altF4);
                 // WM_SYSCOMMAND with SC_CLOSE while F4 is held, or WM_KEYDOWN.
                 tagMSG* msg = altF4 ? Message(274, 0xF060) : Message(256, (uint)n);
-                bool swallowed = edo((CDlgMain*)main, msg) != 0 || DlgOuterPreTranslateMessage(outer, msg) != 0;
+                bool swallowed = DlgMainPreTranslateMessage((CDlgMain*)main, msg) != 0 || DlgOuterPreTranslateMessage(outer, msg) != 0;
                 SetKeyDown(115, false);
                 Console.WriteLine(swallowed ? "swallowed" : "passed on");
                 return true;
             case "toggle" when words.Length == 1:
-                edb((CDlgMain*)main);
+                DlgMainToggleGraph((CDlgMain*)main);
                 return true;
             case "page" when number && words.Length == 2:
                 int hWndTrackbar = *(int*)(main + 42700);
@@ -193,7 +193,7 @@ internal partial class Module1
                 int* nmhdr = (int*)@new(16);
                 nmhdr[0] = hWndTrackbar;
                 nmhdr[1] = 1002;
-                edt((CDlgMain*)main, (tagNMHDR*)nmhdr, nmhdr + 3);
+                DlgMainOnTrackbarNotify((CDlgMain*)main, (tagNMHDR*)nmhdr, nmhdr + 3);
                 DlgNextBackUpdateButtons(nextBack);
                 return true;
             case "pages" when number && words.Length == 2:
@@ -202,13 +202,13 @@ internal partial class Module1
                 return true;
             case "select" when number && words.Length == 2:
                 GridSetCurSel((CBCGPGridCtrl*)(main + 25416), n);
-                eeg((CBCGPReportCtrlSqlLite*)(main + 25416), Message(257, 0));
+                ReportCtrlSqlLitePreTranslateMessage((CBCGPReportCtrlSqlLite*)(main + 25416), Message(257, 0));
                 return true;
             case "tips" when words.Length == 1:
-                ecg((CDlgMain*)main);
+                DlgMainUpdateToolTips((CDlgMain*)main);
                 return true;
             case "reset" when words.Length == 1:
-                ecy((CDlgMain*)main, 0, 0);
+                DlgMainOnResetSelection((CDlgMain*)main, 0, 0);
                 return true;
             case "open" when words.Length > 1:
                 return Open(outer, words);
@@ -237,7 +237,7 @@ internal partial class Module1
                 DlgPleaseWaitOnCancel((CDlgPleaseWait*)openedDialog);
                 return true;
             case "cancel" when words.Length == 1 && openedName == "msgbox":
-                ffn((CSysazoMessageBox*)openedDialog);
+                SysazoMessageBoxOnCancel((CSysazoMessageBox*)openedDialog);
                 return true;
             case "values" when words.Length == 6 && TryDate(words[1], &dt) && int.TryParse(words[2], out int total) && int.TryParse(words[3], out int high) && int.TryParse(words[4], out int medium) && int.TryParse(words[5], out int low):
                 PeekValuesHandlerBeginTransaction(gpPeekValuesHandler);
@@ -245,10 +245,11 @@ internal partial class Module1
                 PeekValuesHandlerEndTransaction(gpPeekValuesHandler);
                 return true;
             case "peak" when number && words.Length == 4 && TryDate(words[2], &dt) && int.TryParse(words[3], out int mode):
-                // eyh searches the handler that follows it at +340: the start's handler follows a head.
+                // PeekValuesHandlerGetCurrentPeekValueNextPrevious searches the handler that follows it
+                // at +340: the start's handler follows a head.
                 byte* head = (byte*)@new((uint)sizeof(ST_PEEK_VALUES_HANDLER));
                 *(int*)(head + 340) = (int)gpPeekValuesHandler;
-                Console.WriteLine("peak={0}", eyh((ST_PEEK_VALUES_HANDLER*)head, n, *(double*)&dt, mode) ? 1 : 0);
+                Console.WriteLine("peak={0}", PeekValuesHandlerGetCurrentPeekValueNextPrevious((ST_PEEK_VALUES_HANDLER*)head, n, *(double*)&dt, mode) ? 1 : 0);
                 delete(head);
                 return true;
             case "message" when words.Length > 1:
@@ -256,7 +257,7 @@ internal partial class Module1
                 {
                     fmk((ATL.aa*)(main + 70608), text);
                 }
-                ecs((CDlgMain*)main, 0, 0);
+                DlgMainOnShowMessage((CDlgMain*)main, 0, 0);
                 return true;
         }
         return false;
@@ -277,8 +278,8 @@ internal partial class Module1
             PrintWindowTree(0, 0);
             Console.WriteLine("page={0} dataindex={1} selection={2} cancel={3}", nGLastPage, gm_nDataindex, *(int*)((byte*)outer + 480 + 71000), gbCancel ? 1 : 0);
         }
-        eyd(gpPeekValuesHandler);
-        eda((CDlgMain*)((byte*)outer + 480));
+        PeekValuesHandlerUninitialize(gpPeekValuesHandler);
+        DlgMainOnClose((CDlgMain*)((byte*)outer + 480));
         return 0;
     }
 }

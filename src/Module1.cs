@@ -7,7 +7,7 @@ using System.Security;
 
 internal partial class Module1
 {
-	internal static unsafe CRuntimeClass* dne()
+	internal static unsafe CRuntimeClass* GetIniFileBaseClass()
 	{
 		return fmo();
 	}
@@ -15,12 +15,12 @@ internal partial class Module1
 	/// <summary>
 	/// Frees every parsed section first, then closes the file only when its handle field is not -1.
 	/// </summary>
-	internal static unsafe void dnk(CIniFile* self)
+	internal static unsafe void IniFileClose(CIniFile* self)
 	{
-		dno(self);
+		IniFileFreeSections(self);
 		if (*(int*)((nint)self + 4) != -1)
 		{
-			flv((CStdioFile*)self);
+			StdioFileClose((CStdioFile*)self);
 		}
 	}
 
@@ -29,7 +29,7 @@ internal partial class Module1
 	/// before releasing its block storage. Clearing the fields before the next use keeps later
 	/// walks from reaching freed nodes.
 	/// </summary>
-	internal static unsafe void dno(CIniFile* self)
+	internal static unsafe void IniFileFreeSections(CIniFile* self)
 	{
 		__POSITION* position = (__POSITION*)*(int*)((nint)self + 48);
 		if (position != null)
@@ -42,7 +42,7 @@ internal partial class Module1
 				CIniFile.CIniSection* section = (CIniFile.CIniSection*)*(int*)((nint)node + 8);
 				if (section != null)
 				{
-					dnw(section);
+					IniSectionDestruct(section);
 					delete(section);
 				}
 			}
@@ -70,7 +70,7 @@ internal partial class Module1
 	/// Archives an array of 4-byte items as raw bytes, writing or reading depending on the
 	/// archive's load bit. A null array is allowed only when nCount is zero.
 	/// </summary>
-	internal static unsafe void doj(CArchive* ar, CIniFile.CIniSection.CIniKey** pElements, int nCount)
+	internal static unsafe void SerializeIniKeys(CArchive* ar, CIniFile.CIniSection.CIniKey** pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -135,25 +135,25 @@ internal partial class Module1
 		while (readRemaining > 0u);
 	}
 
-	internal static unsafe void don(CObject* self, CArchive* ar)
+	internal static unsafe void ObjectSerialize(CObject* self, CArchive* ar)
 	{
 	}
 
-	internal static unsafe void doo(CObject* self)
+	internal static unsafe void ObjectAssertValid(CObject* self)
 	{
 	}
 
-	internal static unsafe void dop(CObject* self, CDumpContext* dc)
+	internal static unsafe void ObjectDump(CObject* self, CDumpContext* dc)
 	{
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool doq(ATL.aa* str1, char* psz2)
+	internal static unsafe bool StringEquals(ATL.aa* str1, char* psz2)
 	{
 		return flm(str1, psz2) == 0;
 	}
 
-	internal static unsafe void* dos(uint nSize)
+	internal static unsafe void* ObjectNew(uint nSize)
 	{
 		return @new(nSize);
 	}
@@ -163,13 +163,13 @@ internal partial class Module1
 		return FormatMessageW(dwFlags, lpSource, dwMessageId, dwLanguageId, lpBuffer, nSize, Arguments);
 	}
 
-	internal static unsafe void dot(void* p)
+	internal static unsafe void ObjectDelete(void* p)
 	{
 		delete(p);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool dov(ATL.aa* str1, char* psz2)
+	internal static unsafe bool StringNotEquals(ATL.aa* str1, char* psz2)
 	{
 		int result;
 		if (((flm(str1, psz2) == 0) ? 1 : 0) != 0)
@@ -183,30 +183,30 @@ internal partial class Module1
 		return ((uint)result != 0) ? true : false;
 	}
 
-	internal static unsafe CRuntimeClass* dox()
+	internal static unsafe CRuntimeClass* GetDlgDomainAddBaseClass()
 	{
 		return fnv();
 	}
 
-	internal static unsafe void dpc(CDlgDomainAdd* self, CDataExchange* pDX)
+	internal static unsafe void DlgDomainAddDoDataExchange(CDlgDomainAdd* self, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 1036, (CWnd*)((nint)self + 480));
 		DDX_Control(pDX, 1000, (CWnd*)((nint)self + 596));
 		DDX_Control(pDX, 1001, (CWnd*)((nint)self + 712));
 	}
 
-	internal static unsafe AFX_MSGMAP* dpd(CDlgDomainAdd* self)
+	internal static unsafe AFX_MSGMAP* DlgDomainAddGetMessageMap(CDlgDomainAdd* self)
 	{
-		return dpe();
+		return DlgDomainAddMessageMap();
 	}
 
 	/// <summary>
 	/// The base initialisation runs first so the controls exist before their text is set. The saved
 	/// strings are copied in only when the flag byte is 1.
 	/// </summary>
-	internal static unsafe int dpf(CDlgDomainAdd* self)
+	internal static unsafe int DlgDomainAddOnInitDialog(CDlgDomainAdd* self)
 	{
-		fno((CBCGPDialog*)self);
+		BCGPDialogOnInitDialog((CBCGPDialog*)self);
 		if (*(byte*)((nint)self + 828) == 1)
 		{
 			CDlgDomainAdd* control = (CDlgDomainAdd*)((nint)self + 480);
@@ -219,7 +219,7 @@ internal partial class Module1
 		return 1;
 	}
 
-	internal static unsafe CRect* dpj(CRect* c, int l, int t, int r, int b)
+	internal static unsafe CRect* RectConstruct(CRect* c, int l, int t, int r, int b)
 	{
 		*(int*)c = l;
 		*(int*)((nint)c + 4) = t;
@@ -228,17 +228,17 @@ internal partial class Module1
 		return c;
 	}
 
-	internal static unsafe tagRECT* dpk(CRect* self)
+	internal static unsafe tagRECT* RectOperatorLPRECT(CRect* self)
 	{
 		return (tagRECT*)self;
 	}
 
-	internal static unsafe void dpl(CWnd* self, tagRECT* lpRect)
+	internal static unsafe void WndGetClientRect(CWnd* self, tagRECT* lpRect)
 	{
 		GetClientRect(*(int*)((nint)self + 32), lpRect);
 	}
 
-	internal static unsafe CRect* dpj(CRect* self)
+	internal static unsafe CRect* RectConstruct(CRect* self)
 	{
 		*(int*)self = 0;
 		*(int*)((nint)self + 4) = 0;
@@ -251,14 +251,14 @@ internal partial class Module1
 	/// Returns the item at *rPosition and advances the position to the next node. The caller must
 	/// not pass a null position.
 	/// </summary>
-	internal static unsafe ATL.COleDateTime* dpm(ag* self, __POSITION** rPosition)
+	internal static unsafe ATL.COleDateTime* ListGetNext(ag* self, __POSITION** rPosition)
 	{
 		ag.CNode* node = (ag.CNode*)*(int*)rPosition;
 		*(int*)rPosition = *(int*)node;
 		return (ATL.COleDateTime*)((nint)node + 8);
 	}
 
-	internal static unsafe __POSITION* dpn(ag* self)
+	internal static unsafe __POSITION* ListGetHeadPosition(ag* self)
 	{
 		return (__POSITION*)*(int*)((nint)self + 4);
 	}
@@ -267,7 +267,7 @@ internal partial class Module1
 	/// Same raw archive transfer as the 4-byte variant, but each item is 12 bytes: an 8-byte date
 	/// value and a 4-byte status.
 	/// </summary>
-	internal static unsafe void dpq(CArchive* ar, ATL.COleDateTime* pElements, int nCount)
+	internal static unsafe void SerializeOleDateTimes(CArchive* ar, ATL.COleDateTime* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -330,7 +330,7 @@ internal partial class Module1
 		while (readRemaining > 0u);
 	}
 
-	internal static unsafe ATL.COleDateTime* dpr(ATL.COleDateTime* self)
+	internal static unsafe ATL.COleDateTime* OleDateTimeConstruct(ATL.COleDateTime* self)
 	{
 		*(double*)self = 0.0;
 		*(int*)((nint)self + 8) = 0;
@@ -338,17 +338,17 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool doq(ATL.aa* str1, ATL.aa* str2)
+	internal static unsafe bool StringEquals(ATL.aa* str1, ATL.aa* str2)
 	{
 		return flm(str1, fmf((ATL.ao*)str2)) == 0;
 	}
 
-	internal static unsafe ATL.COleDateTime* dpr(ATL.COleDateTime* self, _SYSTEMTIME* systimeSrc)
+	internal static unsafe ATL.COleDateTime* OleDateTimeConstruct(ATL.COleDateTime* self, _SYSTEMTIME* systimeSrc)
 	{
 		*(double*)self = 0.0;
 		*(int*)((nint)self + 8) = 0;
 		int statusValue;
-		if (dqa(systimeSrc, (double*)self) == 0)
+		if (AtlConvertSystemTimeToVariantTime(systimeSrc, (double*)self) == 0)
 		{
 			statusValue = 1;
 		}
@@ -366,16 +366,16 @@ internal partial class Module1
 		return lp;
 	}
 
-	internal static unsafe void dqd(CWnd* self, CDataExchange* pDX)
+	internal static unsafe void WndDoDataExchange(CWnd* self, CDataExchange* pDX)
 	{
 	}
 
-	internal static unsafe void dqe(CWnd* self)
+	internal static unsafe void WndDisable(CWnd* self)
 	{
 		EnableWindow(*(int*)((nint)self + 32), 0);
 	}
 
-	internal static unsafe void dqf(CWnd* self)
+	internal static unsafe void WndEnable(CWnd* self)
 	{
 		EnableWindow(*(int*)((nint)self + 32), 1);
 	}
@@ -383,14 +383,14 @@ internal partial class Module1
 	/// <summary>
 	/// Same iteration step for the string list. The payload starts 8 bytes into the node.
 	/// </summary>
-	internal static unsafe ATL.aa* dqg(af* self, __POSITION** rPosition)
+	internal static unsafe ATL.aa* ListGetNext(af* self, __POSITION** rPosition)
 	{
 		af.CNode* node = (af.CNode*)*(int*)rPosition;
 		*(int*)rPosition = *(int*)node;
 		return (ATL.aa*)((nint)node + 8);
 	}
 
-	internal static unsafe __POSITION* dqh(af* self)
+	internal static unsafe __POSITION* ListGetHeadPosition(af* self)
 	{
 		return (__POSITION*)*(int*)((nint)self + 4);
 	}
@@ -399,7 +399,7 @@ internal partial class Module1
 	/// Destroys each string in place before the shared block chain that holds the nodes is
 	/// released.
 	/// </summary>
-	internal static unsafe void dqk(af* self)
+	internal static unsafe void ListRemoveAll(af* self)
 	{
 		af.CNode* node = (af.CNode*)*(int*)((nint)self + 4);
 		if (node != null)
@@ -423,7 +423,7 @@ internal partial class Module1
 	/// -2147024882 is E_OUTOFMEMORY and is raised as a memory exception. Every other HRESULT
 	/// becomes an OLE exception, including success codes, so callers should pass only failures.
 	/// </summary>
-	internal static void dql(int hr)
+	internal static void AtlThrow(int hr)
 	{
 		if (hr == -2147024882)
 		{
@@ -432,53 +432,53 @@ internal partial class Module1
 		AfxThrowOleException(hr);
 	}
 
-	internal static unsafe CRuntimeClass* dqn()
+	internal static unsafe CRuntimeClass* GetDlgEmailSettingsBaseClass()
 	{
 		return fnv();
 	}
 
-	internal static unsafe void dqw(CDlgEmailSettings* self, CDataExchange* pDX)
+	internal static unsafe void DlgEmailSettingsDoDataExchange(CDlgEmailSettings* self, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 1008, (CWnd*)((nint)self + 484));
 		DDX_Control(pDX, 1000, (CWnd*)((nint)self + 600));
 	}
 
-	internal static unsafe AFX_MSGMAP* dqx(CDlgEmailSettings* self)
+	internal static unsafe AFX_MSGMAP* DlgEmailSettingsGetMessageMap(CDlgEmailSettings* self)
 	{
-		return dqy();
+		return DlgEmailSettingsMessageMap();
 	}
 
-	internal static unsafe void dqz(CDlgEmailSettings* self, CWnd* pNewWnd)
+	internal static unsafe void DlgEmailSettingsOnKillFocus(CDlgEmailSettings* self, CWnd* pNewWnd)
 	{
 		fqf((CWnd*)self);
 	}
 
-	internal static unsafe int dra(CDlgEmailSettings* self, int bActive)
+	internal static unsafe int DlgEmailSettingsOnNcActivate(CDlgEmailSettings* self, int bActive)
 	{
-		return fqe((CBCGPDialog*)self, bActive);
+		return BCGPDialogOnNcActivate((CBCGPDialog*)self, bActive);
 	}
 
-	internal static unsafe int drb(CDlgEmailSettings* self, uint wParam, int lParam, int* pResult)
+	internal static unsafe int DlgEmailSettingsOnNotify(CDlgEmailSettings* self, uint wParam, int lParam, int* pResult)
 	{
 		return fqn((CWnd*)self, wParam, lParam, pResult);
 	}
 
-	internal static unsafe int drc(CDlgEmailSettings* self, uint wParam, int lParam)
+	internal static unsafe int DlgEmailSettingsOnCommand(CDlgEmailSettings* self, uint wParam, int lParam)
 	{
-		return fqd((CBCGPDialog*)self, wParam, lParam);
+		return BCGPDialogOnCommand((CBCGPDialog*)self, wParam, lParam);
 	}
 
-	internal static unsafe void drd(CDlgEmailSettings* self, uint nState, CWnd* pWndOther, int bMinimized)
+	internal static unsafe void DlgEmailSettingsOnActivate(CDlgEmailSettings* self, uint nState, CWnd* pWndOther, int bMinimized)
 	{
-		fqc((CBCGPDialog*)self, nState, pWndOther, bMinimized);
+		BCGPDialogOnActivate((CBCGPDialog*)self, nState, pWndOther, bMinimized);
 	}
 
-	internal static unsafe void dre(CDlgEmailSettings* self, CWnd* pOldWnd)
+	internal static unsafe void DlgEmailSettingsOnSetFocus(CDlgEmailSettings* self, CWnd* pOldWnd)
 	{
 		fqb((CWnd*)self, pOldWnd);
 	}
 
-	internal static unsafe void drf(CDlgEmailSettings* self, uint nIDEvent)
+	internal static unsafe void DlgEmailSettingsOnTimer(CDlgEmailSettings* self, uint nIDEvent)
 	{
 		fqf((CWnd*)self);
 	}
@@ -486,7 +486,7 @@ internal partial class Module1
 	/// <summary>
 	/// Restarts timer 1 with a 500 ms period; killing it first avoids stacking a second timer.
 	/// </summary>
-	internal static unsafe void drh(CDlgEmailSettings* self)
+	internal static unsafe void DlgEmailSettingsRestartTimer(CDlgEmailSettings* self)
 	{
 		KillTimer(*(int*)((nint)self + 32), 1u);
 		SetTimer(*(int*)((nint)self + 32), 1u, 500u, null);
@@ -497,27 +497,27 @@ internal partial class Module1
 	/// Selected items get one colour pair and unselected items get white on black. The colours are
 	/// set before the base drawing uses them.
 	/// </summary>
-	internal static unsafe void drl(CBCGPGridItemSelection1* self, CDC* pDC, CRect rect)
+	internal static unsafe void GridItemSelection1OnDrawValue(CBCGPGridItemSelection1* self, CDC* pDC, CRect rect)
 	{
 		if ((*(byte*)((nint)self + 296) != 0) ? true : false)
 		{
-			fpu((CBCGPGridItem*)self, 14391348u, 0);
-			fpt((CBCGPGridItem*)self, 16777215u, 0);
+			GridItemSetBackgroundColor((CBCGPGridItem*)self, 14391348u, 0);
+			GridItemSetTextColor((CBCGPGridItem*)self, 16777215u, 0);
 		}
 		else
 		{
-			fpu((CBCGPGridItem*)self, 16777215u, 0);
-			fpt((CBCGPGridItem*)self, 0u, 0);
+			GridItemSetBackgroundColor((CBCGPGridItem*)self, 16777215u, 0);
+			GridItemSetTextColor((CBCGPGridItem*)self, 0u, 0);
 		}
-		fps((CBCGPGridItem*)self, pDC, rect);
+		GridItemOnDrawValue((CBCGPGridItem*)self, pDC, rect);
 	}
 
-	internal static unsafe void drq(CBCGPGridItemSelection1* self)
+	internal static unsafe void GridItemSelection1Destruct(CBCGPGridItemSelection1* self)
 	{
-		foz((CBCGPGridItem*)self);
+		GridItemDestruct((CBCGPGridItem*)self);
 	}
 
-	internal static unsafe __POSITION* drt(ia* self)
+	internal static unsafe __POSITION* ListGetHeadPosition(ia* self)
 	{
 		return (__POSITION*)*(int*)((nint)self + 4);
 	}
@@ -526,9 +526,9 @@ internal partial class Module1
 	/// Swaps base image indexes 1 and 2 (5 and 4 after adding 3) and leaves every other index
 	/// shifted by 3.
 	/// </summary>
-	internal static unsafe int drx(CBCGPGridCtrlEx1EXT* self, int nColumn, int bSortArrow)
+	internal static unsafe int GridCtrlEx1ExtGetHeaderMenuButtonImageIndex(CBCGPGridCtrlEx1EXT* self, int nColumn, int bSortArrow)
 	{
-		int image = fob((CBCGPGridCtrl*)self, nColumn, bSortArrow) + 3;
+		int image = GridGetHeaderMenuButtonImageIndex((CBCGPGridCtrl*)self, nColumn, bSortArrow) + 3;
 		if (image == 5)
 		{
 			image = 4;
@@ -549,7 +549,7 @@ internal partial class Module1
 	/// The module is looked up only once; a cached handle is returned as is. The byte at +8 records
 	/// whether LoadLibraryW was used, so only then is the handle owned.
 	/// </summary>
-	internal static unsafe HINSTANCE__* dsg(CDllIsolationWrapperBase* self)
+	internal static unsafe HINSTANCE__* DllIsolationWrapperBaseGetModuleHandle(CDllIsolationWrapperBase* self)
 	{
 		if (*(int*)((nint)self + 4) == 0)
 		{
@@ -584,7 +584,7 @@ internal partial class Module1
 	/// <summary>
 	/// Sets four layout metrics to 20 pixels.
 	/// </summary>
-	internal static unsafe void dsl(CBCGPGridCtrlEx1EXT* self)
+	internal static unsafe void GridCtrlEx1ExtInitMetrics(CBCGPGridCtrlEx1EXT* self)
 	{
 		*(int*)((nint)self + 1500) = 20;
 		*(int*)((nint)self + 1504) = 20;
@@ -596,24 +596,24 @@ internal partial class Module1
 	/// Converts the rectangle's corners into position and size. For example, (10, 20, 110, 70)
 	/// becomes x 10, y 20, width 100, height 50.
 	/// </summary>
-	internal static unsafe void dso(CWnd* self, tagRECT* lpRect, int bRepaint)
+	internal static unsafe void WndMoveWindow(CWnd* self, tagRECT* lpRect, int bRepaint)
 	{
 		int top = *(int*)((nint)lpRect + 4);
 		int left = *(int*)lpRect;
-		dso(self, left, top, *(int*)((nint)lpRect + 8) - left, *(int*)((nint)lpRect + 12) - top, bRepaint);
+		WndMoveWindow(self, left, top, *(int*)((nint)lpRect + 8) - left, *(int*)((nint)lpRect + 12) - top, bRepaint);
 	}
 
-	internal static unsafe int dsp(CRect* self)
+	internal static unsafe int RectWidth(CRect* self)
 	{
 		return *(int*)((nint)self + 8) - *(int*)self;
 	}
 
-	internal static unsafe int dsq(CRect* self)
+	internal static unsafe int RectHeight(CRect* self)
 	{
 		return *(int*)((nint)self + 12) - *(int*)((nint)self + 4);
 	}
 
-	internal static unsafe void dsr(CWnd* self, tagRECT* lpRect)
+	internal static unsafe void WndGetWindowRect(CWnd* self, tagRECT* lpRect)
 	{
 		GetWindowRect(*(int*)((nint)self + 32), lpRect);
 	}
@@ -622,19 +622,19 @@ internal partial class Module1
 	/// The variant type is set to VT_EMPTY before assignment, so the setter does not clear
 	/// uninitialised memory.
 	/// </summary>
-	internal static unsafe COleVariant* dss(COleVariant* self, char* lpszSrc)
+	internal static unsafe COleVariant* OleVariantConstruct(COleVariant* self, char* lpszSrc)
 	{
 		*(short*)self = 0;
-		fpd(self, lpszSrc);
+		OleVariantAssign(self, lpszSrc);
 		return self;
 	}
 
-	internal static unsafe void dsu(_variant_t* self)
+	internal static unsafe void VariantTDestruct(_variant_t* self)
 	{
 		VariantClear((tagVARIANT*)self);
 	}
 
-	internal static unsafe void dsv(COleVariant* self)
+	internal static unsafe void OleVariantDestruct(COleVariant* self)
 	{
 		VariantClear((tagVARIANT*)self);
 	}
@@ -643,7 +643,7 @@ internal partial class Module1
 	/// VariantInit runs before VariantCopy because the copy clears its destination first. A failed
 	/// copy throws through _com_issue_error.
 	/// </summary>
-	internal static unsafe _variant_t* dsw(_variant_t* self, tagVARIANT* varSrc)
+	internal static unsafe _variant_t* VariantTConstruct(_variant_t* self, tagVARIANT* varSrc)
 	{
 		VariantInit((tagVARIANT*)self);
 		int hr = VariantCopy((tagVARIANT*)self, varSrc);
@@ -658,7 +658,7 @@ internal partial class Module1
 	/// CB_FINDSTRING performs a prefix search that starts after index nStartAfter. Passing -1
 	/// searches the whole list.
 	/// </summary>
-	internal static unsafe int dsy(CComboBox* self, int nStartAfter, char* lpszString)
+	internal static unsafe int ComboBoxFindString(CComboBox* self, int nStartAfter, char* lpszString)
 	{
 		return SendMessageW(*(int*)((nint)self + 32), 332u, (uint)nStartAfter, lpszString);
 	}
@@ -666,7 +666,7 @@ internal partial class Module1
 	/// <summary>
 	/// CB_SETCURSEL; an index of -1 clears the selection.
 	/// </summary>
-	internal static unsafe int dsz(CComboBox* self, int nSelect)
+	internal static unsafe int ComboBoxSetCurSel(CComboBox* self, int nSelect)
 	{
 		return SendMessageW(*(int*)((nint)self + 32), 334u, (uint)nSelect, 0);
 	}
@@ -674,13 +674,13 @@ internal partial class Module1
 	/// <summary>
 	/// CB_ADDSTRING; returns the new index or a negative error code.
 	/// </summary>
-	internal static unsafe int dta(CComboBox* self, char* lpszString)
+	internal static unsafe int ComboBoxAddString(CComboBox* self, char* lpszString)
 	{
 		return SendMessageW(*(int*)((nint)self + 32), 323u, 0u, lpszString);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool dov(ATL.aa* str1, ATL.aa* str2)
+	internal static unsafe bool StringNotEquals(ATL.aa* str1, ATL.aa* str2)
 	{
 		int result;
 		if (flm(str1, fmf((ATL.ao*)str2)) == 0)
@@ -697,7 +697,7 @@ internal partial class Module1
 	/// <summary>
 	/// Same raw archive transfer, with 32-byte items.
 	/// </summary>
-	internal static unsafe void dtc(CArchive* ar, CBCGPColor* pElements, int nCount)
+	internal static unsafe void SerializeColors(CArchive* ar, CBCGPColor* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -768,7 +768,7 @@ internal partial class Module1
 	/// Raw archive transfer of an int array. The chunking and short-read handling match the other
 	/// array helpers.
 	/// </summary>
-	internal static unsafe void dtj(CArchive* ar, int* pElements, int nCount)
+	internal static unsafe void SerializeInts(CArchive* ar, int* pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -830,7 +830,7 @@ internal partial class Module1
 	/// <summary>
 	/// Stores row pointers as raw 4-byte values. Reading them back gives addresses only, not rows.
 	/// </summary>
-	internal static unsafe void dtr(CArchive* ar, CBCGPGridRow** pElements, int nCount)
+	internal static unsafe void SerializeGridRows(CArchive* ar, CBCGPGridRow** pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -893,7 +893,7 @@ internal partial class Module1
 	/// The list items need no destruction, so only the links are walked. After that the count, free
 	/// list, head and tail are zeroed and the blocks are freed.
 	/// </summary>
-	internal static unsafe void dtv(ia* self)
+	internal static unsafe void ListRemoveAll(ia* self)
 	{
 		ia.CNode* node = (ia.CNode*)*(int*)((nint)self + 4);
 		if (node != null)
@@ -912,32 +912,32 @@ internal partial class Module1
 		*(int*)((nint)self + 20) = 0;
 	}
 
-	internal static unsafe CRuntimeClass* dui()
+	internal static unsafe CRuntimeClass* GetDlgFilterBaseClass()
 	{
 		return fnv();
 	}
 
-	internal static unsafe void dum(CBCGPReportCtrlEX* self)
+	internal static unsafe void ReportCtrlExDestruct(CBCGPReportCtrlEX* self)
 	{
-		fqi((CBCGPGridCtrl*)self);
+		GridDestruct((CBCGPGridCtrl*)self);
 	}
 
-	internal static unsafe void dun(CBCGPDateTimeCtrlEx* self)
+	internal static unsafe void DateTimeCtrlExDestruct(CBCGPDateTimeCtrlEx* self)
 	{
-		frz((CBCGPDateTimeCtrl*)self);
+		DateTimeDestruct((CBCGPDateTimeCtrl*)self);
 	}
 
-	internal static unsafe void duo(CBCGPMenuButtonBorder* self)
+	internal static unsafe void MenuButtonBorderDestruct(CBCGPMenuButtonBorder* self)
 	{
-		frx((CBCGPMenuButton*)self);
+		MenuButtonDestruct((CBCGPMenuButton*)self);
 	}
 
-	internal static unsafe void dup(CBCGPEditListBoxEx* self)
+	internal static unsafe void EditListBoxExDestruct(CBCGPEditListBoxEx* self)
 	{
-		frv((CBCGPEditListBox*)self);
+		EditListBoxDestruct((CBCGPEditListBox*)self);
 	}
 
-	internal static unsafe void duv(CDlgFilter* self, CDataExchange* pDX)
+	internal static unsafe void DlgFilterDoDataExchange(CDlgFilter* self, CDataExchange* pDX)
 	{
 		DDX_Control(pDX, 1008, (CWnd*)((nint)self + 7088));
 		DDX_Control(pDX, 1009, (CWnd*)((nint)self + 8432));
@@ -947,30 +947,30 @@ internal partial class Module1
 		DDX_Control(pDX, 1012, (CWnd*)((nint)self + 11944));
 	}
 
-	internal static unsafe AFX_MSGMAP* duw(CDlgFilter* self)
+	internal static unsafe AFX_MSGMAP* DlgFilterGetMessageMap(CDlgFilter* self)
 	{
-		return dux();
+		return DlgFilterMessageMap();
 	}
 
 	/// <summary>
 	/// Lays out both children with a 10-pixel side margin and a 60-pixel bottom band. The first
 	/// starts at y 40 and the second at y 70. Each child is skipped until its window exists.
 	/// </summary>
-	internal static unsafe void dvc(CDlgFilter* self, uint nType, int cx, int cy)
+	internal static unsafe void DlgFilterOnSize(CDlgFilter* self, uint nType, int cx, int cy)
 	{
-		frj((CBCGPDialog*)self, nType, cx, cy);
+		BCGPDialogOnSize((CBCGPDialog*)self, nType, cx, cy);
 		CDlgFilter* firstChild = (CDlgFilter*)((nint)self + 1136);
 		if (firstChild != null && *(int*)((nint)firstChild + 32) != 0)
 		{
 			int bottom = cy - 60;
-			dso((CWnd*)firstChild, 10, 40, cx - 10 - 10, bottom - 40, 1);
+			WndMoveWindow((CWnd*)firstChild, 10, 40, cx - 10 - 10, bottom - 40, 1);
 		}
 		CDlgFilter* secondChild = (CDlgFilter*)((nint)self + 13936);
 		if (secondChild != null && *(int*)((nint)secondChild + 32) != 0)
 		{
 			int right = cx - 10;
 			int lower = cy - 60;
-			dso((CWnd*)secondChild, 10, 70, right - 10, lower - 70, 1);
+			WndMoveWindow((CWnd*)secondChild, 10, 70, right - 10, lower - 70, 1);
 		}
 	}
 
@@ -978,7 +978,7 @@ internal partial class Module1
 	/// Stores settings pointers as raw 4-byte values, using the same chunking as the other pointer
 	/// arrays.
 	/// </summary>
-	internal static unsafe void dvu(CArchive* ar, stDCSettings** pElements, int nCount)
+	internal static unsafe void SerializeDcSettings(CArchive* ar, stDCSettings** pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -1041,7 +1041,7 @@ internal partial class Module1
 	/// Stores section pointers as raw 4-byte values, using the same chunking as the other pointer
 	/// arrays.
 	/// </summary>
-	internal static unsafe void dvv(CArchive* ar, CIniFile.CIniSection** pElements, int nCount)
+	internal static unsafe void SerializeIniSections(CArchive* ar, CIniFile.CIniSection** pElements, int nCount)
 	{
 		if (nCount != 0 && pElements == null)
 		{
@@ -1103,7 +1103,7 @@ internal partial class Module1
 	/// <summary>
 	/// A null name is rejected with an exception rather than stored.
 	/// </summary>
-	internal static unsafe void dvx(CFile* self, char* lpszNewName)
+	internal static unsafe void FileSetFilePath(CFile* self, char* lpszNewName)
 	{
 		if (lpszNewName != null)
 		{
@@ -1118,7 +1118,7 @@ internal partial class Module1
 	/// If either date is invalid, the result is false.
 	/// </summary>
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static unsafe bool dwb(ATL.COleDateTime* self, ATL.COleDateTime* date)
+	internal static unsafe bool OleDateTimeLessThan(ATL.COleDateTime* self, ATL.COleDateTime* date)
 	{
 		if ((*(int*)((nint)self + 8) == 0) && (0 == *(int*)((nint)date + 8)))
 		{
@@ -1161,7 +1161,7 @@ internal partial class Module1
 		return false;
 	}
 
-	internal static unsafe ATL.COleDateTime* dwg(ATL.COleDateTime* self, double dtSrc)
+	internal static unsafe ATL.COleDateTime* OleDateTimeAssign(ATL.COleDateTime* self, double dtSrc)
 	{
 		*(double*)self = dtSrc;
 		*(int*)((nint)self + 8) = 0;
@@ -1176,12 +1176,12 @@ internal partial class Module1
 	/// <summary>
 	/// 92 is the size of LOGFONTW in bytes.
 	/// </summary>
-	internal static unsafe int dwh(CFont* self, tagLOGFONTW* pLogFont)
+	internal static unsafe int FontGetLogFont(CFont* self, tagLOGFONTW* pLogFont)
 	{
 		return GetObjectW(*(int*)((nint)self + 4), 92, pLogFont);
 	}
 
-	internal static unsafe HWND__* dwi(CWnd* self)
+	internal static unsafe HWND__* WndGetSafeHwnd(CWnd* self)
 	{
 		if (self != null)
 		{
@@ -1190,12 +1190,12 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe CMenu* dwj(CMenu* self, int nPos)
+	internal static unsafe CMenu* MenuGetSubMenu(CMenu* self, int nPos)
 	{
-		return frl(GetSubMenu(*(int*)((nint)self + 4), nPos));
+		return MenuFromHandle(GetSubMenu(*(int*)((nint)self + 4), nPos));
 	}
 
-	internal static unsafe HMENU__* dwk(CMenu* self)
+	internal static unsafe HMENU__* MenuGetSafeHmenu(CMenu* self)
 	{
 		if (self != null)
 		{
@@ -1204,21 +1204,21 @@ internal partial class Module1
 		return null;
 	}
 
-	internal static unsafe int dwl(CMenu* self, uint nIDResource)
+	internal static unsafe int MenuLoadMenu(CMenu* self, uint nIDResource)
 	{
 		ushort resourceId = (ushort)nIDResource;
-		return frm(self, LoadMenuW(AfxFindResourceHandle(resourceId, 4), resourceId));
+		return MenuAttach(self, LoadMenuW(AfxFindResourceHandle(resourceId, 4), resourceId));
 	}
 
 	/// <summary>
 	/// CB_SELECTSTRING; selects the first item whose text begins with the string.
 	/// </summary>
-	internal static unsafe int dwm(CComboBox* self, int nStartAfter, char* lpszString)
+	internal static unsafe int ComboBoxSelectString(CComboBox* self, int nStartAfter, char* lpszString)
 	{
 		return SendMessageW(*(int*)((nint)self + 32), 333u, (uint)nStartAfter, lpszString);
 	}
 
-	internal static unsafe void* dwn(CGdiObject* self)
+	internal static unsafe void* GdiObjectGetSafeHandle(CGdiObject* self)
 	{
 		if (self != null)
 		{
@@ -1230,7 +1230,7 @@ internal partial class Module1
 	/// <summary>
 	/// WM_SETFONT; a null font selects the system font.
 	/// </summary>
-	internal static unsafe void dwo(CWnd* self, CFont* pFont, int bRedraw)
+	internal static unsafe void WndSetFont(CWnd* self, CFont* pFont, int bRedraw)
 	{
 		void* fontHandle;
 		if (pFont != null)
@@ -1248,14 +1248,14 @@ internal partial class Module1
 	/// The first five style flags are passed as one mask, and a wider mask that adds four more
 	/// flags is passed as the second argument.
 	/// </summary>
-	internal static unsafe void dwp(CBCGPDateTimeCtrlEx* self)
+	internal static unsafe void DateTimeCtrlExSetDefaultState(CBCGPDateTimeCtrlEx* self)
 	{
 		int fifth = *(int*)dmu;
 		int fourth = *(int*)dmp;
 		int third = *(int*)dmv;
 		int second = *(int*)dmt;
 		int first = *(int*)dmq;
-		frs((CBCGPDateTimeCtrl*)self, (uint)(first | second | third | fourth | fifth), (uint)(*(int*)dmw | *(int*)dms | *(int*)dmr | first | second | third | fourth | fifth | *(int*)dmx));
+		DateTimeSetState((CBCGPDateTimeCtrl*)self, (uint)(first | second | third | fourth | fifth), (uint)(*(int*)dmw | *(int*)dms | *(int*)dmr | first | second | third | fourth | fifth | *(int*)dmx));
 	}
 
 	/// <summary>
@@ -1264,7 +1264,7 @@ internal partial class Module1
 	/// </summary>
 	[SecuritySafeCritical]
 	[DebuggerStepThrough]
-	internal static unsafe je* dwq(je* self)
+	internal static unsafe je* GcrootConstruct(je* self)
 	{
 		nint handle = (nint)GCHandle.Alloc(null);
 		*(int*)self = (int)handle;
@@ -1273,7 +1273,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal static unsafe jf* dwr(jf* self)
+	internal static unsafe jf* GcrootConstruct(jf* self)
 	{
 		nint handle = (nint)GCHandle.Alloc(null);
 		*(int*)self = (int)handle;
@@ -1285,7 +1285,7 @@ internal partial class Module1
 	/// </summary>
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe je* dws(je* self, SQLiteDataAdapter t)
+	internal static unsafe je* GcrootAssign(je* self, SQLiteDataAdapter t)
 	{
 		nint value = new IntPtr(*(int*)self);
 		GCHandle obj = (GCHandle)value;
@@ -1295,7 +1295,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe jf* dwt(jf* self, DataSet t)
+	internal static unsafe jf* GcrootAssign(jf* self, DataSet t)
 	{
 		nint value = new IntPtr(*(int*)self);
 		GCHandle obj = (GCHandle)value;
@@ -1304,7 +1304,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe SQLiteDataAdapter dwu(je* self)
+	internal static unsafe SQLiteDataAdapter GetSQLiteDataAdapter(je* self)
 	{
 		nint value = new IntPtr(*(int*)self);
 		GCHandle obj = (GCHandle)value;
@@ -1316,7 +1316,7 @@ internal partial class Module1
 	/// </summary>
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe void dww(je* self)
+	internal static unsafe void FreeSQLiteDataAdapter(je* self)
 	{
 		nint value = new IntPtr(*(int*)self);
 		GCHandle obj = (GCHandle)value;
@@ -1326,7 +1326,7 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void dwx(jf* self)
+	internal static unsafe void FreeDataSet(jf* self)
 	{
 		nint value = new IntPtr(*(int*)self);
 		GCHandle obj = (GCHandle)value;

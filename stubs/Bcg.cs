@@ -68,7 +68,7 @@ internal unsafe partial class Module1
         return MessageMap(DialogMessageMap());
     }
 
-    internal static int fno(CBCGPDialog* self)
+    internal static int BCGPDialogOnInitDialog(CBCGPDialog* self)
     {
         return 1;
     }
@@ -77,27 +77,27 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static void fqc(CBCGPDialog* self, uint nState, CWnd* pWndOther, int bMinimized)
+    internal static void BCGPDialogOnActivate(CBCGPDialog* self, uint nState, CWnd* pWndOther, int bMinimized)
     {
     }
 
-    internal static int fqd(CBCGPDialog* self, uint wParam, int lParam)
+    internal static int BCGPDialogOnCommand(CBCGPDialog* self, uint wParam, int lParam)
     {
         return 0;
     }
 
-    internal static int fqe(CBCGPDialog* self, int bActive)
+    internal static int BCGPDialogOnNcActivate(CBCGPDialog* self, int bActive)
     {
         return 1;
     }
 
     /// <summary>PreTranslateMessage: nothing is swallowed by the base.</summary>
-    internal static int fri(CBCGPDialog* self, tagMSG* pMsg)
+    internal static int BCGPDialogPreTranslateMessage(CBCGPDialog* self, tagMSG* pMsg)
     {
         return 0;
     }
 
-    internal static void frj(CBCGPDialog* self, uint nType, int cx, int cy)
+    internal static void BCGPDialogOnSize(CBCGPDialog* self, uint nType, int cx, int cy)
     {
     }
 
@@ -126,7 +126,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>Header image: 1 sorted ascending, 2 descending, 0 for an unsorted column.</summary>
-    internal static int fob(CBCGPGridCtrl* self, int nColumn, int bSortArrow)
+    internal static int GridGetHeaderMenuButtonImageIndex(CBCGPGridCtrl* self, int nColumn, int bSortArrow)
     {
         Grid g = GridOf(self);
         if (bSortArrow == 0 || g.SortColumn != nColumn)
@@ -140,14 +140,14 @@ internal unsafe partial class Module1
     {
     }
 
-    internal static CBCGPGridRow* fpb(CBCGPGridCtrl* self)
+    internal static CBCGPGridRow* GridGetCurSel(CBCGPGridCtrl* self)
     {
         Grid g = GridOf(self);
         return g.Current >= 0 && g.Current < g.Rows.Count ? (CBCGPGridRow*)g.Rows[g.Current] : null;
     }
 
     /// <summary>The grid's destructor frees its rows.</summary>
-    internal static void fqi(CBCGPGridCtrl* self)
+    internal static void GridDestruct(CBCGPGridCtrl* self)
     {
         foreach (int row in GridOf(self).Rows)
         {
@@ -156,13 +156,13 @@ internal unsafe partial class Module1
         grids.Remove((int)self);
     }
 
-    internal static int fsw(CBCGPGridCtrl* self, tagMSG* pMsg)
+    internal static int GridPreTranslateMessage(CBCGPGridCtrl* self, tagMSG* pMsg)
     {
         return 0;
     }
 
     /// <summary>OnCreateVirtualItem: an item holding a copy of the display info's value (+20).</summary>
-    internal static CBCGPGridItem* fxa(CBCGPGridCtrl* self, BCGPGRID_DISPINFO* pdi)
+    internal static CBCGPGridItem* GridOnCreateVirtualItem(CBCGPGridCtrl* self, BCGPGRID_DISPINFO* pdi)
     {
         CBCGPGridItem* item = (CBCGPGridItem*)@new((uint)sizeof(CBCGPGridItem));
         VariantCopy((tagVARIANT*)((byte*)item + 16), (tagVARIANT*)((byte*)pdi + 20));
@@ -170,7 +170,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>RemoveRow: the row leaves the grid and is deleted; 0 when it is not there.</summary>
-    internal static int gac(CBCGPGridCtrl* self, CBCGPGridRow* pRow, int bRedraw)
+    internal static int GridRemoveRow(CBCGPGridCtrl* self, CBCGPGridRow* pRow, int bRedraw)
     {
         Grid g = GridOf(self);
         int index = g.Rows.IndexOf((int)pRow);
@@ -191,26 +191,26 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static void foz(CBCGPGridItem* self)
+    internal static void GridItemDestruct(CBCGPGridItem* self)
     {
         VariantClear((tagVARIANT*)((byte*)self + 16));
     }
 
-    internal static void fps(CBCGPGridItem* self, CDC* pDC, CRect rect)
+    internal static void GridItemOnDrawValue(CBCGPGridItem* self, CDC* pDC, CRect rect)
     {
     }
 
-    internal static void fpt(CBCGPGridItem* self, uint color, int bRedraw)
+    internal static void GridItemSetTextColor(CBCGPGridItem* self, uint color, int bRedraw)
     {
         *(uint*)((byte*)self + 32) = color;
     }
 
-    internal static void fpu(CBCGPGridItem* self, uint color, int bRedraw)
+    internal static void GridItemSetBackgroundColor(CBCGPGridItem* self, uint color, int bRedraw)
     {
         *(uint*)((byte*)self + 36) = color;
     }
 
-    internal static void fwv(CBCGPInplaceToolTipCtrl* self)
+    internal static void InplaceToolTipHide(CBCGPInplaceToolTipCtrl* self)
     {
         foy((CWnd*)self, 0);
     }
@@ -234,52 +234,52 @@ internal unsafe partial class Module1
     internal static int* dmx => DateTimeFlag(8);
 
     /// <summary>SetState: the flags within the mask replace the control's state.</summary>
-    internal static void frs(CBCGPDateTimeCtrl* self, uint flags, uint mask)
+    internal static void DateTimeSetState(CBCGPDateTimeCtrl* self, uint flags, uint mask)
     {
         uint* state = (uint*)((byte*)self + 120);
         *state = (*state & ~mask) | (flags & mask);
     }
 
-    internal static void frz(CBCGPDateTimeCtrl* self)
+    internal static void DateTimeDestruct(CBCGPDateTimeCtrl* self)
     {
     }
 
-    internal static void frv(CBCGPEditListBox* self)
+    internal static void EditListBoxDestruct(CBCGPEditListBox* self)
     {
     }
 
-    internal static void frx(CBCGPMenuButton* self)
+    internal static void MenuButtonDestruct(CBCGPMenuButton* self)
     {
     }
 
-    internal static void fzx(CBCGPMenuButton* self)
+    internal static void MenuButtonOnDestroy(CBCGPMenuButton* self)
     {
     }
 
-    internal static void fxu(CBCGPButton* self)
+    internal static void ButtonDestruct(CBCGPButton* self)
     {
     }
 
-    internal static void fzu(CBCGPEdit* self)
+    internal static void EditDestruct(CBCGPEdit* self)
     {
     }
 
-    internal static void fxq(CBCGPChartCtrl* self)
+    internal static void ChartDestruct(CBCGPChartCtrl* self)
     {
     }
 
-    internal static void fvl(CBCGPChartVisualObject* self)
+    internal static void ChartVisualObjectDestruct(CBCGPChartVisualObject* self)
     {
     }
 
     /// <summary>The destructor deletes the tiles object that the control holds at +264.</summary>
-    internal static void fyy(CBCGPWinUITilesCtrl* self)
+    internal static void TilesCtrlDestruct(CBCGPWinUITilesCtrl* self)
     {
         delete((void*)*(int*)((byte*)self + 264));
         *(int*)((byte*)self + 264) = 0;
     }
 
-    internal static void fyv(CBCGPWinUIBaseObject* self, CBCGPRect* rect)
+    internal static void BaseObjectSetRect(CBCGPWinUIBaseObject* self, CBCGPRect* rect)
     {
         *(CBCGPRect*)((byte*)self + 8) = *rect;
     }
@@ -291,7 +291,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>HitTest: the first tile whose rect holds the point, or null.</summary>
-    internal static CBCGPWinUIBaseObject* fus(CBCGPWinUITiles* self, CBCGPPoint* point)
+    internal static CBCGPWinUIBaseObject* TilesHitTest(CBCGPWinUITiles* self, CBCGPPoint* point)
     {
         for (int* node = (int*)*(int*)((byte*)self + 12); node != null; node = (int*)node[0])
         {
@@ -304,21 +304,21 @@ internal unsafe partial class Module1
     }
 
     /// <summary>The scroll bar shows when its rect is not empty.</summary>
-    internal static int fur(CBCGPVisualScrollBar* self)
+    internal static int VisualScrollBarIsVisible(CBCGPVisualScrollBar* self)
     {
         double* r = (double*)((byte*)self + 8);
         return r[2] > r[0] && r[3] > r[1] ? 1 : 0;
     }
 
-    internal static void gbn(CBCGPVisualManager* self, CDC* pDC, CRect rect, int bHighlighted, int bChecked, int bEnabled)
+    internal static void BCGPVisualManagerDrawCheckBox(CBCGPVisualManager* self, CDC* pDC, CRect rect, int bHighlighted, int bChecked, int bEnabled)
     {
     }
 
-    internal static void gbq(CBCGPVisualManagerVS2012* self, CDC* pDC, CBCGPRibbonStatusBar* pBar, CBCGPRibbonStatusBarPane* pPane)
+    internal static void VisualManagerVS2012FillStatusBarPane(CBCGPVisualManagerVS2012* self, CDC* pDC, CBCGPRibbonStatusBar* pBar, CBCGPRibbonStatusBarPane* pPane)
     {
     }
 
-    internal static void gbu(CBCGPVisualManager2013* self, CDC* pDC, CRect rect, int iTab, int bIsActive, CBCGPBaseTabWnd* pTabWnd, uint clrText)
+    internal static void VisualManager2013OnDrawTabContent(CBCGPVisualManager2013* self, CDC* pDC, CRect rect, int iTab, int bIsActive, CBCGPBaseTabWnd* pTabWnd, uint clrText)
     {
     }
 }

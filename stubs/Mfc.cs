@@ -206,12 +206,12 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CDialog::Create: the dialog's window, under the parent, with the template ID.</summary>
-    internal static int ekg(CDialog* self, ushort nIDTemplate, CWnd* pParentWnd)
+    internal static int DialogCreateFromTemplateName(CDialog* self, ushort nIDTemplate, CWnd* pParentWnd)
     {
         return WndCreate((CWnd*)self, pParentWnd, nIDTemplate) != 0 ? 1 : 0;
     }
 
-    internal static int fzn(CDialog* self, tagMSG* pMsg)
+    internal static int DialogPreTranslateMessage(CDialog* self, tagMSG* pMsg)
     {
         return 0;
     }
@@ -252,7 +252,7 @@ internal unsafe partial class Module1
         return gbc((HWND__*)GetDlgItem(*(int*)((byte*)self + 32), nID));
     }
 
-    internal static void dso(CWnd* self, int x, int y, int nWidth, int nHeight, int bRepaint)
+    internal static void WndMoveWindow(CWnd* self, int x, int y, int nWidth, int nHeight, int bRepaint)
     {
         MoveWindow(*(int*)((byte*)self + 32), x, y, nWidth, nHeight, bRepaint);
     }
@@ -273,23 +273,23 @@ internal unsafe partial class Module1
     }
 
     /// <summary>CDialog::OnCancel's EndDialog: the dialog is hidden.</summary>
-    internal static void gep(CWnd* self)
+    internal static void DialogOnCancel(CWnd* self)
     {
         foy(self, 0);
     }
 
-    internal static CMenu* frl(HMENU__* hMenu)
+    internal static CMenu* MenuFromHandle(HMENU__* hMenu)
     {
         if (hMenu == null)
         {
             return null;
         }
         CMenu* menu = (CMenu*)@new(8);
-        frm(menu, hMenu);
+        MenuAttach(menu, hMenu);
         return menu;
     }
 
-    internal static int frm(CMenu* self, HMENU__* hMenu)
+    internal static int MenuAttach(CMenu* self, HMENU__* hMenu)
     {
         if (hMenu == null)
         {
@@ -299,7 +299,7 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static int fol(CGdiObject* self, void* hObject)
+    internal static int GdiObjectAttach(CGdiObject* self, void* hObject)
     {
         if (hObject == null)
         {
@@ -309,24 +309,24 @@ internal unsafe partial class Module1
         return 1;
     }
 
-    internal static CGdiObject* gaa(int hObject)
+    internal static CGdiObject* GdiObjectFromHandle(int hObject)
     {
         if (hObject == 0)
         {
             return null;
         }
         CGdiObject* obj = (CGdiObject*)@new(8);
-        fol(obj, (void*)hObject);
+        GdiObjectAttach(obj, (void*)hObject);
         return obj;
     }
 
-    internal static void flv(CStdioFile* self)
+    internal static void StdioFileClose(CStdioFile* self)
     {
         *(int*)((byte*)self + 4) = -1;
     }
 
     /// <summary>COleVariant = LPCTSTR: the old value is cleared, then a VT_BSTR copy is held.</summary>
-    internal static void fpd(COleVariant* self, char* lpszSrc)
+    internal static void OleVariantAssign(COleVariant* self, char* lpszSrc)
     {
         VariantClear((tagVARIANT*)self);
         *(ushort*)self = 8;
@@ -479,12 +479,12 @@ internal unsafe partial class Module1
         a[2] = nNewSize;
     }
 
-    internal static void ezi(CArray* self, int nNewSize, int nGrowBy)
+    internal static void ArraySetSize(CArray* self, int nNewSize, int nGrowBy)
     {
         ArraySetSize(self, nNewSize, nGrowBy, 8);
     }
 
-    internal static void fgp(CSortedStringArray* self, int nNewSize, int nGrowBy)
+    internal static void ArraySetSize(CSortedStringArray* self, int nNewSize, int nGrowBy)
     {
         ArraySetSize(self, nNewSize, nGrowBy, 4);
     }
@@ -527,20 +527,20 @@ internal unsafe partial class Module1
         return (__POSITION*)node;
     }
 
-    internal static __POSITION* evm(mh* self, CWnd* newElement)
+    internal static __POSITION* ListAddTail(mh* self, CWnd* newElement)
     {
         return ListAddTail(self, (int)newElement);
     }
 
-    internal static __POSITION* ezv(ob* self, ST_CDayNightNode* newElement)
+    internal static __POSITION* ListAddTail(ob* self, ST_CDayNightNode* newElement)
     {
         return ListAddTail(self, (int)newElement);
     }
 
-    /// <summary>CList::RemoveAll, as the program's own instantiation dtv does it.</summary>
-    internal static void ftu(kn* self)
+    /// <summary>CList::RemoveAll, as the program's own instantiation ListRemoveAll does it.</summary>
+    internal static void ListRemoveAll(kn* self)
     {
-        dtv((ia*)self);
+        ListRemoveAll((ia*)self);
     }
 
     /// <summary>
@@ -574,17 +574,17 @@ internal unsafe partial class Module1
         return added + 3;
     }
 
-    internal static int* eaq(jw* self, char* key)
+    internal static int* MapOperatorIndex(jw* self, char* key)
     {
         return (int*)MapAt(self, (int)key, true);
     }
 
-    internal static bool* etl(ae* self, int key)
+    internal static bool* MapOperatorIndex(ae* self, int key)
     {
         return (bool*)MapAt(self, key, false);
     }
 
-    internal static int* ett(ki* self, int key)
+    internal static int* MapOperatorIndex(ki* self, int key)
     {
         return (int*)MapAt(self, key, false);
     }

@@ -122,7 +122,7 @@ internal unsafe partial class Module1
     }
 
     /// <summary>_com_util::ConvertStringToBSTR: a narrow string as a BSTR.</summary>
-    internal static char* fsh(sbyte* pSrc)
+    internal static char* ConvertStringToBSTR(sbyte* pSrc)
     {
         return pSrc == null ? null : SysAllocString(Marshal.PtrToStringAnsi((IntPtr)pSrc));
     }
@@ -137,7 +137,7 @@ internal unsafe partial class Module1
     /// _bstr_t::Data_t built from two _bstr_t: the wide string is their concatenation, the narrow
     /// copy is empty and the reference count is 1.
     /// </summary>
-    internal static _bstr_t.Data_t* dxn(_bstr_t.Data_t* pData, _bstr_t* s1, _bstr_t* s2)
+    internal static _bstr_t.Data_t* BstrTDataConstruct(_bstr_t.Data_t* pData, _bstr_t* s1, _bstr_t* s2)
     {
         int d1 = *(int*)s1, d2 = *(int*)s2;
         int w1 = d1 == 0 ? 0 : *(int*)d1, w2 = d2 == 0 ? 0 : *(int*)d2;
@@ -161,7 +161,7 @@ internal unsafe partial class Module1
     /// SystemTimeToVariantTime as ATL calls it: year, month, day, hour, minute, second (day of week
     /// and milliseconds ignored); 0 when a field is out of range.
     /// </summary>
-    internal static int dqa(_SYSTEMTIME* st, double* pDate)
+    internal static int AtlConvertSystemTimeToVariantTime(_SYSTEMTIME* st, double* pDate)
     {
         ushort* f = (ushort*)st;
         try

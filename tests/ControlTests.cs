@@ -80,7 +80,7 @@ public unsafe class ControlTests
 		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(d)));
 		fmk((ATL.aa*)((byte*)d + 832), Heap.Text("key"));
 		*((byte*)d + 828) = 2;
-		Assert.Equal(1, dpf(d));
+		Assert.Equal(1, DlgDomainAddOnInitDialog(d));
 		Assert.DoesNotMatch("enabled=0|text=\"[a-z]", Tree(H(d)));
 	}
 
@@ -96,11 +96,11 @@ public unsafe class ControlTests
 	public void EmailSettingsPassMessagesToTheBase()
 	{
 		CDlgEmailSettings* d = Open<CDlgEmailSettings>("open email");
-		Assert.Equal(1, dra(d, 1));
-		Assert.Equal(0, drb(d, 0, 0, Heap.New<int>(4)));
-		Assert.Equal(0, drc(d, 0, 0));
-		dqz(d, null);
-		drf(d, 1);
+		Assert.Equal(1, DlgEmailSettingsOnNcActivate(d, 1));
+		Assert.Equal(0, DlgEmailSettingsOnNotify(d, 0, 0, Heap.New<int>(4)));
+		Assert.Equal(0, DlgEmailSettingsOnCommand(d, 0, 0));
+		DlgEmailSettingsOnKillFocus(d, null);
+		DlgEmailSettingsOnTimer(d, 1);
 		Assert.Equal(1, IsWindowVisible(H(d)));
 	}
 
@@ -119,7 +119,7 @@ public unsafe class ControlTests
 	{
 		CDlgFilter* d = Dlg<CDlgFilter>();
 		DDX_Control(DX(d), 2001, (CWnd*)((byte*)d + 13936));
-		dvc(d, 0, 200, 200);
+		DlgFilterOnSize(d, 0, 200, 200);
 		Assert.Equal(0, H(d, 1136));
 		Assert.Equal(new[] { 10, 70, 190, 140 }, Heap.Rect(H(d, 13936)));
 	}
@@ -159,10 +159,10 @@ public unsafe class ControlTests
 		Assert.Matches("id=4 visible=0", tree);
 		Assert.Matches("id=5 visible=0", tree);
 		CDlgIncludeComponent* c = Dlg<CDlgIncludeComponent>();
-		dyc(c, DX(c));
+		DlgIncludeComponentDoDataExchange(c, DX(c));
 		Bound(c, new[] { 1008, 1042 }, 6600, 7944);
 		CDlgLearningStatusPopup* p = Dlg<CDlgLearningStatusPopup>();
-		dzb(p, DX(p));
+		DlgLearningStatusPopupDoDataExchange(p, DX(p));
 		Assert.Equal("", Tree(H(p)));
 	}
 
@@ -171,7 +171,7 @@ public unsafe class ControlTests
 	{
 		CDlgShowhideSeries* d = Open<CDlgShowhideSeries>("open series");
 		Bound(d, new[] { 1003, 1011, 1012, 1013, 1014, 1015, 1016, 1017 }, 480, 2440, 4400, 6360, 8320, 10280, 12240, 14200);
-		Assert.True(ebl(Heap.New<ST_ShowHideSeries>()));
+		Assert.True(ShowHideSeriesIsAllOff(Heap.New<ST_ShowHideSeries>()));
 	}
 
 	[Fact]
@@ -181,7 +181,7 @@ public unsafe class ControlTests
 		{
 			ST_ShowHideSeries* s = Heap.New<ST_ShowHideSeries>();
 			((byte*)s)[i] = 1;
-			Assert.False(ebl(s), "flag " + i);
+			Assert.False(ShowHideSeriesIsAllOff(s), "flag " + i);
 		}
 	}
 
@@ -211,7 +211,7 @@ public unsafe class ControlTests
 	{
 		CSysazoMessageBox* d = Open<CSysazoMessageBox>("open msgbox");
 		SetWindowLongW(H(d), -16, 0x10C80000);
-		fgl(d, 1, null, 0);
+		SysazoMessageBoxOnActivateApp(d, 1, null, 0);
 		Assert.Equal(1, IsWindowVisible(H(d)));
 		Assert.True(Act(outer, "cancel"));
 		Assert.Equal(0x10C80000, GetWindowLongW(H(d), -16));
@@ -223,7 +223,7 @@ public unsafe class ControlTests
 	{
 		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
 		GridSetSortColumn((CBCGPGridCtrl*)g, 2, true);
-		Assert.Equal(5, drx(g, 2, 1));
+		Assert.Equal(5, GridCtrlEx1ExtGetHeaderMenuButtonImageIndex(g, 2, 1));
 	}
 
 	[Fact]
@@ -231,9 +231,9 @@ public unsafe class ControlTests
 	{
 		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
 		GridSetSortColumn((CBCGPGridCtrl*)g, 2, false);
-		Assert.Equal(4, drx(g, 2, 1));
-		Assert.Equal(3, drx(g, 1, 1));
-		Assert.Equal(3, drx(g, 2, 0));
+		Assert.Equal(4, GridCtrlEx1ExtGetHeaderMenuButtonImageIndex(g, 2, 1));
+		Assert.Equal(3, GridCtrlEx1ExtGetHeaderMenuButtonImageIndex(g, 1, 1));
+		Assert.Equal(3, GridCtrlEx1ExtGetHeaderMenuButtonImageIndex(g, 2, 0));
 	}
 
 	[Fact]
@@ -241,7 +241,7 @@ public unsafe class ControlTests
 	{
 		CBCGPGridCtrlEx1EXT* g = Heap.New<CBCGPGridCtrlEx1EXT>();
 		CBCGPGridCtrlEx1EXTExtraHight* x = Heap.New<CBCGPGridCtrlEx1EXTExtraHight>();
-		dsl(g);
+		GridCtrlEx1ExtInitMetrics(g);
 		GridCtrlExtraHightInitMetrics(x);
 		foreach (int at in new[] { 1500, 1504, 1508, 1520 })
 		{
@@ -255,10 +255,10 @@ public unsafe class ControlTests
 	{
 		CBCGPGridItemSelection1* item = Heap.New<CBCGPGridItemSelection1>();
 		*((byte*)item + 296) = 1;
-		drl(item, null, default);
+		GridItemSelection1OnDrawValue(item, null, default);
 		Assert.Equal(new[] { 0xFFFFFF, 14391348 }, new[] { Heap.Field(item, 32), Heap.Field(item, 36) });
 		*((byte*)item + 296) = 0;
-		drl(item, null, default);
+		GridItemSelection1OnDrawValue(item, null, default);
 		Assert.Equal(new[] { 0, 0xFFFFFF }, new[] { Heap.Field(item, 32), Heap.Field(item, 36) });
 	}
 
@@ -270,12 +270,12 @@ public unsafe class ControlTests
 		CBCGPGridRow* r0 = GridAddRow(b), r1 = GridAddRow(b), r2 = GridAddRow(b), r3 = GridAddRow(b);
 		GridSetCurSel(b, 1);
 		GridCtrlEx1ExtRemoveRow(g, r1);
-		Assert.True(fpb(b) == r2);
+		Assert.True(GridGetCurSel(b) == r2);
 		GridSetCurSel(b, 2);
 		GridCtrlEx1ExtRemoveRow(g, r0);
-		Assert.True(fpb(b) == r3);
+		Assert.True(GridGetCurSel(b) == r3);
 		GridCtrlExtraHightDestruct((CBCGPGridCtrlEx1EXTExtraHight*)g);
-		Assert.True(fpb(b) == null);
+		Assert.True(GridGetCurSel(b) == null);
 	}
 
 	[Fact]
@@ -308,17 +308,17 @@ public unsafe class ControlTests
 		Assert.Equal(0, ((byte*)t)[8496]);
 		Assert.Equal(7, Heap.Field(TilesExCreateGroupCaption(t, 7), 4));
 		CBCGPPoint* inside = (CBCGPPoint*)Doubles(5, 5), outside = (CBCGPPoint*)Doubles(20, 5);
-		Assert.False(egh(t, inside));
+		Assert.False(TilesExIsScrollBarVisible(t, inside));
 		*(double*)((byte*)t + 4224) = 10; // scroll bar at +4200, its rect at +8: right, bottom
 		*(double*)((byte*)t + 4232) = 100;
-		Assert.True(egh(t, inside));
-		Assert.True(egi(t, inside) == null);
+		Assert.True(TilesExIsScrollBarVisible(t, inside));
+		Assert.True(TilesExHitTest(t, inside) == null);
 		CBCGPWinUITileExFilter* f = Heap.New<CBCGPWinUITileExFilter>();
 		TileExFilterSetRect(f, (CBCGPRect*)Doubles(0, 0, 10, 10));
 		Assert.Equal(10.0, *(double*)((byte*)f + 24));
-		ezv((ob*)((byte*)t + 8), (ST_CDayNightNode*)f);
-		Assert.True(egi(t, inside) == (CBCGPWinUIBaseObject*)f);
-		Assert.True(egi(t, outside) == null);
+		ListAddTail((ob*)((byte*)t + 8), (ST_CDayNightNode*)f);
+		Assert.True(TilesExHitTest(t, inside) == (CBCGPWinUIBaseObject*)f);
+		Assert.True(TilesExHitTest(t, outside) == null);
 	}
 
 	[Fact]
@@ -327,7 +327,7 @@ public unsafe class ControlTests
 		CDialog* p = Dlg<CDialog>();
 		CSplitterControl* s = (CSplitterControl*)Ctl(p, 3000);
 		CWnd* w = Ctl(p, 3001);
-		Assert.Equal(1, eve(s, 1, w));
+		Assert.Equal(1, SplitterControlAddLinkedWindow(s, 1, w));
 		Assert.Equal(1, Heap.Field(s, 188 + 12));
 		Assert.Equal((int)w, Heap.Field((void*)Heap.Field(s, 188 + 4), 8));
 	}
@@ -338,15 +338,15 @@ public unsafe class ControlTests
 		CDialog* p = Dlg<CDialog>();
 		CSplitterControl* s = (CSplitterControl*)Ctl(p, 3000);
 		CWnd* w = Ctl(p, 3001);
-		Assert.Equal(0, eve(s, 0, null));
-		Assert.Equal(0, eve(s, 2, w));
-		Assert.Equal(0, eve(s, 0, Ctl(Dlg<CDialog>(), 3001)));
+		Assert.Equal(0, SplitterControlAddLinkedWindow(s, 0, null));
+		Assert.Equal(0, SplitterControlAddLinkedWindow(s, 2, w));
+		Assert.Equal(0, SplitterControlAddLinkedWindow(s, 0, Ctl(Dlg<CDialog>(), 3001)));
 		Assert.Equal(0, Heap.Field(s, 160 + 12) + Heap.Field(s, 188 + 12));
 		*(int*)((byte*)s + 140) = 4242;
 		SetCursor(0);
-		Assert.Equal(0, euy(s, null, 2, 512));
+		Assert.Equal(0, SplitterControlOnSetCursor(s, null, 2, 512));
 		Assert.Equal(0, SetCursor(0));
-		Assert.Equal(1, euy(s, null, 1, 512));
+		Assert.Equal(1, SplitterControlOnSetCursor(s, null, 1, 512));
 		Assert.Equal(4242, SetCursor(0));
 	}
 
@@ -354,44 +354,44 @@ public unsafe class ControlTests
 	public void ComboBoxAddsFindsAndSelects()
 	{
 		CComboBox* c = (CComboBox*)Ctl(Dlg<CDialog>());
-		Assert.Equal(0, dta(c, Heap.Text("Apple")));
-		Assert.Equal(1, dta(c, Heap.Text("Banana")));
-		Assert.Equal(1, dsy(c, -1, Heap.Text("ban")));
-		Assert.Equal(0, dwm(c, -1, Heap.Text("app")));
-		Assert.Equal(1, dsz(c, 1));
+		Assert.Equal(0, ComboBoxAddString(c, Heap.Text("Apple")));
+		Assert.Equal(1, ComboBoxAddString(c, Heap.Text("Banana")));
+		Assert.Equal(1, ComboBoxFindString(c, -1, Heap.Text("ban")));
+		Assert.Equal(0, ComboBoxSelectString(c, -1, Heap.Text("app")));
+		Assert.Equal(1, ComboBoxSetCurSel(c, 1));
 	}
 
 	[Fact]
 	public void ComboBoxInsertsSearchesAfterAnIndexWrapsAndMisses()
 	{
 		CComboBox* c = (CComboBox*)Ctl(Dlg<CDialog>());
-		dta(c, Heap.Text("Banana"));
-		Assert.Equal(0, dxj(c, 0, Heap.Text("Cherry")));
-		Assert.Equal(2, dxj(c, -1, Heap.Text("Blueberry")));
-		Assert.Equal(-1, dxj(c, 9, Heap.Text("Fig")));
-		Assert.Equal(2, dsy(c, 1, Heap.Text("b")));
-		Assert.Equal(1, dsy(c, 2, Heap.Text("b")));
-		Assert.Equal(-1, dsy(c, -1, Heap.Text("zz")));
-		Assert.Equal(-1, dwm(c, -1, Heap.Text("zz")));
-		Assert.Equal(-1, dsz(c, -1));
+		ComboBoxAddString(c, Heap.Text("Banana"));
+		Assert.Equal(0, ComboBoxInsertString(c, 0, Heap.Text("Cherry")));
+		Assert.Equal(2, ComboBoxInsertString(c, -1, Heap.Text("Blueberry")));
+		Assert.Equal(-1, ComboBoxInsertString(c, 9, Heap.Text("Fig")));
+		Assert.Equal(2, ComboBoxFindString(c, 1, Heap.Text("b")));
+		Assert.Equal(1, ComboBoxFindString(c, 2, Heap.Text("b")));
+		Assert.Equal(-1, ComboBoxFindString(c, -1, Heap.Text("zz")));
+		Assert.Equal(-1, ComboBoxSelectString(c, -1, Heap.Text("zz")));
+		Assert.Equal(-1, ComboBoxSetCurSel(c, -1));
 	}
 
 	[Fact]
 	public void RectsAndWindowPlacement()
 	{
-		CRect* r = dpj(Heap.New<CRect>(), 10, 20, 110, 70);
-		Assert.Equal(new[] { 100, 50, 0 }, new[] { dsp(r), dsq(r), fgm(r) });
+		CRect* r = RectConstruct(Heap.New<CRect>(), 10, 20, 110, 70);
+		Assert.Equal(new[] { 100, 50, 0 }, new[] { RectWidth(r), RectHeight(r), RectIsRectEmpty(r) });
 		CWnd* w = Ctl(Dlg<CDialog>());
-		dso(w, dpk(r), 1);
+		WndMoveWindow(w, RectOperatorLPRECT(r), 1);
 		Assert.Equal(new[] { 10, 20, 110, 70 }, Heap.Rect(H(w)));
-		evg(r, 5, -5);
+		RectOffsetRect(r, 5, -5);
 		Assert.Equal(new[] { 15, 15, 115, 65 }, Ints(r));
-		dsr(w, (tagRECT*)r);
+		WndGetWindowRect(w, (tagRECT*)r);
 		Assert.Equal(new[] { 10, 20, 110, 70 }, Ints(r));
-		dpl(w, (tagRECT*)r);
+		WndGetClientRect(w, (tagRECT*)r);
 		Assert.Equal(new[] { 0, 0, 100, 50 }, Ints(r));
-		Assert.Equal(1, fgm(dpj(r)));
-		fgn(r, 1, 2, 3, 4);
+		Assert.Equal(1, RectIsRectEmpty(RectConstruct(r)));
+		RectSetRect(r, 1, 2, 3, 4);
 		Assert.Equal(new[] { 1, 2, 3, 4 }, Ints(r));
 	}
 
@@ -399,9 +399,9 @@ public unsafe class ControlTests
 	public void WindowEnableVisibleAndIconic()
 	{
 		CWnd* w = Ctl(Dlg<CDialog>());
-		dqe(w);
+		WndDisable(w);
 		Assert.Equal(1, EnableWindow(H(w), 0));
-		dqf(w);
+		WndEnable(w);
 		Assert.Equal(0, EnableWindow(H(w), 1));
 		Assert.Equal(1, WndIsWindowVisible(w));
 		foy(w, 0);
@@ -409,8 +409,8 @@ public unsafe class ControlTests
 		Assert.Equal(0, WndIsIconic(w));
 		SetWindowLongW(H(w), -16, 0x20000000);
 		Assert.Equal(1, WndIsIconic(w));
-		Assert.Equal(H(w), (int)dwi(w));
-		Assert.True(dwi(null) == null);
+		Assert.Equal(H(w), (int)WndGetSafeHwnd(w));
+		Assert.True(WndGetSafeHwnd(null) == null);
 	}
 
 	[Fact]
@@ -420,20 +420,20 @@ public unsafe class ControlTests
 		lf[0] = -12;
 		lf[4] = 700;
 		CFont* f = Heap.New<CFont>();
-		Assert.Equal(1, egj(f, (tagLOGFONTW*)lf));
-		Assert.Equal(92, dwh(f, (tagLOGFONTW*)back));
+		Assert.Equal(1, FontCreateFontIndirect(f, (tagLOGFONTW*)lf));
+		Assert.Equal(92, FontGetLogFont(f, (tagLOGFONTW*)back));
 		Assert.Equal(new[] { -12, 700 }, new[] { back[0], back[4] });
 		CWnd* w = Ctl(Dlg<CDialog>());
-		Assert.True(fgs(w) == null);
-		dwo(w, f, 1);
-		Assert.Equal(Heap.Field(f, 4), Heap.Field(fgs(w), 4));
-		dwo(w, null, 0);
-		Assert.True(fgs(w) == null);
+		Assert.True(WndGetFont(w) == null);
+		WndSetFont(w, f, 1);
+		Assert.Equal(Heap.Field(f, 4), Heap.Field(WndGetFont(w), 4));
+		WndSetFont(w, null, 0);
+		Assert.True(WndGetFont(w) == null);
 		CMenu* m = Heap.New<CMenu>();
-		Assert.Equal(1, dwl(m, 200));
-		Assert.True(dwk(m) != null && (int)dwk(m) == Heap.Field(m, 4));
-		Assert.True(dwj(m, 0) == null);
-		Assert.True(dwk(null) == null);
+		Assert.Equal(1, MenuLoadMenu(m, 200));
+		Assert.True(MenuGetSafeHmenu(m) != null && (int)MenuGetSafeHmenu(m) == Heap.Field(m, 4));
+		Assert.True(MenuGetSubMenu(m, 0) == null);
+		Assert.True(MenuGetSafeHmenu(null) == null);
 	}
 
 	[Fact]
@@ -454,7 +454,7 @@ public unsafe class ControlTests
 	{
 		CBCGPDateTimeCtrlEx* c = Heap.New<CBCGPDateTimeCtrlEx>();
 		*(uint*)((byte*)c + 120) = 0xFFFFFFFF;
-		dwp(c);
+		DateTimeCtrlExSetDefaultState(c);
 		Assert.Equal(0xFFFFFE73u, *(uint*)((byte*)c + 120));
 	}
 

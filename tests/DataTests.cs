@@ -11,25 +11,25 @@ public unsafe class DataTests
 
     static readonly (int size, Ser f)[] Sers =
     {
-        (4, (a, p, n) => doj(a, (CIniFile.CIniSection.CIniKey**)p, n)),
-        (12, (a, p, n) => dpq(a, (ATL.COleDateTime*)p, n)),
-        (32, (a, p, n) => dtc(a, (CBCGPColor*)p, n)),
-        (4, (a, p, n) => dtj(a, (int*)p, n)),
-        (4, (a, p, n) => dtr(a, (CBCGPGridRow**)p, n)),
-        (4, (a, p, n) => dvu(a, (stDCSettings**)p, n)),
-        (4, (a, p, n) => dvv(a, (CIniFile.CIniSection**)p, n)),
-        (4, (a, p, n) => dzx(a, (ST_LEARNING**)p, n)),
-        (4, (a, p, n) => eaf(a, (uint*)p, n)),
-        (4, (a, p, n) => eev(a, (CBCGPWinUITiles**)p, n)),
-        (4, (a, p, n) => efq(a, (CBCGPGridItem**)p, n)),
-        (4, (a, p, n) => efz(a, (ST_COMPONENT_SQL_DETAILS**)p, n)),
-        (4, (a, p, n) => eua(a, (ST_PEEK_VALUES_HANDLER**)p, n)),
-        (4, (a, p, n) => evk(a, (CWnd**)p, n)),
-        (8, (a, p, n) => faf(a, (double*)p, n)),
-        (4, (a, p, n) => fag(a, (CDatNode**)p, n)),
-        (4, (a, p, n) => fai(a, (CSequenceNode**)p, n)),
-        (4, (a, p, n) => fak(a, (CSequence**)p, n)),
-        (4, (a, p, n) => fam(a, (ST_CDayNightNode**)p, n)),
+        (4, (a, p, n) => SerializeIniKeys(a, (CIniFile.CIniSection.CIniKey**)p, n)),
+        (12, (a, p, n) => SerializeOleDateTimes(a, (ATL.COleDateTime*)p, n)),
+        (32, (a, p, n) => SerializeColors(a, (CBCGPColor*)p, n)),
+        (4, (a, p, n) => SerializeInts(a, (int*)p, n)),
+        (4, (a, p, n) => SerializeGridRows(a, (CBCGPGridRow**)p, n)),
+        (4, (a, p, n) => SerializeDcSettings(a, (stDCSettings**)p, n)),
+        (4, (a, p, n) => SerializeIniSections(a, (CIniFile.CIniSection**)p, n)),
+        (4, (a, p, n) => SerializeLearnings(a, (ST_LEARNING**)p, n)),
+        (4, (a, p, n) => SerializeUInts(a, (uint*)p, n)),
+        (4, (a, p, n) => SerializeTiles(a, (CBCGPWinUITiles**)p, n)),
+        (4, (a, p, n) => SerializeGridItems(a, (CBCGPGridItem**)p, n)),
+        (4, (a, p, n) => SerializeComponentSqlDetails(a, (ST_COMPONENT_SQL_DETAILS**)p, n)),
+        (4, (a, p, n) => SerializePeekValuesHandlers(a, (ST_PEEK_VALUES_HANDLER**)p, n)),
+        (4, (a, p, n) => SerializeWnds(a, (CWnd**)p, n)),
+        (8, (a, p, n) => SerializeDoubles(a, (double*)p, n)),
+        (4, (a, p, n) => SerializeDatNodes(a, (CDatNode**)p, n)),
+        (4, (a, p, n) => SerializeSequenceNodes(a, (CSequenceNode**)p, n)),
+        (4, (a, p, n) => SerializeSequences(a, (CSequence**)p, n)),
+        (4, (a, p, n) => SerializeDayNightNodes(a, (ST_CDayNightNode**)p, n)),
         (4, (a, p, n) => SerializeTileExFilters(a, (CBCGPWinUITileExFilter**)p, n)),
         (4, (a, p, n) => SerializeTilesGroupCaptions(a, (CBCGPWinUITilesGroupCaption**)p, n)),
         (4, (a, p, n) => SerializeParticipents(a, (CParticipent**)p, n)),
@@ -51,7 +51,7 @@ public unsafe class DataTests
         int* l = Heap.New<int>(28);
         foreach (int v in values)
         {
-            ezv((ob*)l, (ST_CDayNightNode*)v);
+            ListAddTail((ob*)l, (ST_CDayNightNode*)v);
         }
         return l;
     }
@@ -63,7 +63,7 @@ public unsafe class DataTests
 
     static CRegistryHandling* Store(string app, string file)
     {
-        CRegistryHandling* r = euf(Heap.New<CRegistryHandling>());
+        CRegistryHandling* r = RegistryHandlingConstruct(Heap.New<CRegistryHandling>());
         *(int*)((byte*)r + 4) = app == null ? 0 : (int)T(app);
         *(int*)((byte*)r + 8) = file == null ? 0 : (int)T(file);
         return r;
@@ -73,11 +73,11 @@ public unsafe class DataTests
     public void SettingsStoreWritesToRegistryOrIniFile()
     {
         CRegistryHandling* reg = Store("DataTests19", null);
-        Assert.Equal(1, eun(reg, T("Sec"), T("Key"), T("Val")));
-        Assert.Equal(1, eun(reg, T("Sec"), T("Key"), null));
-        Assert.Equal(0, eun(reg, T("Sec"), T("Key"), null));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(reg, T("Sec"), T("Key"), T("Val")));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(reg, T("Sec"), T("Key"), null));
+        Assert.Equal(0, RegistryHandlingRealWriteProfileString(reg, T("Sec"), T("Key"), null));
         string file = Path.GetTempFileName();
-        Assert.Equal(1, eun(Store(null, file), T("Sec"), T("Key"), T("Val")));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(Store(null, file), T("Sec"), T("Key"), T("Val")));
         Assert.Contains("[Sec]" + Environment.NewLine + "Key=Val", File.ReadAllText(file));
         File.Delete(file);
     }
@@ -86,20 +86,20 @@ public unsafe class DataTests
     public void RegistryDeletesEmptySectionsAndClosesKeys()
     {
         CRegistryHandling* r = Store("DataTestsSections", Path.GetTempPath() + "DataTests-no.ini");
-        Assert.Equal(1, eun(r, T("A"), T("K"), T("1")));
-        Assert.Equal(1, eun(r, T("A"), null, null));
-        Assert.Equal(0, eun(r, T("A"), T("K"), null));
-        Assert.Equal(0, eun(r, T("Absent"), null, null));
-        Assert.Equal(1, eun(r, T("B\\Sub"), T("K"), T("1")));
-        Assert.Equal(0, eun(r, T("B"), null, null));
-        Assert.Equal(1, eun(r, T("B\\Sub"), T("K"), null));
-        Assert.Equal(1, eun(r, T("B\\Sub"), null, null));
-        Assert.Equal(1, eun(r, T("B"), null, null));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(r, T("A"), T("K"), T("1")));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(r, T("A"), null, null));
+        Assert.Equal(0, RegistryHandlingRealWriteProfileString(r, T("A"), T("K"), null));
+        Assert.Equal(0, RegistryHandlingRealWriteProfileString(r, T("Absent"), null, null));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(r, T("B\\Sub"), T("K"), T("1")));
+        Assert.Equal(0, RegistryHandlingRealWriteProfileString(r, T("B"), null, null));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(r, T("B\\Sub"), T("K"), null));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(r, T("B\\Sub"), null, null));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(r, T("B"), null, null));
         Assert.False(File.Exists(new string((char*)Heap.Field(r, 8))));
         int* key = Heap.New<int>(8);
-        int h = key[0] = (int)eui(r, T("A"));
+        int h = key[0] = (int)RegistryHandlingGetSectionKey(r, T("A"));
         key[1] = 1;
-        eup((ATL.CRegKey*)key);
+        RegKeyClose((ATL.CRegKey*)key);
         Assert.Equal(new[] { 0, 0 }, new[] { key[0], key[1] });
         Assert.Equal(6, RegCloseKey((uint)h));
     }
@@ -109,10 +109,10 @@ public unsafe class DataTests
     {
         string file = Path.GetTempFileName();
         CRegistryHandling* ini = Store(null, file);
-        eun(ini, T("S1"), T("K"), T("V"));
-        eun(ini, T("S2"), T("K"), T("W"));
-        Assert.Equal(1, eun(ini, T("S1"), T("K"), null));
-        Assert.Equal(1, eun(ini, T("S2"), null, null));
+        RegistryHandlingRealWriteProfileString(ini, T("S1"), T("K"), T("V"));
+        RegistryHandlingRealWriteProfileString(ini, T("S2"), T("K"), T("W"));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(ini, T("S1"), T("K"), null));
+        Assert.Equal(1, RegistryHandlingRealWriteProfileString(ini, T("S2"), null, null));
         string text = File.ReadAllText(file);
         Assert.DoesNotContain("K=", text);
         Assert.DoesNotContain("[S2]", text);
@@ -127,9 +127,9 @@ public unsafe class DataTests
         int* sec = (int*)Heap.New<CIniFile.CIniSection>();
         int* key = Heap.New<int>(8);
         int[] texts = { sec[0] = (int)T("S1"), key[0] = (int)T("K1"), key[1] = (int)T("V1"), (int)key };
-        ezv((ob*)(sec + 1), (ST_CDayNightNode*)key);
-        ezv((ob*)(f + 44), (ST_CDayNightNode*)sec);
-        dnk((CIniFile*)f);
+        ListAddTail((ob*)(sec + 1), (ST_CDayNightNode*)key);
+        ListAddTail((ob*)(f + 44), (ST_CDayNightNode*)sec);
+        IniFileClose((CIniFile*)f);
         Assert.Equal(-1, Heap.Field(f, 4));
         Assert.Equal(new int[5], Links((int*)(f + 44)));
         Assert.Equal((int)sec, (int)@new(32));
@@ -143,11 +143,11 @@ public unsafe class DataTests
         byte* f = (byte*)Heap.New<CIniFile>();
         *(int*)(f + 4) = -1;
         int* sec = (int*)Heap.New<CIniFile.CIniSection>();
-        ezv((ob*)(f + 44), null);
-        ezv((ob*)(f + 44), (ST_CDayNightNode*)sec);
-        dnk((CIniFile*)f);
+        ListAddTail((ob*)(f + 44), null);
+        ListAddTail((ob*)(f + 44), (ST_CDayNightNode*)sec);
+        IniFileClose((CIniFile*)f);
         Assert.Equal((int)sec, (int)@new(32));
-        dno((CIniFile*)f);
+        IniFileFreeSections((CIniFile*)f);
         Assert.Equal(new[] { -1, 0, 0 }, new[] { Heap.Field(f, 4), Heap.Field(f, 48), Heap.Field(f, 56) });
     }
 
@@ -155,13 +155,13 @@ public unsafe class DataTests
     public void ArchiveStoresAndLoadsDoubleArray()
     {
         CArray* a = Heap.New<CArray>();
-        ezi(a, 2, -1);
+        ArraySetSize(a, 2, -1);
         ((double*)Heap.Field(a, 4))[1] = -2.25;
         CArchive* ar = Heap.New<CArchive>();
-        ezl(a, ar);
+        ArraySerialize(a, ar);
         Loading(ar);
         CArray* b = Heap.New<CArray>();
-        ezl(b, ar);
+        ArraySerialize(b, ar);
         Assert.Equal(2, Heap.Field(b, 8));
         Assert.Equal(-2.25, ((double*)Heap.Field(b, 4))[1]);
     }
@@ -182,9 +182,9 @@ public unsafe class DataTests
             Sers[i].f(ar, src[i], 3);
         }
         CSortedStringArray* wnds = Heap.New<CSortedStringArray>();
-        fgp(wnds, 2, -1);
+        ArraySetSize(wnds, 2, -1);
         ((int*)Heap.Field(wnds, 4))[1] = 77;
-        fgq(wnds, ar);
+        ArraySerialize(wnds, ar);
         Loading(ar);
         for (int i = 0; i < Sers.Length; i++)
         {
@@ -194,7 +194,7 @@ public unsafe class DataTests
             Assert.Equal(Bytes(src[i], n), Bytes(dst, n));
         }
         CSortedStringArray* back = Heap.New<CSortedStringArray>();
-        fgq(back, ar);
+        ArraySerialize(back, ar);
         Assert.Equal(new[] { 2, 77 }, new[] { Heap.Field(back, 8), ((int*)Heap.Field(back, 4))[1] });
         Assert.Equal(Heap.Field(ar, 32), Heap.Field(ar, 40));
     }
@@ -215,8 +215,8 @@ public unsafe class DataTests
         }
         CArchive* empty = Heap.New<CArchive>();
         Loading(empty);
-        Assert.Throws<IOException>(() => ezl(Heap.New<CArray>(), empty));
-        Assert.Throws<IOException>(() => fgq(Heap.New<CSortedStringArray>(), empty));
+        Assert.Throws<IOException>(() => ArraySerialize(Heap.New<CArray>(), empty));
+        Assert.Throws<IOException>(() => ArraySerialize(Heap.New<CSortedStringArray>(), empty));
     }
 
     [Fact]
@@ -224,41 +224,41 @@ public unsafe class DataTests
     {
         int* l = List(10, 20, 10);
         int* pos = Heap.New<int>(8);
-        *pos = (int)ebk((ab*)l);
+        *pos = (int)ListGetHeadPosition((ab*)l);
         int[] seen = new int[3];
         for (int i = 0; *pos != 0; i++)
         {
-            seen[i] = *ebj((ab*)l, (__POSITION**)pos);
+            seen[i] = *ListGetNext((ab*)l, (__POSITION**)pos);
         }
         Assert.Equal(new[] { 10, 20, 10 }, seen);
-        Assert.Equal(Node(l, 0), (int)efw((ab*)l, 10, null));
-        Assert.Equal(Node(l, 2), (int)ezm((CList*)l, 2));
-        dtv((ia*)l);
+        Assert.Equal(Node(l, 0), (int)ListFind((ab*)l, 10, null));
+        Assert.Equal(Node(l, 2), (int)ListFindIndex((CList*)l, 2));
+        ListRemoveAll((ia*)l);
         Assert.Equal(new int[5], Links(l));
         CMapStringToInt* map = Heap.New<CMapStringToInt>();
-        ezg(map, T("k"), 5);
-        Assert.Equal(5, *eaq((jw*)map, T("k")));
+        MapSetAt(map, T("k"), 5);
+        Assert.Equal(5, *MapOperatorIndex((jw*)map, T("k")));
     }
 
     [Fact]
     public void FindSearchesAfterPosition()
     {
         int* l = List(10, 20, 10);
-        Assert.Equal(Node(l, 2), (int)efw((ab*)l, 10, (__POSITION*)Node(l, 0)));
-        Assert.Equal(0, (int)efw((ab*)l, 10, (__POSITION*)Node(l, 2)));
+        Assert.Equal(Node(l, 2), (int)ListFind((ab*)l, 10, (__POSITION*)Node(l, 0)));
+        Assert.Equal(0, (int)ListFind((ab*)l, 10, (__POSITION*)Node(l, 2)));
     }
 
     [Fact]
     public void IndexOutOfRangeReturnsNullOrThrows()
     {
         int* l = List(1, 2, 3);
-        Assert.Equal(new[] { 0, 0, Node(l, 0) }, new[] { (int)ezm((CList*)l, -1), (int)ezm((CList*)l, 3), (int)ezm((CList*)l, 0) });
-        Assert.Equal(new[] { 0, 0, Node(l, 1) }, new[] { (int)een((jz*)l, -1), (int)een((jz*)l, 3), (int)een((jz*)l, 1) });
+        Assert.Equal(new[] { 0, 0, Node(l, 0) }, new[] { (int)ListFindIndex((CList*)l, -1), (int)ListFindIndex((CList*)l, 3), (int)ListFindIndex((CList*)l, 0) });
+        Assert.Equal(new[] { 0, 0, Node(l, 1) }, new[] { (int)ListFindIndex((jz*)l, -1), (int)ListFindIndex((jz*)l, 3), (int)ListFindIndex((jz*)l, 1) });
         CArray* a = Heap.New<CArray>();
-        ezi(a, 2, -1);
-        Assert.Equal(Heap.Field(a, 4) + 8, (int)ezj(a, 1));
-        Assert.Throws<ArgumentException>(() => ezj(a, -1));
-        Assert.Throws<ArgumentException>(() => ezj(a, 2));
+        ArraySetSize(a, 2, -1);
+        Assert.Equal(Heap.Field(a, 4) + 8, (int)ArrayElementAt(a, 1));
+        Assert.Throws<ArgumentException>(() => ArrayElementAt(a, -1));
+        Assert.Throws<ArgumentException>(() => ArrayElementAt(a, 2));
     }
 
     [Fact]
@@ -266,7 +266,7 @@ public unsafe class DataTests
     {
         Action<IntPtr, IntPtr>[] frees =
         {
-            (l, n) => fei((CNotifyQueue*)l, (CNotifyQueue.CNode*)n),
+            (l, n) => ListFreeNode((CNotifyQueue*)l, (CNotifyQueue.CNode*)n),
             (l, n) => NodeListFreeNode((lr*)l, (lr.CNode*)n),
         };
         foreach (var free in frees)
@@ -286,12 +286,12 @@ public unsafe class DataTests
     {
         int s1 = (int)T("first string of twenty"), s2 = (int)T("other string of twenty");
         int* strings = List(s1, s2);
-        dqk((af*)strings);
+        ListRemoveAll((af*)strings);
         Assert.Equal(new[] { s2, s1 }, new[] { (int)@new(46), (int)@new(46) });
         Assert.Equal(new int[5], Links(strings));
         int h = (int)Heap.New<ST_PEEK_VALUES_HANDLER>();
         int* handlers = List(0, h);
-        efo((ST_PEEK_VALUES_HANDLER_LIST_HANDLER*)handlers);
+        PeekValuesHandlerListHandlerRemoveAll((ST_PEEK_VALUES_HANDLER_LIST_HANDLER*)handlers);
         Assert.Equal(h, (int)@new(344));
         Assert.Equal(new int[5], Links(handlers));
     }
@@ -300,15 +300,15 @@ public unsafe class DataTests
     public void MapSetAtReplacesValueOfEqualKey()
     {
         CMapStringToInt* map = Heap.New<CMapStringToInt>();
-        ezg(map, T("k"), 1);
-        ezg(map, T("k"), 2);
-        Assert.Equal(new[] { 2, 1 }, new[] { *eaq((jw*)map, T("k")), Heap.Field(map, 12) });
+        MapSetAt(map, T("k"), 1);
+        MapSetAt(map, T("k"), 2);
+        Assert.Equal(new[] { 2, 1 }, new[] { *MapOperatorIndex((jw*)map, T("k")), Heap.Field(map, 12) });
         CMapWordToBool* flags = Heap.New<CMapWordToBool>();
-        ezy(flags, 7, true);
-        Assert.True(*etl((ae*)flags, 7));
-        Assert.False(*etl((ae*)flags, 8));
+        MapSetAt(flags, 7, true);
+        Assert.True(*MapOperatorIndex((ae*)flags, 7));
+        Assert.False(*MapOperatorIndex((ae*)flags, 8));
         CMapWordToInt* ints = Heap.New<CMapWordToInt>();
-        fae(ints, 7, 42);
-        Assert.Equal(42, *ett((ki*)ints, 7));
+        MapSetAt(ints, 7, 42);
+        Assert.Equal(42, *MapOperatorIndex((ki*)ints, 7));
     }
 }

@@ -28,7 +28,7 @@ public unsafe class MainWindowTests
         CDlgOuter* bare = Heap.New<CDlgOuter>();
         Module1.DialogCreate((CDialog*)bare, 0, null);
         Module1.DlgOuterOnSize(bare, 0, 300, 200);
-        Module1.ecj((CDlgMain*)((byte*)bare + 480), 300, 200);
+        Module1.DlgMainResizePanes((CDlgMain*)((byte*)bare + 480), 300, 200);
         Assert.Equal(0, Heap.Field(bare, 480 + 32));
         Assert.Equal(0, Heap.Field(bare, 73880 + 32));
     }
@@ -36,12 +36,12 @@ public unsafe class MainWindowTests
     [Fact]
     public void EscEnterAndAltF4AreSwallowed()
     {
-        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Heap.Msg(256, 27)));
-        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Heap.Msg(256, 13)));
-        Assert.Equal(0, Module1.edo((CDlgMain*)Main, Heap.Msg(256, 65)));
-        Assert.Equal(0, Module1.edo((CDlgMain*)Main, Heap.Msg(274, 0xF060)));
+        Assert.Equal(1, Module1.DlgMainPreTranslateMessage((CDlgMain*)Main, Heap.Msg(256, 27)));
+        Assert.Equal(1, Module1.DlgMainPreTranslateMessage((CDlgMain*)Main, Heap.Msg(256, 13)));
+        Assert.Equal(0, Module1.DlgMainPreTranslateMessage((CDlgMain*)Main, Heap.Msg(256, 65)));
+        Assert.Equal(0, Module1.DlgMainPreTranslateMessage((CDlgMain*)Main, Heap.Msg(274, 0xF060)));
         Module1.SetKeyDown(115, true);
-        Assert.Equal(1, Module1.edo((CDlgMain*)Main, Heap.Msg(274, 0xF060)));
+        Assert.Equal(1, Module1.DlgMainPreTranslateMessage((CDlgMain*)Main, Heap.Msg(274, 0xF060)));
         Module1.SetKeyDown(115, false);
         Assert.Equal(1, Module1.DlgOuterPreTranslateMessage(outer, Heap.Msg(256, 27)));
         Assert.Equal(0, Module1.DlgOuterPreTranslateMessage(outer, Heap.Msg(256, 65)));
@@ -53,11 +53,11 @@ public unsafe class MainWindowTests
     [Fact]
     public void ToggleSwitchesBetweenGridsAndGraph()
     {
-        Module1.edb((CDlgMain*)Main);
+        Module1.DlgMainToggleGraph((CDlgMain*)Main);
         Assert.Equal(0, Module1.IsWindowVisible(Hwnd(1096)));
         Assert.Equal(0, Module1.IsWindowVisible(Hwnd(25416)));
         Assert.Equal(1, Module1.IsWindowVisible(Hwnd(32960)));
-        Module1.edb((CDlgMain*)Main);
+        Module1.DlgMainToggleGraph((CDlgMain*)Main);
         foreach (int grid in new[] { 832, 1096, 7176, 25416 })
         {
             Assert.Equal(1, Module1.IsWindowVisible(Hwnd(grid)));
@@ -104,13 +104,13 @@ public unsafe class MainWindowTests
     {
         Assert.True(Module1.Act(outer, "select 2"));
         Assert.Equal(2, Heap.Field(Main, 71000));
-        Module1.ecy((CDlgMain*)Main, 0, 0);
+        Module1.DlgMainOnResetSelection((CDlgMain*)Main, 0, 0);
         Assert.Equal(-1, Heap.Field(Main, 71000));
         Assert.Equal(-1.0, *(double*)(Main + 31456));
         Module1.Act(outer, "select 2");
         Assert.Equal(-1, Heap.Field(Main, 71000));
         Module1.GridSetCurSel((CBCGPGridCtrl*)(Main + 25416), 4);
-        Module1.eeg((CBCGPReportCtrlSqlLite*)(Main + 25416), Heap.Msg(256, 0));
+        Module1.ReportCtrlSqlLitePreTranslateMessage((CBCGPReportCtrlSqlLite*)(Main + 25416), Heap.Msg(256, 0));
         Assert.Equal(-1, Heap.Field(Main, 71000));
         Module1.Act(outer, "select 4");
         Assert.Equal(4, Heap.Field(Main, 71000));
@@ -119,11 +119,11 @@ public unsafe class MainWindowTests
     [Fact]
     public void TooltipsHideOnlyOverVisibleGrids()
     {
-        Module1.edb((CDlgMain*)Main);
-        Module1.ecg((CDlgMain*)Main);
-        Module1.edb((CDlgMain*)Main);
+        Module1.DlgMainToggleGraph((CDlgMain*)Main);
+        Module1.DlgMainUpdateToolTips((CDlgMain*)Main);
+        Module1.DlgMainToggleGraph((CDlgMain*)Main);
         Assert.Equal(1, Module1.IsWindowVisible(Hwnd(1096 + 312)));
-        Module1.ecg((CDlgMain*)Main);
+        Module1.DlgMainUpdateToolTips((CDlgMain*)Main);
         Assert.Equal(0, Module1.IsWindowVisible(Hwnd(1096 + 312)));
         Assert.Equal(0, Module1.IsWindowVisible(Hwnd(7176 + 312)));
         Module1.ShowWindow(Hwnd(7176 + 312), 5);
@@ -137,15 +137,15 @@ public unsafe class MainWindowTests
         byte* pdi = Heap.New<byte>(48);
         *(short*)(pdi + 20) = 2;
         *(short*)(pdi + 28) = 7;
-        byte* item = (byte*)Module1.ecd((CBCGPReportCtrlSqlLite*)(Main + 25416), (BCGPGRID_DISPINFO*)pdi);
+        byte* item = (byte*)Module1.ReportCtrlSqlLiteOnCreateVirtualItem((CBCGPReportCtrlSqlLite*)(Main + 25416), (BCGPGRID_DISPINFO*)pdi);
         Assert.Equal(3, *(short*)(item + 16));
         Assert.Equal(7, *(int*)(item + 24));
         *(short*)(pdi + 20) = 8;
         *(int*)(pdi + 28) = (int)Module1.SysAllocString(Heap.Text("abc"));
-        item = (byte*)Module1.ecd((CBCGPReportCtrlSqlLite*)(Main + 25416), (BCGPGRID_DISPINFO*)pdi);
+        item = (byte*)Module1.ReportCtrlSqlLiteOnCreateVirtualItem((CBCGPReportCtrlSqlLite*)(Main + 25416), (BCGPGRID_DISPINFO*)pdi);
         Assert.Equal(8, *(short*)(item + 16));
         Assert.Equal("abc", new string((char*)*(int*)(item + 24)));
-        Assert.Equal(1, Module1.ece((BCGPGRID_DISPINFO*)pdi, 0));
+        Assert.Equal(1, Module1.DlgMainGridCallback((BCGPGRID_DISPINFO*)pdi, 0));
     }
 
     [Fact]

@@ -39,37 +39,37 @@ public unsafe class ValueTests
         ushort* f = (ushort*)st;
         f[0] = 2024; f[1] = 3; f[3] = 2; f[4] = 12; f[5] = 30;
         var a = D(9, 2);
-        M.dpr(a, st);
+        M.OleDateTimeConstruct(a, st);
         Assert.Equal((new DateTime(2024, 3, 2, 12, 30, 0).ToOADate(), 0), (Val(a), At(a, 8)));
         var b = D(0, 1);
-        M.dpr(b, Val(a) + 1.5);
+        M.OleDateTimeConstruct(b, Val(a) + 1.5);
         Assert.Equal((Val(a) + 1.5, 0), (Val(b), At(b, 8)));
         var c = D(0, 1);
-        M.dwg(c, 4.25);
+        M.OleDateTimeAssign(c, 4.25);
         Assert.Equal((4.25, 0), (Val(c), At(c, 8)));
         var z = D(7, 2);
-        M.dpr(z);
+        M.OleDateTimeConstruct(z);
         Assert.Equal((0.0, 0), (Val(z), At(z, 8)));
 
-        Assert.True(M.dwb(a, b)); Assert.False(M.dwb(b, a)); Assert.False(M.dwb(a, a));
-        Assert.True(M.exi(b, a)); Assert.False(M.exi(a, b)); Assert.False(M.exi(a, a));
-        Assert.True(M.eat(a, a)); Assert.False(M.eat(a, b));
-        Assert.False(M.eau(a, a)); Assert.True(M.eau(a, b));
+        Assert.True(M.OleDateTimeLessThan(a, b)); Assert.False(M.OleDateTimeLessThan(b, a)); Assert.False(M.OleDateTimeLessThan(a, a));
+        Assert.True(M.OleDateTimeGreaterThan(b, a)); Assert.False(M.OleDateTimeGreaterThan(a, b)); Assert.False(M.OleDateTimeGreaterThan(a, a));
+        Assert.True(M.OleDateTimeEquals(a, a)); Assert.False(M.OleDateTimeEquals(a, b));
+        Assert.False(M.OleDateTimeNotEquals(a, a)); Assert.True(M.OleDateTimeNotEquals(a, b));
 
         var span = (ATL.COleDateTimeSpan*)D(0, 1);
         M.OleDateTimeSubtract(b, span, a);
         Assert.Equal(1.5, Val(span), 9);
         Assert.Equal(0, At(span, 8));
-        M.exe(span, 1, 12, 90, 36);
+        M.OleDateTimeSpanConstruct(span, 1, 12, 90, 36);
         Assert.Equal(1.5 + 90 / 1440.0 + 36 / 86400.0, Val(span), 12);
 
         var v = Heap.New<COleVariant>();
-        M.dss(v, a);
+        M.OleVariantConstruct(v, a);
         Assert.Equal((7, Val(a)), (At(v, 0) & 0xFFFF, *(double*)((byte*)v + 8)));
         var s = Heap.New<COleVariant>();
         int old = (int)M.SysAllocString(Heap.Text("ho"));
         *(int*)s = 8; *(int*)((byte*)s + 8) = old; // uninitialised memory: must not be freed
-        M.dss(s, Heap.Text("hi"));
+        M.OleVariantConstruct(s, Heap.Text("hi"));
         Assert.NotEqual(old, At(s, 8));
         Assert.Equal((8, "hi"), (At(s, 0) & 0xFFFF, W(At(s, 8))));
     }
@@ -77,13 +77,13 @@ public unsafe class ValueTests
     [Fact]
     public void DateComparisons_InvalidAndNullStatus()
     {
-        Assert.False(M.dwb(D(1), D(2, 1)));
-        Assert.False(M.dwb(D(1, 1), D(2)));
-        Assert.False(M.exi(D(2), D(1, 2)));
-        Assert.False(M.exi(D(2, 2), D(1)));
-        Assert.True(M.eat(D(1, 2), D(5, 2))); Assert.False(M.eau(D(1, 2), D(5, 2)));
-        Assert.False(M.eat(D(1, 1), D(1, 1))); Assert.True(M.eau(D(1, 1), D(1, 1)));
-        Assert.False(M.eat(D(1), D(1, 2))); Assert.True(M.eau(D(1), D(1, 2)));
+        Assert.False(M.OleDateTimeLessThan(D(1), D(2, 1)));
+        Assert.False(M.OleDateTimeLessThan(D(1, 1), D(2)));
+        Assert.False(M.OleDateTimeGreaterThan(D(2), D(1, 2)));
+        Assert.False(M.OleDateTimeGreaterThan(D(2, 2), D(1)));
+        Assert.True(M.OleDateTimeEquals(D(1, 2), D(5, 2))); Assert.False(M.OleDateTimeNotEquals(D(1, 2), D(5, 2)));
+        Assert.False(M.OleDateTimeEquals(D(1, 1), D(1, 1))); Assert.True(M.OleDateTimeNotEquals(D(1, 1), D(1, 1)));
+        Assert.False(M.OleDateTimeEquals(D(1), D(1, 2))); Assert.True(M.OleDateTimeNotEquals(D(1), D(1, 2)));
     }
 
     [Fact]
@@ -91,8 +91,8 @@ public unsafe class ValueTests
     {
         foreach (var (other, same) in new[] { (1.000005, true), (0.999995, true), (1.00001, false), (0.99999, false) })
         {
-            Assert.Equal(same, M.eat(D(1.0), D(other)));
-            Assert.Equal(!same, M.eau(D(1.0), D(other)));
+            Assert.Equal(same, M.OleDateTimeEquals(D(1.0), D(other)));
+            Assert.Equal(!same, M.OleDateTimeNotEquals(D(1.0), D(other)));
         }
     }
 
@@ -100,13 +100,13 @@ public unsafe class ValueTests
     public void NegativeDates_FoldBeforeOrderingAndSubtracting()
     {
         // -1.25 folds to -0.75 and -1.5 to -0.5: -1.25 is the earlier one.
-        Assert.True(M.dwb(D(-1.25), D(-1.5)));
-        Assert.False(M.dwb(D(-1.5), D(-1.25)));
-        Assert.True(M.exi(D(-1.5), D(-1.25)));
-        Assert.False(M.exi(D(-1.25), D(-1.5)));
+        Assert.True(M.OleDateTimeLessThan(D(-1.25), D(-1.5)));
+        Assert.False(M.OleDateTimeLessThan(D(-1.5), D(-1.25)));
+        Assert.True(M.OleDateTimeGreaterThan(D(-1.5), D(-1.25)));
+        Assert.False(M.OleDateTimeGreaterThan(D(-1.25), D(-1.5)));
         // Within half a second of zero a value is used as it is.
-        Assert.True(M.dwb(D(-1e-6), D(0)));
-        Assert.True(M.exi(D(0), D(-1e-6)));
+        Assert.True(M.OleDateTimeLessThan(D(-1e-6), D(0)));
+        Assert.True(M.OleDateTimeGreaterThan(D(0), D(-1e-6)));
         var span = (ATL.COleDateTimeSpan*)D(0);
         M.OleDateTimeSubtract(D(-1.25), span, D(0));
         Assert.Equal(-0.75, Val(span), 12);
@@ -120,14 +120,14 @@ public unsafe class ValueTests
         var st = Heap.New<_SYSTEMTIME>();
         ushort* f = (ushort*)st;
         f[0] = 2024; f[1] = 13; f[3] = 1;
-        Assert.Equal(1, At(M.dpr(D(0), st), 8));
+        Assert.Equal(1, At(M.OleDateTimeConstruct(D(0), st), 8));
         f[0] = 99; f[1] = 12;
-        Assert.Equal(1, At(M.dpr(D(0), st), 8));
+        Assert.Equal(1, At(M.OleDateTimeConstruct(D(0), st), 8));
 
         var span = Heap.New<ATL.COleDateTimeSpan>();
         foreach (var (days, hours, status) in new[] { (3615897, 0, 0), (-3615897, 0, 0), (3615897, 1, 1), (-3615898, 0, 1) })
         {
-            M.exe(span, days, hours, 0, 0);
+            M.OleDateTimeSpanConstruct(span, days, hours, 0, 0);
             Assert.Equal(days + hours / 24.0, Val(span));
             Assert.Equal(status, At(span, 8));
         }
@@ -142,41 +142,41 @@ public unsafe class ValueTests
     {
         var a = Heap.New<_bstr_t>();
         var b = Heap.New<_bstr_t>();
-        M.dxm(a, Heap.Text("ab"));
-        M.dxm(b, Ansi("cd"));
+        M.BstrTConstruct(a, Heap.Text("ab"));
+        M.BstrTConstruct(b, Ansi("cd"));
         int old = At(a, 0);
         *(int*)((byte*)old + 8) = 2; // a second _bstr_t shares a's data
-        M.dxo(a, b);
+        M.BstrTAddAssign(a, b);
         Assert.Equal(("abcd", 1), (W(At((void*)At(a, 0), 0)), At((void*)At(a, 0), 8)));
         Assert.Equal(1, At((void*)old, 8));
-        M.dxq(b);
+        M.BstrTDestruct(b);
         Assert.Equal(0, At(b, 0));
 
         var c = Heap.New<ATL.CComBSTR>();
-        M.evq(c, Heap.Text("x"));
-        M.evs(c, Heap.Text("yz"));
+        M.ComBstrConstruct(c, Heap.Text("x"));
+        M.ComBstrAppend(c, Heap.Text("yz"));
         Assert.Equal("xyz", W(At(c, 0)));
         var n = Heap.New<ATL.CComBSTR>();
-        M.evq(n, Ansi("ab"));
+        M.ComBstrConstruct(n, Ansi("ab"));
         Assert.Equal("ab", W(At(n, 0)));
         int bstr = At(n, 0);
         M.ComBstrFree(n);
         Assert.Equal(bstr - 4, (int)M.@new(8)); // freed
 
         ATL.aa* s = Named<ATL.aa>("abc"), same = Named<ATL.aa>("abc"), other = Named<ATL.aa>("abd");
-        Assert.True(M.doq(s, Heap.Text("abc"))); Assert.False(M.doq(s, Heap.Text("abd")));
-        Assert.True(M.doq(s, same)); Assert.False(M.doq(s, other));
-        Assert.False(M.dov(s, same)); Assert.True(M.dov(s, other));
+        Assert.True(M.StringEquals(s, Heap.Text("abc"))); Assert.False(M.StringEquals(s, Heap.Text("abd")));
+        Assert.True(M.StringEquals(s, same)); Assert.False(M.StringEquals(s, other));
+        Assert.False(M.StringNotEquals(s, same)); Assert.True(M.StringNotEquals(s, other));
 
         var src = Heap.New<COleVariant>();
-        M.dss(src, Heap.Text("v"));
+        M.OleVariantConstruct(src, Heap.Text("v"));
         var dst = Heap.New<_variant_t>();
-        *(ushort*)dst = 30; // garbage: dsw must VariantInit before copying
-        M.dsw(dst, (tagVARIANT*)src);
+        *(ushort*)dst = 30; // garbage: VariantTConstruct must VariantInit before copying
+        M.VariantTConstruct(dst, (tagVARIANT*)src);
         Assert.Equal((8, "v"), (At(dst, 0) & 0xFFFF, W(At(dst, 8))));
         Assert.NotEqual(At(src, 8), At(dst, 8));
-        M.dsu(dst);
-        M.dsv(src);
+        M.VariantTDestruct(dst);
+        M.OleVariantDestruct(src);
         Assert.Equal((0, 0), (At(dst, 0) & 0xFFFF, At(src, 0) & 0xFFFF));
     }
 
@@ -184,26 +184,26 @@ public unsafe class ValueTests
     public void CStringNotEqual_PointerOverload()
     {
         ATL.aa* s = Named<ATL.aa>("abc");
-        Assert.False(M.dov(s, Heap.Text("abc")));
-        Assert.True(M.dov(s, Heap.Text("abd")));
+        Assert.False(M.StringNotEquals(s, Heap.Text("abc")));
+        Assert.True(M.StringNotEquals(s, Heap.Text("abd")));
     }
 
     [Fact]
     public void BstrT_NullSourcesAndReleaseAtZero()
     {
         var a = Heap.New<_bstr_t>();
-        M.dxm(a, (char*)null);
+        M.BstrTConstruct(a, (char*)null);
         Assert.Equal((0, 1), (At((void*)At(a, 0), 0), At((void*)At(a, 0), 8)));
-        M.dxm(a, (sbyte*)null);
+        M.BstrTConstruct(a, (sbyte*)null);
         Assert.Equal(0, At((void*)At(a, 0), 0));
 
-        M.dxm(a, Heap.Text("ab"));
+        M.BstrTConstruct(a, Heap.Text("ab"));
         var data = (_bstr_t.Data_t*)At(a, 0);
         *(int*)((byte*)data + 8) = 2;
-        Assert.Equal(1u, M.dxp(data));
+        Assert.Equal(1u, M.BstrTDataRelease(data));
         Assert.NotEqual((int)data, (int)M.@new(12));
         Assert.Equal("ab", W(At(data, 0)));
-        Assert.Equal(0u, M.dxp(data));
+        Assert.Equal(0u, M.BstrTDataRelease(data));
         Assert.Equal((int)data, (int)M.@new(12)); // freed
     }
 
@@ -211,43 +211,43 @@ public unsafe class ValueTests
     public void ComBstrAppend_Rules()
     {
         var c = Heap.New<ATL.CComBSTR>();
-        M.evq(c, (char*)null); M.evq(c, (sbyte*)null);
+        M.ComBstrConstruct(c, (char*)null); M.ComBstrConstruct(c, (sbyte*)null);
         Assert.Equal(0, At(c, 0));
-        Assert.Equal(0, M.evr(c, Heap.Text("ab"), 0)); // zero length onto null: empty string
+        Assert.Equal(0, M.ComBstrAppend(c, Heap.Text("ab"), 0)); // zero length onto null: empty string
         Assert.NotEqual(0, At(c, 0));
         Assert.Equal("", W(At(c, 0)));
-        Assert.Equal(0, M.evr(c, Heap.Text("abcdef"), 2));
+        Assert.Equal(0, M.ComBstrAppend(c, Heap.Text("abcdef"), 2));
         Assert.Equal("ab", W(At(c, 0)));
         int kept = At(c, 0);
-        Assert.Equal(0, M.evr(c, null, 5));
-        Assert.Equal(0, M.evr(c, Heap.Text("z"), 0));
-        Assert.Equal(-2147024809, M.evr(c, Heap.Text("z"), -1));
-        Assert.Equal(-2147024362, M.evr(c, Heap.Text("z"), int.MaxValue));
+        Assert.Equal(0, M.ComBstrAppend(c, null, 5));
+        Assert.Equal(0, M.ComBstrAppend(c, Heap.Text("z"), 0));
+        Assert.Equal(-2147024809, M.ComBstrAppend(c, Heap.Text("z"), -1));
+        Assert.Equal(-2147024362, M.ComBstrAppend(c, Heap.Text("z"), int.MaxValue));
         Assert.Equal((kept, "ab"), (At(c, 0), W(At(c, 0))));
     }
 
     [Fact]
     public void ErrorCodes_HresultMemcpyAndWCode()
     {
-        Assert.Throws<OutOfMemoryException>(() => M.dql(-2147024882));
-        Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COMException>(() => M.dql(unchecked((int)0x80004005))).HResult);
+        Assert.Throws<OutOfMemoryException>(() => M.AtlThrow(-2147024882));
+        Assert.Equal(unchecked((int)0x80004005), Assert.Throws<COMException>(() => M.AtlThrow(unchecked((int)0x80004005))).HResult);
 
         var v = Heap.New<tagVARIANT>();
         *(ushort*)v = 24;
-        Assert.Equal(unchecked((int)0x80020008), Assert.Throws<COMException>(() => M.dsw(Heap.New<_variant_t>(), v)).HResult);
+        Assert.Equal(unchecked((int)0x80020008), Assert.Throws<COMException>(() => M.VariantTConstruct(Heap.New<_variant_t>(), v)).HResult);
 
         var buf = Heap.New<byte>(8);
         var src = Heap.Text("abcd");
-        Assert.Throws<ArgumentException>(() => M.evp(null, 8, src, 4));
-        Assert.Throws<ArgumentException>(() => M.evp(buf, 2, src, 4));
-        M.evp(buf, 8, src, 4);
+        Assert.Throws<ArgumentException>(() => M.AfxMemCopy(null, 8, src, 4));
+        Assert.Throws<ArgumentException>(() => M.AfxMemCopy(buf, 2, src, 4));
+        M.AfxMemCopy(buf, 8, src, 4);
         Assert.Equal('b', ((char*)buf)[1]);
 
         var e = Heap.New<_com_error>();
         foreach (var (hr, code) in new[] { (0x80040205u, 5), (0x8004FFFFu, 0xFDFF), (0x800401FFu, 0), (0x80050000u, 0) })
         {
             *(uint*)((byte*)e + 4) = hr;
-            Assert.Equal(code, M.exm(e));
+            Assert.Equal(code, M.ComErrorWCode(e));
         }
     }
 
@@ -269,11 +269,11 @@ public unsafe class ValueTests
         Assert.Equal(0u, M.FormatMessage(0x1000, null, 123456, 0, buf, 512, null));
 
         var file = Heap.New<CFile>();
-        M.dvx(file, Heap.Text(to));
+        M.FileSetFilePath(file, Heap.Text(to));
         Assert.Equal(to, new string((char*)At(file, 12)));
 
         var w = Named<CDllIsolationWrapperBase>(from, 12);
-        var h = M.dsg(w);
+        var h = M.DllIsolationWrapperBaseGetModuleHandle(w);
         Assert.NotEqual(0, (int)h);
         Assert.Equal(((int)h, 1), (At(w, 4), At(w, 8) & 0xFF));
 
@@ -282,30 +282,30 @@ public unsafe class ValueTests
     }
 
     [Fact]
-    public void Dvx_NullNameThrows()
+    public void SetFilePath_NullNameThrows()
     {
         var file = Heap.New<CFile>();
-        Assert.Throws<ArgumentException>(() => M.dvx(file, null));
+        Assert.Throws<ArgumentException>(() => M.FileSetFilePath(file, null));
         Assert.Equal(0, At(file, 12));
     }
 
     [Fact]
-    public void Dsg_CachedKnownAndUnknownModules()
+    public void GetModuleHandle_CachedKnownAndUnknownModules()
     {
         var cached = Named<CDllIsolationWrapperBase>("no_such_library.dll", 12);
         *(int*)((byte*)cached + 4) = 77;
-        Assert.Equal(77, (int)M.dsg(cached));
+        Assert.Equal(77, (int)M.DllIsolationWrapperBaseGetModuleHandle(cached));
 
         var unknown = Named<CDllIsolationWrapperBase>("no_such_library.dll", 12);
         *((byte*)unknown + 8) = 0x55;
-        Assert.Equal(0, (int)M.dsg(unknown));
+        Assert.Equal(0, (int)M.DllIsolationWrapperBaseGetModuleHandle(unknown));
         Assert.Equal(0, At(unknown, 8) & 0xFF);
 
         string path = Path.GetTempFileName();
         int h = (int)M.LoadLibraryW(Heap.Text(path));
         var known = Named<CDllIsolationWrapperBase>(path, 12);
         // Already loaded: found by GetModuleHandleW, so not owned.
-        Assert.Equal(h, (int)M.dsg(known));
+        Assert.Equal(h, (int)M.DllIsolationWrapperBaseGetModuleHandle(known));
         Assert.Equal((h, 0), (At(known, 4), At(known, 8) & 0xFF));
         File.Delete(path);
     }
